@@ -1,0 +1,6 @@
+/// <summary>
+/// Persistent singleton with no members.
+/// </summary>
+public class GoogleAdMobController : MySingletonPersistent<GoogleAdMobController>
+{
+}

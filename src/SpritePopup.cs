@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SpritePopup : MonoBehaviour
+{
+    public void PopupEnd()
+    {
+        Destroy(this.gameObject);
+    }
+}

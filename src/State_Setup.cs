@@ -1,0 +1,74 @@
+using UnityEngine;
+
+public class State_Setup : BaseState
+{
+    public State_Setup(Session stateMachine) : base("State_Setup", stateMachine) { }
+
+    /// <summary>
+    /// Handlers are added here and removed in Exit, so setup-play events reach this state only
+    /// while it is active.
+    /// </summary>
+    public override void Enter()
+    {
+        base.Enter();
+        ActionService.randomSetupPlay += PlayRandomSetup;
+        ActionService.scenarioSetupPlay += PlayScenario;
+        MySingleton<SetupUI>.Instance.InitializeSetupUI();
+        // Editing an existing scenario skips the method prompt and goes straight to scenario
+        // setup.
+        if (Settings.initState == Settings.InitState.EditScenario) // Load scenario
+        {
+            MySingleton<SetupUI>.Instance.BeginScenarioSetup();
+            return;
+        }
+
+        // The three callbacks match the three button keys in order: create scenario, randomize
+        // world, quit to scene 0.
+        MySingleton<ModalWindowPanel>.Instance.Show(LocalizationSystem.Localize("setup_m_method"), (Sprite)null, LocalizationSystem.Localize("setup_m_advice"), "setup_m_create_scenario", "setup_m_randomize_world", "quit",
+        () => MySingleton<SetupUI>.Instance.BeginScenarioSetup(), () => MySingleton<SetupUI>.Instance.BeginRandomSetup(), () => MySingleton<FadeCanvas>.Instance.FadeToScene(0));
+    }
+
+    public override void Exit()
+    {
+        base.Exit();
+        ActionService.randomSetupPlay -= PlayRandomSetup;
+        ActionService.scenarioSetupPlay -= PlayScenario;
+        MySingleton<SetupUI>.Instance.Unfollow();
+        MySingleton<SetupUI>.Instance.CloseAnySetupUI();
+    }
+
+    public override void LateUpdateLogic()
+    {
+        base.LateUpdateLogic();
+        MySingleton<Map>.Instance.LateUpdateMap();
+    }
+
+    public override void UpdateLogic()
+    {
+        base.UpdateLogic();
+        MySingleton<SetupUI>.Instance.UpdateSetup();
+        MySingleton<PauseManager>.Instance.HandleShowMenu();
+    }
+
+    /// <summary>
+    /// Resets the painter to land without erasing and pauses before entering the game state.
+    /// </summary>
+    private void PlayScenario()
+    {
+        MySingleton<AreaPainter>.Instance.territoryEraseOn = false;
+        MySingleton<AreaPainter>.Instance.selectedTerrain = LandTile.Type.Land;
+        MySingleton<PauseManager>.Instance.SetPause(true);
+        MySingleton<ModalAlertPanel>.Instance.Show("", LocalizationSystem.Localize("press_space"), false, 5f);
+        stateMachine.ChangeState(stateMachine.activeGameState);
+    }
+
+    /// <summary>
+    /// Nations and cities are spawned before the state change, so the game state starts with them
+    /// present.
+    /// </summary>
+    private void PlayRandomSetup()
+    {
+        MySingleton<Events>.Instance.SpawnRandomNationsAndCities();
+        stateMachine.ChangeState(stateMachine.activeGameState);
+    }
+}

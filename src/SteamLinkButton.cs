@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component. It adds no behaviour of its own.
+/// </summary>
+public class SteamLinkButton : MonoBehaviour
+{
+}
