@@ -186,9 +186,9 @@ public class AreaPainter : MySingleton<AreaPainter>
                 // if terrain -> selectedTile
                 if (paintType == PaintType.Terrain)
                 {
-                    // Crossings can only be placed on Error tiles, and terrain types only on land
+                    // Crossings can only be placed on plain land tiles, and terrain types only on land
                     // tiles.
-                    if ((selectedTerrain != LandTile.Type.Crossing || tile.type == LandTile.Type.Error)
+                    if ((selectedTerrain != LandTile.Type.Crossing || tile.type == LandTile.Type.Land)
                     && (!Constants.LANDTYPES_TERRAIN.Contains(selectedTerrain) || tile.isLand))
                     {
                         // Keeps Map.landArea in step: it moves only when a tile crosses between

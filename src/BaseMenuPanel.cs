@@ -191,7 +191,7 @@ public class BaseMenuPanel : MonoBehaviour
     {
         // Default content is localized before loading; with turn_names_to_keys set, every source
         // is processed.
-        if (selectedRow.data.dataSource == GameData.DataSource.Default || turn_names_to_keys)
+        if (selectedRow.data.dataSource == GameData.DataSource.Premade || turn_names_to_keys)
         {
            selectedRow.data.ApplyLocalizationToDataCollection(turn_names_to_keys);
         }
@@ -205,8 +205,8 @@ public class BaseMenuPanel : MonoBehaviour
             MySingletonPersistent<DataPersistenceManager>.Instance.SelectDataFromMenu(selectedRow.data.gameData);
         }
 
-        // Maps start a new game; saves and scenarios both take the LoadGame path.
-        Settings.initState = listType == ListType.Maps ? Settings.InitState.NewGame : listType == ListType.Saves ? Settings.InitState.LoadGame : Settings.InitState.LoadGame;
+        // Maps start a new game; saves and scenarios each take their own load path.
+        Settings.initState = listType == ListType.Maps ? Settings.InitState.PlayEmptyMap : listType == ListType.Saves ? Settings.InitState.PlaySave : Settings.InitState.PlayScenario;
         MySingleton<FadeCanvas>.Instance.FadeToScene(1);
     }
 
@@ -215,7 +215,7 @@ public class BaseMenuPanel : MonoBehaviour
     /// </summary>
     protected virtual void EditItem()
     {
-        if (selectedRow.data.dataSource == GameData.DataSource.Default || turn_names_to_keys)
+        if (selectedRow.data.dataSource == GameData.DataSource.Premade || turn_names_to_keys)
         {
            selectedRow.data.ApplyLocalizationToDataCollection(turn_names_to_keys);
         }

@@ -47,7 +47,7 @@ public class DataCollection
     public string GetDataNameLocalized()
     {
         // Only vanilla names are localization keys; other sources return the stored name.
-        return dataSource == GameData.DataSource.Vanilla ? LocalizationSystem.Localize(GetDataName()) : GetDataName();
+        return dataSource == GameData.DataSource.Premade ? LocalizationSystem.Localize(GetDataName()) : GetDataName();
     }
 
     public string GetDataName()

@@ -92,7 +92,7 @@ public class DataLoader : MySingleton<DataLoader> {
 		// Built-in maps never change while running, so they load once.
 		if (defaultMaps.Count > 0) return;
 		defaultMaps = Resources.LoadAll<SO_CommonDataObject>("DefaultMaps")
-			.Select(so => new DataCollection(so.dataCollection.mapTexture, so.dataCollection.mapName, GameData.DataSource.Premade)).ToList();
+			.Select(so => new DataCollection(so.dataCollection.mapTexture, so.dataCollection.mapName, GameData.DataSource.Premade, null)).ToList();
 	}
 	private void LoadCustomMaps() {
 		// Drop cached maps whose file is gone, then reload any whose write time differs from the
@@ -129,7 +129,7 @@ public class DataLoader : MySingleton<DataLoader> {
     private void LoadWorkshopMaps() {
         // Same refresh as custom maps, keyed by workshop item path, with the source forced to
         // Workshop.
-        List<string>itemPaths = SteamWorkshop.GetDownloadedItemPaths();
+        List<string>itemPaths = SteamWorkshop.GetDownloadedItemPaths(false);
         List<string> pathsToRemove = new();
 		foreach (string path in workshopMaps.Keys) {
 			if (!itemPaths.Contains(path)) {

@@ -140,7 +140,7 @@ public class DataShowcase : MonoBehaviour
             image = dataCollection.mapTexture;
             // Default content names are localization keys, while custom and workshop names are
             // shown as stored.
-            name = dataCollection.dataSource == GameData.DataSource.Default ? LocalizationSystem.Localize(dataCollection.mapName) : dataCollection.mapName;
+            name = dataCollection.dataSource == GameData.DataSource.Premade ? LocalizationSystem.Localize(dataCollection.mapName) : dataCollection.mapName;
 
             // The title input is prefilled so publishing starts from the current name.
             showcaseName.text = workshopShowcaseName.text = itemTitleInput.text = name;
@@ -149,7 +149,7 @@ public class DataShowcase : MonoBehaviour
         {
             image = MapUtils.SaveGameDataSearch(dataCollection.gameData, out int height);
 
-            name = dataCollection.dataSource == GameData.DataSource.Default ? LocalizationSystem.Localize(dataCollection.gameData.filename) : dataCollection.gameData.filename;
+            name = dataCollection.dataSource == GameData.DataSource.Premade ? LocalizationSystem.Localize(dataCollection.gameData.filename) : dataCollection.gameData.filename;
             showcaseName.text = workshopShowcaseName.text = itemTitleInput.text = name;
         }
 
@@ -188,7 +188,7 @@ public class DataShowcase : MonoBehaviour
         string dataInfo = "";
 
         // Save type matches none of these branches, so saves get no type line.
-        if (data.dataType == DataCollection.DataType.Map && data.dataSource == GameData.DataSource.Default)
+        if (data.dataType == DataCollection.DataType.Map && data.dataSource == GameData.DataSource.Premade)
         {
             dataInfo = LocalizationSystem.Localize("menu_default_map") + "\n";
         }
@@ -200,7 +200,7 @@ public class DataShowcase : MonoBehaviour
         {
             dataInfo = LocalizationSystem.Localize("menu_workshop_map") + "\n";
         }
-        else if (data.dataType == DataCollection.DataType.Scenario && data.dataSource == GameData.DataSource.Default)
+        else if (data.dataType == DataCollection.DataType.Scenario && data.dataSource == GameData.DataSource.Premade)
         {
             dataInfo = LocalizationSystem.Localize("menu_default_scenario") + "\n";
         }
@@ -227,7 +227,7 @@ public class DataShowcase : MonoBehaviour
             $"{LocalizationSystem.Localize("menu_info_date")}: {TimeFunctions.GetGameDataTimeText(data)}";
 
             // The version line is shown only for custom and workshop content.
-            if (data.dataSource != GameData.DataSource.Default)
+            if (data.dataSource != GameData.DataSource.Premade)
             {
                 dataInfo += $"\n{LocalizationSystem.Localize("menu_info_version")}: {data.gameData.version}";
             }

@@ -120,7 +120,7 @@ public class Events : MySingleton<Events>, IDataPersistence
         }
         else
         {
-            ModalAlertPanel.Instance.ShowLoc("ac_ally_warning", "ac_ally_warning_info");
+            ModalAlertPanel.Instance.ShowLoc("ac_ally_warning", "ac_ally_warning_info", true);
             return false;
         }
     }
@@ -142,7 +142,7 @@ public class Events : MySingleton<Events>, IDataPersistence
         else if (TryEstablishingPuppet(liege, puppet)) return true;
         else
         {
-            ModalAlertPanel.Instance.ShowLoc("ac_puppet_control_fail", "ac_puppet_control_fail_info");
+            ModalAlertPanel.Instance.ShowLoc("ac_puppet_control_fail", "ac_puppet_control_fail_info", true);
             return false;
         }
     }
@@ -193,7 +193,7 @@ public class Events : MySingleton<Events>, IDataPersistence
         }
         else
         {
-            ModalAlertPanel.Instance.ShowLoc("ac_revolt_error_h", "ac_revolt_error_d");
+            ModalAlertPanel.Instance.ShowLoc("ac_revolt_error_h", "ac_revolt_error_d", true);
         }
     }
 
@@ -946,14 +946,14 @@ public class Events : MySingleton<Events>, IDataPersistence
         City targetCity = origin.cities.Find((city) => city.tile == t);
         if (targetCity == null)
         {
-            Logger.Error("Origin city isn't part of origin nation's city list");
+            Logger.Error("Origin city isn't part of origin nation's city list", Logger.Category.GameEvents);
             return null;
         }
         // A nation's own core cities can never revolt. Only cities whose rightful owner is another
         // nation, or none, can break away.
         if (targetCity.rightfulOwner == origin)
         {
-            Logger.Error($"Tried to revolt on a core");
+            Logger.Error($"Tried to revolt on a core", Logger.Category.GameEvents);
             return null;
         }
 

@@ -279,7 +279,7 @@ public class NationLogic : MonoBehaviour
                         return false;
                     }
 
-                    MySingleton<Events>.Instance.DoDonation(me, ally);
+                    MySingleton<Events>.Instance.DoDonation(me, ally, false);
                     return true;
                 }
             }

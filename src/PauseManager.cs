@@ -146,14 +146,14 @@ public class PauseManager : MySingleton<PauseManager>
     public void OnRestart()
     {
         MySingleton<ModalWindowPanel>.Instance.ShowLoc("pm_restart", "pm_restart_d", delegate {
-            MySingleton<FadeCanvas>.Instance.FadeToScene(GameScene.Type.Game);
+            MySingleton<FadeCanvas>.Instance.FadeToScene((int)GameScene.Type.Game);
         });
     }
 
     public void OnQuit()
     {
         MySingleton<ModalWindowPanel>.Instance.ShowLoc("quit_to_menu", "pm_quit_d", delegate {
-            MySingleton<FadeCanvas>.Instance.FadeToScene(GameScene.Type.Main);
+            MySingleton<FadeCanvas>.Instance.FadeToScene((int)GameScene.Type.Main);
         });
     }
 }

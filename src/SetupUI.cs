@@ -291,7 +291,7 @@ public class SetupUI : MySingleton<SetupUI>
         // name without further checks.
         System.IO.File.WriteAllBytes(System.IO.Path.Combine(Constants.MAP_PATH, name + ".png"), bytes);
 
-        ModalAlertPanel.Instance.ShowLoc("save_successful", "setup_s_edited_map_saved");
+        ModalAlertPanel.Instance.ShowLoc("save_successful", "setup_s_edited_map_saved", false);
     }
 
     private void InitNationViewUI()

@@ -35,7 +35,7 @@ public class State_CreateMap : BaseState
             Map.Instance.CreateMapFromGameData();
             stateMachine.ChangeState(((Session)stateMachine).setupState);
         }
-        else if (Settings.initState == Settings.InitState.Random)
+        else if (Settings.initState == Settings.InitState.PlayEmptyMap)
         {
             // Random games reset persisted data before building an empty map and go to setup.
             MySingletonPersistent<DataPersistenceManager>.Instance.NewGame();

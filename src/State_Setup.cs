@@ -59,7 +59,7 @@ public class State_Setup : BaseState
         MySingleton<AreaPainter>.Instance.selectedTerrain = LandTile.Type.Land;
         MySingleton<PauseManager>.Instance.SetPause(true);
         MySingleton<ModalAlertPanel>.Instance.Show("", LocalizationSystem.Localize("press_space"), false, 5f);
-        stateMachine.ChangeState(stateMachine.activeGameState);
+        stateMachine.ChangeState(((Session)stateMachine).activeGameState);
     }
 
     /// <summary>
@@ -69,6 +69,6 @@ public class State_Setup : BaseState
     private void PlayRandomSetup()
     {
         MySingleton<Events>.Instance.SpawnRandomNationsAndCities();
-        stateMachine.ChangeState(stateMachine.activeGameState);
+        stateMachine.ChangeState(((Session)stateMachine).activeGameState);
     }
 }

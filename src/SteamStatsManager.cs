@@ -44,9 +44,9 @@ public class SteamStatsManager : MySingletonPersistent<SteamStatsManager>
         // queued.
         if (SteamManager.Initialized && statsRequested)
         {
-            if (Settings.initState == Settings.InitState.RandomSetup)
+            if (Settings.initState == Settings.InitState.PlayEmptyMap)
             {
-                if (Settings.dataToLoadInGame.dataSource == GameData.DataSource.Default)
+                if (Settings.dataToLoadInGame.dataSource == GameData.DataSource.Premade)
                 {
                     statToIncrement = "map_default_plays";
                 }
@@ -64,7 +64,7 @@ public class SteamStatsManager : MySingletonPersistent<SteamStatsManager>
                 // Scenario modes take the source from the loaded data, not from dataToLoadInGame.
                 GameData.DataSource source = MySingletonPersistent<DataPersistenceManager>.Instance.GetLoadedData().dataSource;
 
-                if (source == GameData.DataSource.Default)
+                if (source == GameData.DataSource.Premade)
                 {
                     statToIncrement = "sce_default_plays";
                 }

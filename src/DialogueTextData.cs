@@ -1,0 +1,6 @@
+/// <summary>
+/// Placeholder type for the dialogue settings; nothing reads its members.
+/// </summary>
+public class DialogueTextData
+{
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>
+/// Starts the host example in its own process, as a player would, on a data folder of the test's
+/// own, with the typed input given, and returns all it printed.
+/// </summary>
+public class HostRun
+{
+    public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-job-" + Path.GetRandomFileName());
+
+    public string File(string relative) => Path.Combine(DataPath, relative);
+
+    public string Run(params string[] commands)
+    {
+        Directory.CreateDirectory(DataPath);
+        string input = Path.Combine(DataPath, "input.txt");
+        System.IO.File.WriteAllLines(input, commands);
+        var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" \"{input}\"")
+        {
+            RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+        };
+        start.Environment["PERSISTENT_DATA_PATH"] = DataPath;
+        start.Environment.Remove("STEAM_STANDIN_PATH");
+        using var process = Process.Start(start);
+        var error = process.StandardError.ReadToEndAsync();
+        string output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        return output + error.Result;
+    }
+}
