@@ -91,8 +91,8 @@ namespace Host
                         Frames(1);
                         string mode = w.Length > 3 ? w[3] : "left";
                         int b = mode == "right" ? 1 : 0;
-                        HostInput.SetMouseButton(b, true);
-                        if (mode != "hold")
+                        HostInput.SetMouseButton(b, mode != "up");
+                        if (mode != "hold" && mode != "up")
                         {
                             Frames(1);
                             HostInput.SetMouseButton(b, false);
