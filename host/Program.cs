@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -41,7 +42,12 @@ namespace Host
         public static void Frames(int n)
         {
             for (int i = 0; i < n && !Engine.QuitRequested; i++)
+            {
                 Engine.Step(1 / 60f);
+                // While the game waits on background work (lists loading), a frame takes its real 1/60 s, as in the game.
+                if (Volatile.Read(ref ExtensionMethods.running) > 0)
+                    Thread.Sleep(16);
+            }
         }
 
         // Runs one command and then one frame; false once the game has quit.
@@ -90,6 +96,15 @@ namespace Host
                         // The pointer rests on the tile for a frame before the press, as a player's hand does.
                         Frames(1);
                         string mode = w.Length > 3 ? w[3] : "left";
+                        // "move" only moves the pointer (e.g. while a held middle button drags the map).
+                        if (mode == "move")
+                            break;
+                        // "city" clicks the city marker on the tile: its dot lies over the map and takes the pointer, as in Unity.
+                        if (mode == "city")
+                        {
+                            EventSystem.HostClick(CityDot(x, y));
+                            break;
+                        }
                         int b = mode == "right" ? 1 : 0;
                         HostInput.SetMouseButton(b, mode != "up");
                         if (mode != "hold" && mode != "up")
@@ -102,6 +117,16 @@ namespace Host
                         foreach (GameObject g in Engine.SceneObjects(false).Where(g => g.transform.parent == null).ToList())
                             foreach (string s in Lines(g.transform))
                                 Out.WriteLine(s);
+                        // Sprites put on the map at run time (swords, coins, ...).
+                        foreach (GameObject g in Engine.SceneObjects(false).Where(g => g.transform.parent == null && g.activeInHierarchy && g.name.EndsWith("(Clone)") && g.GetComponentInChildren<SpriteRenderer>() != null))
+                            Out.WriteLine("Map sprite " + g.name);
+                        // What part of the map the camera shows: the tile corner nearest the screen centre and the orthographic size.
+                        if (SceneManager.GetActiveScene().buildIndex > 0 && Camera.main is Camera cam)
+                            Out.WriteLine(FormattableString.Invariant($"Camera: tile {Mathf.RoundToInt(cam.transform.position.x / Constants.MAP_CELL_SIZE)} {Mathf.RoundToInt(cam.transform.position.y / Constants.MAP_CELL_SIZE)}, size {cam.orthographicSize:0.##}"));
+                        break;
+                    case "scroll":
+                        // N mouse wheel notches for one frame; positive zooms in.
+                        HostInput.Scroll(new Vector2(0, float.Parse(rest, CultureInfo.InvariantCulture)));
                         break;
                     case "quit":
                         Application.Quit();
@@ -123,6 +148,11 @@ namespace Host
             return !Engine.QuitRequested;
         }
 
+        // The dot of the city marker on tile x, y, while it takes clicks (the area painter turns that off).
+        static GameObject CityDot(int x, int y) => Engine.SceneObjects(false).Select(g => g.GetComponent<CityLogic>())
+            .Where(c => c != null && c.city.tile.x == x && c.city.tile.y == y).Select(c => Kit.Get<Image>(c, "dot"))
+            .FirstOrDefault(d => d.raycastTarget && d.gameObject.activeInHierarchy)?.gameObject ?? throw new KeyNotFoundException($"no city to click at {x} {y}");
+
         // KEYCODE is a KeyCode name; Mouse0..Mouse2 are the mouse buttons.
         static void Key(string key, bool down)
         {
@@ -132,13 +162,13 @@ namespace Host
                 HostInput.SetKey(Enum.Parse<KeyCode>(key, true), down);
         }
 
-        // Types text in an input field (focus, characters, Enter), or sets a slider or a dropdown (index or option text).
+        // Types text in an input field (focus, characters or, for no text, Backspace, Enter), or sets a slider or a dropdown (index or option text).
         static void Type(GameObject go, string text)
         {
             if (go.GetComponent<TMP_InputField>() != null)
             {
                 EventSystem.HostClick(go);
-                EventSystem.HostType(text + "\n");
+                EventSystem.HostType((text.Length == 0 ? "\b" : text) + "\n");
             }
             else if (go.GetComponent<Slider>() is Slider sl)
                 sl.value = float.Parse(text, CultureInfo.InvariantCulture);
@@ -192,11 +222,12 @@ namespace Host
             return null;
         }
 
-        // The object's rect in screen units (Unity's anchor/pivot layout; a root fills the screen), or null when scaled to 0.
+        // The object's rect in screen units (Unity's anchor/pivot layout; a root fills the screen), or null when scaled to 0
+        // or on a disabled canvas (not drawn).
         static float[] Box(Transform t)
         {
             float[] p = t.parent == null ? new float[] { 0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height } : Box(t.parent);
-            if (p == null || t.localScale.x == 0 || t.localScale.y == 0)
+            if (p == null || t.localScale.x == 0 || t.localScale.y == 0 || t.GetComponent<Canvas>() is Canvas c && !c.enabled)
                 return null;
             RectTransform r = t.GetComponent<RectTransform>();
             if (t.parent == null || r == null)
@@ -218,7 +249,7 @@ namespace Host
         static List<string> Lines(Transform t)
         {
             List<string> res = new List<string>();
-            if (!t.gameObject.activeInHierarchy || !OnScreen(t))
+            if (!t.gameObject.activeInHierarchy || !OnScreen(t) || t.GetComponent<CanvasGroup>() is CanvasGroup g && g.alpha == 0)
                 return res;
             Selectable s = t.GetComponent<Selectable>();
             string line = s != null ? Describe(s) : t.GetComponent<TMP_Text>() is TMP_Text tx && tx.text.Trim() != "" ? t.name + " \"" + tx.text.Trim().Replace("\n", " / ") + "\"" : null;

@@ -112,6 +112,9 @@ namespace Host
             }
 
             ModalAlertPanel alert = Kit.Add<ModalAlertPanel>(Kit.UI("Alert", c));
+            // Stretched over the canvas, so the window at rest sits just above the top edge.
+            ((RectTransform)alert.transform).anchorMin = Vector2.zero;
+            ((RectTransform)alert.transform).anchorMax = Vector2.one;
             RectTransform aw = Rect(Kit.Image("Alert window", alert.transform).gameObject, 600, 150, 0, 0);
             aw.anchorMin = aw.anchorMax = new Vector2(0.5f, 1);
             aw.pivot = new Vector2(0.5f, 0);

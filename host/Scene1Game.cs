@@ -57,6 +57,9 @@ namespace Host
             B.Fill(c, city.transform, "dot=Dot;highlight=Highlight-;cityName=City label;nationName=Nation label");
             B.Fill(c, B.Fill(c, city.transform, "goldRow=Gold row"), "goldText=Capital gold");
             B.Fill(c, B.Fill(c, city.transform, "iconRow=Status icons"), "sleepIcon=Sleeping;puppetIcon=Puppet;brokeIcon=Broke;badLuckIcon=Bad luck;goodLuckIcon=Good luck");
+            // Each status icon shows its name as text (for the pictures the game shows there).
+            foreach (string f in new[] { "sleepIcon", "puppetIcon", "brokeIcon", "badLuckIcon", "goodLuckIcon" })
+                Kit.Add<TextMeshProUGUI>(Kit.Get<GameObject>(c, f)).text = Kit.Get<GameObject>(c, f).name;
             return city;
         }
 

@@ -112,7 +112,7 @@ public class Events : MySingleton<Events>, IDataPersistence
     public bool ManualAlly(Nation a, Nation b)
     {
         if (b == null) return true;
-        if (a.CanGetAlliedTo(b))
+        if (a.CanGetAlliedTo(b, true))
         {
             DoAlliance(a, b);
             StatsManager.Instance.RemapGraph();

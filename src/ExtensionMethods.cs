@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -23,14 +24,24 @@ public static class ExtensionMethods
     public static void Await(this Task task, Action onDone, Action<Exception> onError)
     {
         MainThreadQueue.EnsureRunner();
-        task.ContinueWith(t => MainThreadQueue.actions.Enqueue(() =>
+        Interlocked.Increment(ref running);
+        task.ContinueWith(t =>
         {
-            if (t.IsFaulted)
-                onError(t.Exception.GetBaseException());
-            else
-                onDone();
-        }));
+            MainThreadQueue.actions.Enqueue(() =>
+            {
+                if (t.IsFaulted)
+                    onError(t.Exception.GetBaseException());
+                else
+                    onDone();
+            });
+            Interlocked.Decrement(ref running);
+        });
     }
+
+    /// <summary>
+    /// Tasks given to Await that have not ended yet (their callbacks are queued once it drops).
+    /// </summary>
+    public static int running;
 
     /// <summary>
     /// Hidden object kept across scene loads that runs the queued callbacks every frame.

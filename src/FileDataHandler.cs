@@ -19,7 +19,7 @@ public class FileDataHandler
     {
         string filePath = isScenario
             ? Path.Combine(dataScenarioPath, filename + ".aoc")
-            : Path.Combine(dataSavePath, filename + ".aoc");
+            : Path.Combine(dataSavePath, filename, "Save.aoc");
 
         return File.Exists(filePath);
     }

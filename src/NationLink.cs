@@ -106,8 +106,9 @@ public class NationLink : MonoBehaviour
             onClickAction();
             return;
         }
-        Session.Instance.SetSelectedNation(nation);
+        // Focus first: selecting re-points the nation panel's links, this one among them.
         MySingleton<Inputs>.Instance.FocusNation(nation);
+        Session.Instance.SetSelectedNation(nation);
     }
 
     /// <summary>

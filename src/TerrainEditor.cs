@@ -209,6 +209,9 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         {
             for (int j = -Mathf.FloorToInt(brushSize / 2f); j <= Mathf.CeilToInt(brushSize / 2f) - 1; j++)
             {
+                // Only cells inside the grid are painted and counted: off the map a read gives the edge
+                // cell, and the buffer index would wrap to another row or leave the array.
+                if (!(((y + j) > -1) && ((y + j) < grid.height) && ((x + i) > -1) && ((x + i) < grid.width))) continue;
                 // Crossings may only replace plain Land; any other cell is skipped.
                 if (chosenTerrain == LandTile.Type.Crossing && grid.GetValue(x + i, y + j) != LandTile.Type.Land) continue;
                 // With the mask on, terrain types never overwrite water cells.
@@ -224,10 +227,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                 // Draw
                 grid.SetValue(x + i, y + j, chosenTerrain);
                 int index = (y + j) * grid.width + (x + i);
-                // The buffer index is only written for cells inside the grid, since off-map
-                // offsets would wrap to another row or leave the array.
-                if (((y + j) > -1) && ((y + j) < grid.height) && ((x + i) > -1) && ((x + i) < grid.width))
-                    colorMap[index] = MapUtils.GetTerrainColor(chosenTerrain);
+                colorMap[index] = MapUtils.GetTerrainColor(chosenTerrain);
             }
         }
         updateNeeded = true;

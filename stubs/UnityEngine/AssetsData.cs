@@ -279,6 +279,9 @@ namespace UnityEngine
 
     public static class GUIUtility
     {
-        public static string systemCopyBuffer { get; set; } = "";
+        static string clipboard = "";
+
+        // The system clipboard: the host has none to look into, so what is copied is also printed.
+        public static string systemCopyBuffer { get => clipboard; set { clipboard = value; Console.WriteLine("[Clipboard] " + value); } }
     }
 }

@@ -58,16 +58,21 @@ namespace UnityEngine
             new Resolution { width = 1920, height = 1080, refreshRate = 60 },
         };
 
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
+        // As Unity's player does, the size and mode are kept across runs under Unity's own PlayerPrefs keys.
+        public static int width { get; private set; } = PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920);
+        public static int height { get; private set; } = PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080);
+        static bool full = PlayerPrefs.GetInt("Screenmanager Fullscreen mode", 1) != 3;
+        public static bool fullScreen { get => full; set { full = value; PlayerPrefs.SetInt("Screenmanager Fullscreen mode", value ? 1 : 3); } }
         public static Resolution[] resolutions => (Resolution[])sizes.Clone();
-        public static Resolution currentResolution => sizes[sizes.Length - 1];
+        // In fullscreen the display runs at the game's size; in a window it is the desktop's.
+        public static Resolution currentResolution => full ? new Resolution { width = width, height = height, refreshRate = 60 } : sizes[sizes.Length - 1];
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
             fullScreen = fullscreen;
         }
     }
