@@ -13,10 +13,7 @@ public class EditorTests
     public void CreateNewMapAndEditOpenTheEditor()
     {
         var run = new HostRun();
-        Directory.CreateDirectory(run.File("Custom Maps"));
-        var tex = new Texture2D(60, 50);
-        tex.SetPixels(Enumerable.Range(0, 3000).Select(i => i < 2600 ? Color.black : Color.white).ToArray());
-        File.WriteAllBytes(run.File("Custom Maps/Isle.png"), tex.EncodeToPNG());
+        run.CustomMap("Isle", 60, 50, (x, y) => y * 60 + x < 2600);
 
         string setup = run.Run(NewMap.Append("screen").ToArray());
         Assert.Contains("Start [button]", setup);

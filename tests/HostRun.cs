@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using UnityEngine;
 
 /// <summary>
 /// Starts the host example in its own process, as a player would, on a data folder of the test's
@@ -11,6 +13,15 @@ public class HostRun
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-job-" + Path.GetRandomFileName());
 
     public string File(string relative) => Path.Combine(DataPath, relative);
+
+    /// <summary>Puts a custom map in Custom Maps: land (black) where land(x, y) holds, else water (white).</summary>
+    public void CustomMap(string name, int width, int height, Func<int, int, bool> land)
+    {
+        var texture = new Texture2D(width, height);
+        texture.SetPixels(Enumerable.Range(0, width * height).Select(i => land(i % width, i / width) ? Color.black : Color.white).ToArray());
+        Directory.CreateDirectory(File("Custom Maps"));
+        System.IO.File.WriteAllBytes(File($"Custom Maps/{name}.png"), texture.EncodeToPNG());
+    }
 
     public string Run(params string[] commands)
     {

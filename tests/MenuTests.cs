@@ -10,13 +10,7 @@ public class MenuTests
 {
     static string[] Parts(string output) => output.Split("unknown command: mark");
 
-    static void Png(HostRun run, string name, int w, int h)
-    {
-        var tex = new Texture2D(w, h);
-        tex.SetPixels(Enumerable.Range(0, w * h).Select(i => i % w < w / 2 ? Color.black : Color.white).ToArray());
-        Directory.CreateDirectory(run.File("Custom Maps"));
-        File.WriteAllBytes(run.File("Custom Maps/" + name + ".png"), tex.EncodeToPNG());
-    }
+    static void Png(HostRun run, string name, int w, int h) => run.CustomMap(name, w, h, (x, y) => x < w / 2);
 
     // Job 1: each tab opens its panel, a language re-localizes the labels, Quit asks and yes ends the program.
     [Fact]

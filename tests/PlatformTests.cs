@@ -13,10 +13,7 @@ public class PlatformTests
     static HostRun WithMap()
     {
         var run = new HostRun();
-        Directory.CreateDirectory(run.File("Custom Maps"));
-        var tex = new Texture2D(70, 60);
-        tex.SetPixels(Enumerable.Range(0, 4200).Select(i => i % 70 is > 4 and < 65 && i / 70 is > 4 and < 55 ? Color.black : Color.white).ToArray());
-        File.WriteAllBytes(run.File("Custom Maps/Green Isle.png"), tex.EncodeToPNG());
+        run.CustomMap("Green Isle", 70, 60, (x, y) => x is > 4 and < 65 && y is > 4 and < 55);
         return run;
     }
 
