@@ -31,12 +31,10 @@ namespace Host
     // Executes the host's commands (one a line); tests drive it the same way.
     public static class Runner
     {
-        public static TextWriter Out = Console.Out;
-
-        public static void Start(int scene = 0)
+        public static void Start()
         {
             Engine.SceneBuilder = Scenes.Build;
-            Engine.LoadFirstScene(scene);
+            Engine.LoadFirstScene(0);
         }
 
         public static void Frames(int n)
@@ -89,6 +87,8 @@ namespace Host
                         break;
                     case "map":
                         int x = int.Parse(w[1]), y = int.Parse(w[2]);
+                        if (SceneManager.GetActiveScene().buildIndex == 0 || SceneManager.GetActiveScene().buildIndex > 1 && TerrainEditor.grid == null)
+                            throw new KeyNotFoundException("no map shown");
                         Vector3 p = Camera.main.WorldToScreenPoint(TerrainEditor.grid != null && SceneManager.GetActiveScene().buildIndex > 1
                             ? TerrainEditor.grid.GetWorldPosition(x, y, true) : Map.grid.GetWorldPosition(x, y, true));
                         HostInput.SetMousePosition(new Vector2(p.x, p.y));
@@ -116,13 +116,13 @@ namespace Host
                     case "screen":
                         foreach (GameObject g in Engine.SceneObjects(false).Where(g => g.transform.parent == null).ToList())
                             foreach (string s in Lines(g.transform))
-                                Out.WriteLine(s);
+                                Console.WriteLine(s);
                         // Sprites put on the map at run time (swords, coins, ...).
                         foreach (GameObject g in Engine.SceneObjects(false).Where(g => g.transform.parent == null && g.activeInHierarchy && g.name.EndsWith("(Clone)") && g.GetComponentInChildren<SpriteRenderer>() != null))
-                            Out.WriteLine("Map sprite " + g.name);
+                            Console.WriteLine("Map sprite " + g.name);
                         // What part of the map the camera shows: the tile corner nearest the screen centre and the orthographic size.
                         if (SceneManager.GetActiveScene().buildIndex > 0 && Camera.main is Camera cam)
-                            Out.WriteLine(FormattableString.Invariant($"Camera: tile {Mathf.RoundToInt(cam.transform.position.x / Constants.MAP_CELL_SIZE)} {Mathf.RoundToInt(cam.transform.position.y / Constants.MAP_CELL_SIZE)}, size {cam.orthographicSize:0.##}"));
+                            Console.WriteLine(FormattableString.Invariant($"Camera: tile {Mathf.RoundToInt(cam.transform.position.x / Constants.MAP_CELL_SIZE)} {Mathf.RoundToInt(cam.transform.position.y / Constants.MAP_CELL_SIZE)}, size {cam.orthographicSize:0.##}"));
                         break;
                     case "scroll":
                         // N mouse wheel notches for one frame; positive zooms in.
@@ -132,17 +132,17 @@ namespace Host
                         Application.Quit();
                         return false;
                     default:
-                        Out.WriteLine("unknown command: " + line);
+                        Console.WriteLine("unknown command: " + line);
                         break;
                 }
             }
             catch (KeyNotFoundException e)
             {
-                Out.WriteLine(e.Message);
+                Console.WriteLine(e.Message);
             }
             catch (Exception e)
             {
-                Out.WriteLine("error in '" + line + "': " + e);
+                Console.WriteLine("error in '" + line + "': " + e);
             }
             Frames(1);
             return !Engine.QuitRequested;
@@ -154,13 +154,7 @@ namespace Host
             .FirstOrDefault(d => d.raycastTarget && d.gameObject.activeInHierarchy)?.gameObject ?? throw new KeyNotFoundException($"no city to click at {x} {y}");
 
         // KEYCODE is a KeyCode name; Mouse0..Mouse2 are the mouse buttons.
-        static void Key(string key, bool down)
-        {
-            if (key.StartsWith("mouse", StringComparison.OrdinalIgnoreCase))
-                HostInput.SetMouseButton(key[^1] - '0', down);
-            else
-                HostInput.SetKey(Enum.Parse<KeyCode>(key, true), down);
-        }
+        static void Key(string key, bool down) => HostInput.SetKey(Enum.Parse<KeyCode>(key, true), down);
 
         // Types text in an input field (focus, characters or, for no text, Backspace, Enter), or sets a slider or a dropdown (index or option text).
         static void Type(GameObject go, string text)

@@ -173,6 +173,8 @@ namespace Host
             B.Fill(ns, ns.transform, "minus=Smaller alliances;plus=Larger alliances;valueText=Alliance size value");
             ns.minimum = 2;
             ns.maximum = 20;
+            // The stepper is the alliance size the player sets; a second, visible slider would show a stale value beside it.
+            Kit.Get<Slider>(gm, "_wai_allianceSize").gameObject.SetActive(false);
             Transform t = Kit.UI("Tools", v).transform;
             B.Fill(gm, Kit.Image("Selected nation", t).transform, "_t_territorySelectedNation=Nation name");
             B.Fill(gm, t, @"_t_spawnNations:gm_spawn_nations;_t_editTerritory:gm_edit_territory;_t_spawnCities:gm_spawn_cities;_t_editTerrain:gm_edit_terrain;
@@ -209,6 +211,7 @@ namespace Host
             PauseManager pm = Kit.Add<PauseManager>(Kit.UI("Pause manager", ui));
             B.Fill(pm, B.Fill(pm, pm.transform, "pauseIcon:pm_paused-;menu=Pause menu-"),
                 "resume:pm_resume;save:pm_save;settings:pm_settings;controls:pm_controls;restart:pm_restart;quit:quit_to_menu");
+            B.Loc(Kit.Text("Text", pm.pauseIcon.transform, "Paused"), "pm_paused");
             SettingsMenu sm = Kit.Add<SettingsMenu>(Kit.UI("Settings menu", ui, false));
             B.Fill(sm, sm.transform, @"scrollView=Scroll view;scrollBar=Scroll bar;zoomSensitivity:settings_scroll_sensitivity;resolutionDropdown:settings_resolution;
                 uiScale:settings_ui_size;fullscreen:settings_fullscreen;pixelFont:settings_pixel_font;gameVolume:settings_game_volume;

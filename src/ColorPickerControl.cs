@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Hue, saturation and brightness sliders with a preview. OverhaulColor only shows a colour; a
-/// colour picked on the sliders, or given to PickColor, becomes the selected nation's colour.
+/// colour picked on the sliders becomes the selected nation's colour.
 /// </summary>
 public class ColorPickerControl : MonoBehaviour
 {
@@ -31,11 +31,7 @@ public class ColorPickerControl : MonoBehaviour
 
     private void OnSliderChanged(float _)
     {
-        PickColor(Color.HSVToRGB(hueSlider.value, saturationSlider.value, valueSlider.value));
-    }
-
-    public void PickColor(Color color)
-    {
+        Color color = Color.HSVToRGB(hueSlider.value, saturationSlider.value, valueSlider.value);
         preview.color = color;
         Session.Instance.selectedNation?.UpdateColor(color);
     }

@@ -3,5 +3,5 @@
 /// </summary>
 public static class GameScene
 {
-    public enum Type { Main = 0, Game = 1, MapEditor = 2 }
+    public enum Type { Main = 0, Game = 1 }
 }

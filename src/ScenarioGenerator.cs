@@ -33,6 +33,7 @@ public class ScenarioGenerator : MonoBehaviour
         gameData.filename = mapName;
         gameData.terrain = new();
         gameData.owner = new();
+        gameData.cities = new();
         nations = new();
         idCounter = 0;
         Debug.Log(terrainMap.GetPixels32().Distinct().Count());
@@ -50,6 +51,8 @@ public class ScenarioGenerator : MonoBehaviour
                         Debug.Log($"{x} {y} {nations.Count}");
                     }
                     n.pos = new(x, y);
+                    // Files of 3.1.1 on list each capital among the cities (GameData.GetCityCount).
+                    gameData.cities.Add(new SaveCity(x, y, n.id, ""));
                     gameData.owner.Add(n.id);
                 } else if (color != Color.white) {
                     CheckExistingNation(color, out NationBase nation);

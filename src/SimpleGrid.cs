@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Fixed grid of width x height cells of cellSize world units, starting at origin. Reading off the
-/// grid still gives a cell: with looping x wraps round the width, then x and y clamp to the edge
+/// grid still gives a cell: with loopX x wraps round the width, then x and y clamp to the edge
 /// cell. Writing off the grid is ignored.
 /// </summary>
 public class SimpleGrid<T>
@@ -14,11 +14,10 @@ public class SimpleGrid<T>
 
     private Vector3 origin;
     private T[,] cells;
-    private bool wrapX, wrapY;
 
     /// <summary>
-    /// Every cell starts with a value from create. wrapX and wrapY make every read loop on that
-    /// axis.
+    /// Every cell starts with a value from create. The game never has every read loop on an axis
+    /// (wrapX and wrapY are always false); looping is asked for per read.
     /// </summary>
     public SimpleGrid(int width, int height, float cellSize, Vector3 origin, Func<T> create, bool wrapX = false, bool wrapY = false)
     {
@@ -26,8 +25,6 @@ public class SimpleGrid<T>
         this.height = height;
         this.cellSize = cellSize;
         this.origin = origin;
-        this.wrapX = wrapX;
-        this.wrapY = wrapY;
 
         cells = new T[width, height];
         for (int x = 0; x < width; x++)
@@ -41,8 +38,7 @@ public class SimpleGrid<T>
 
     public T GetValue(int x, int y, bool loopX = false)
     {
-        if (loopX || wrapX) x = Wrap(x, width);
-        if (wrapY) y = Wrap(y, height);
+        if (loopX) x = (x % width + width) % width;
         return cells[Mathf.Clamp(x, 0, width - 1), Mathf.Clamp(y, 0, height - 1)];
     }
 
@@ -89,10 +85,5 @@ public class SimpleGrid<T>
     public T[,] GetMatrix()
     {
         return cells;
-    }
-
-    static int Wrap(int i, int size)
-    {
-        return (i % size + size) % size;
     }
 }

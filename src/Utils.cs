@@ -43,13 +43,13 @@ public static class Utils
     }
 
     /// <summary>
-    /// Writes quad number index, of the given size, centred on pos (or with its bottom left corner
-    /// there when centered is false). uv00 is the UV of its top left corner and uv11 of its bottom
-    /// right, so (0, 1) and (1, 0) show a texture upright with its row 0 at the bottom.
+    /// Writes quad number index, of the given size, centred on pos (the game always centres it).
+    /// uv00 is the UV of its top left corner and uv11 of its bottom right, so (0, 1) and (1, 0)
+    /// show a texture upright with its row 0 at the bottom.
     /// </summary>
     public static void AddToMeshArrays(Vector3[] vertices, Vector2[] uvs, int[] triangles, int index, Vector3 pos, Vector3 size, Vector2 uv00, Vector2 uv11, bool centered = true)
     {
-        Vector3 min = centered ? pos - size * 0.5f : pos;
+        Vector3 min = pos - size * 0.5f;
         int v = index * 4;
         vertices[v] = min;
         vertices[v + 1] = min + new Vector3(0f, size.y);

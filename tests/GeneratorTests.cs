@@ -44,6 +44,8 @@ public class GeneratorTests
         Assert.Equal(new[] { new Vector2Int(10, 20), new Vector2Int(45, 10), new Vector2Int(45, 40) }, data.nations.Select(n => n.pos));
         Assert.Equal(new[] { 1, 2, 3, 0 }, new[] { (10, 20), (45, 10), (45, 40), (0, 0) }.Select(p => data.owner[p.Item1 + 60 * p.Item2]));
         Assert.Equal(new[] { LandTile.Type.Water, LandTile.Type.Land, LandTile.Type.Hill }, new[] { 0, 60 * 2 + 2, 60 * 30 + 5 }.Select(i => data.terrain[i]));
+        // Each capital is listed among the cities, as 3.1.1 files do: no ordinary city, not minus three.
+        Assert.Equal(0, data.GetCityCount());
 
         var run = new HostRun();
         Directory.CreateDirectory(run.File("Custom Scenarios"));

@@ -32,9 +32,6 @@ namespace DG.Tweening
         }
     }
 
-    public abstract class Tweener : Tween
-    {
-    }
 
     public sealed class Sequence : Tween
     {
@@ -90,12 +87,11 @@ namespace DG.Tweening
             return t;
         }
 
-        internal static void Kill(Tween t, bool complete)
+        internal static void Kill(Tween t)
         {
             if (!t.active) return;
             t.active = false;
             active.Remove(t);
-            if (complete && !t.completed) t.Finish();
         }
 
         internal static void Update(float dt, float unscaledDt)
@@ -103,13 +99,13 @@ namespace DG.Tweening
             foreach (Tween t in active.ToArray())
             {
                 if (!t.active) continue;
-                if (t.TargetGone()) { Kill(t, false); continue; }
+                if (t.TargetGone()) { Kill(t); continue; }
                 t.position += t.isIndependentUpdate ? unscaledDt : dt;
                 if (t.position < t.delay) continue;
                 if (!t.started) { t.started = true; t.Startup(); }
                 float time = t.position - t.delay;
                 if (time < t.duration) { t.Goto(time); continue; }
-                Kill(t, false);
+                Kill(t);
                 t.Finish();
             }
         }
@@ -150,9 +146,9 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        public static void Kill(this Tween t, bool complete = false)
+        public static void Kill(this Tween t)
         {
-            if (t != null) DOTween.Kill(t, complete);
+            if (t != null) DOTween.Kill(t);
         }
     }
 
@@ -181,10 +177,10 @@ namespace DG.Tweening
             return ((to - from) % 360f + 540f) % 360f - 180f;
         }
 
-        public static int DOKill(this Component target, bool complete = false)
+        public static int DOKill(this Component target)
         {
             List<Tween> found = DOTween.active.FindAll(t => ReferenceEquals(t.target, target));
-            foreach (Tween t in found) DOTween.Kill(t, complete);
+            foreach (Tween t in found) DOTween.Kill(t);
             return found.Count;
         }
     }
@@ -213,7 +209,7 @@ namespace DG.Tweening
 
 namespace DG.Tweening.Core
 {
-    public class TweenerCore<T> : Tweener
+    public class TweenerCore<T> : Tween
     {
         Func<T> getter;
         Action<T> setter;
@@ -226,11 +222,11 @@ namespace DG.Tweening.Core
             return DOTween.Register(new TweenerCore<T> { target = target, getter = getter, setter = setter, endValue = endValue, duration = duration, lerp = lerp });
         }
 
-        public TweenerCore<T> From(T fromValue, bool setImmediately = true)
+        public TweenerCore<T> From(T fromValue)
         {
             startValue = fromValue;
             fromSet = true;
-            if (setImmediately) setter(fromValue);
+            setter(fromValue);
             return this;
         }
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Discord
 {
-    public enum CreateFlags { Default = 0, NoRequireDiscord = 1 }
+    public enum CreateFlags { NoRequireDiscord = 1 }
 
     public enum Result { Ok = 0 }
 

@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Steamworks
 {
-    public enum EResult { k_EResultOK = 1, k_EResultFail = 2 }
+    public enum EResult { k_EResultOK = 1 }
     public enum EWorkshopFileType { k_EWorkshopFileTypeCommunity = 0 }
     public enum ERemoteStoragePublishedFileVisibility { k_ERemoteStoragePublishedFileVisibilityPublic = 0, k_ERemoteStoragePublishedFileVisibilityPrivate = 2 }
     public enum EUGCMatchingUGCType { k_EUGCMatchingUGCType_Items = 0 }
@@ -18,22 +18,16 @@ namespace Steamworks
 
     public struct AppId_t
     {
-        public uint m_AppId;
-        public AppId_t(uint value) { m_AppId = value; }
-        public static explicit operator AppId_t(uint value) => new AppId_t(value);
+        public static explicit operator AppId_t(uint value) => new AppId_t();
     }
 
     public struct AccountID_t
     {
-        public uint m_AccountID;
-        public AccountID_t(uint value) { m_AccountID = value; }
     }
 
     public struct CSteamID
     {
-        public ulong m_SteamID;
-        public CSteamID(ulong value) { m_SteamID = value; }
-        public AccountID_t GetAccountID() => new AccountID_t((uint)m_SteamID);
+        public AccountID_t GetAccountID() => new AccountID_t();
     }
 
     public struct PublishedFileId_t
@@ -71,7 +65,6 @@ namespace Steamworks
     public struct SubmitItemUpdateResult_t
     {
         public EResult m_eResult;
-        public bool m_bUserNeedsToAcceptWorkshopLegalAgreement;
         public PublishedFileId_t m_nPublishedFileId;
     }
 
@@ -189,7 +182,7 @@ namespace Steamworks
 
     public static class SteamUser
     {
-        public static CSteamID GetSteamID() => new CSteamID(76561197960265729UL);
+        public static CSteamID GetSteamID() => new CSteamID();
     }
 
     public static class SteamFriends
@@ -253,10 +246,10 @@ namespace Steamworks
         class Item
         {
             public ulong id;
-            public string title = "", description = "", changeNote = "", preview;
+            public string title = "", description = "", preview;
             public List<string> tags = new List<string>();
             public ERemoteStoragePublishedFileVisibility visibility = ERemoteStoragePublishedFileVisibility.k_ERemoteStoragePublishedFileVisibilityPrivate;
-            public DateTime created, updated;
+            public DateTime updated;
         }
 
         class Update
@@ -270,7 +263,6 @@ namespace Steamworks
         class Query
         {
             public uint page;
-            public bool longDescription;
             public List<SteamUGCDetails_t> results;
         }
 
@@ -295,7 +287,7 @@ namespace Steamworks
         {
             ulong id = Ids(ItemsDir).Concat(Ids(SubscribedDir)).DefaultIfEmpty(0UL).Max() + 1;
             Directory.CreateDirectory(Path.Combine(ItemsDir, id.ToString()));
-            Write(new Item { id = id, created = DateTime.UtcNow, updated = DateTime.UtcNow });
+            Write(new Item { id = id, updated = DateTime.UtcNow });
             Console.WriteLine($"[Steam] workshop item {id} created");
             return SteamAPI.Call(new CreateItemResult_t { m_eResult = EResult.k_EResultOK, m_nPublishedFileId = new PublishedFileId_t(id) });
         }
@@ -369,7 +361,6 @@ namespace Steamworks
                 item.preview = "preview" + Path.GetExtension(update.preview);
                 File.Copy(update.preview, Path.Combine(folder, item.preview), true);
             }
-            item.changeNote = pchChangeNote;
             item.updated = DateTime.UtcNow;
             Write(item);
             Console.WriteLine($"[Steam] workshop item {item.id} submitted: {item.title}");
@@ -384,11 +375,8 @@ namespace Steamworks
             return new UGCQueryHandle_t(lastHandle);
         }
 
-        public static bool SetReturnLongDescription(UGCQueryHandle_t handle, bool bReturnLongDescription)
-        {
-            queries[handle.m_UGCQueryHandle].longDescription = bReturnLongDescription;
-            return true;
-        }
+        // Descriptions always come whole: the game asks for long ones.
+        public static bool SetReturnLongDescription(UGCQueryHandle_t handle, bool bReturnLongDescription) => true;
 
         public static SteamAPICall_t SendQueryUGCRequest(UGCQueryHandle_t handle)
         {
@@ -400,7 +388,7 @@ namespace Steamworks
                 m_nPublishedFileId = new PublishedFileId_t(item.id),
                 m_eResult = EResult.k_EResultOK,
                 m_rgchTitle = item.title,
-                m_rgchDescription = query.longDescription || item.description.Length <= 255 ? item.description : item.description.Substring(0, 255),
+                m_rgchDescription = item.description,
                 m_rgchTags = string.Join(",", item.tags)
             }).ToList();
             return SteamAPI.Call(new SteamUGCQueryCompleted_t

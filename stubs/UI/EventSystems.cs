@@ -21,13 +21,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
-
-        public Vector2 position;
-        public InputButton button;
-        public GameObject pointerEnter;
-        public GameObject pointerPress;
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 
@@ -55,12 +48,11 @@ namespace UnityEngine.EventSystems
                 s_PointerTarget = value;
                 if (old == value)
                     return;
-                var data = new PointerEventData(current) { position = HostInput.MousePosition };
+                var data = new PointerEventData(current);
                 List<GameObject> oldChain = Chain(old), newChain = Chain(value);
                 foreach (GameObject go in oldChain)
                     if (!newChain.Contains(go))
                         Execute<IPointerExitHandler>(go, h => h.OnPointerExit(data));
-                data.pointerEnter = value;
                 foreach (GameObject go in newChain)
                     if (!oldChain.Contains(go))
                         Execute<IPointerEnterHandler>(go, h => h.OnPointerEnter(data));
@@ -85,7 +77,10 @@ namespace UnityEngine.EventSystems
                 SetSelectedGameObject(null);
         }
 
-        public bool IsPointerOverGameObject() => HostPointerTarget != null && HostPointerTarget.activeInHierarchy;
+        // A disabled canvas takes no raycasts: a control left under the pointer on it is not hit any more.
+        public bool IsPointerOverGameObject() => HostPointerTarget != null && HostPointerTarget.activeInHierarchy && Drawn(HostPointerTarget.transform);
+
+        static bool Drawn(Transform t) => t == null || (t.GetComponent<Canvas>() is not Canvas c || c.enabled) && Drawn(t.parent);
 
         public void SetSelectedGameObject(GameObject selected)
         {
@@ -104,13 +99,12 @@ namespace UnityEngine.EventSystems
             HostPointerTarget = target;
             if (target == null || !target.activeInHierarchy || !ReceivesRaycasts(target))
                 return;
-            var data = new PointerEventData(current) { position = HostInput.MousePosition, button = PointerEventData.InputButton.Left, pointerEnter = target };
+            var data = new PointerEventData(current);
             if (current != null && ExecuteHierarchy<ISelectHandler>(target, null) != current.currentSelectedGameObject)
                 current.SetSelectedGameObject(null);
             GameObject pressed = ExecuteHierarchy<IPointerDownHandler>(target, h => h.OnPointerDown(data));
             GameObject click = ExecuteHierarchy<IPointerClickHandler>(target, null);
-            data.pointerPress = pressed != null ? pressed : click;
-            Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
+            Execute<IPointerUpHandler>(pressed != null ? pressed : click, h => h.OnPointerUp(data));
             Execute<IPointerClickHandler>(click, h => h.OnPointerClick(data));
         }
 
@@ -130,8 +124,7 @@ namespace UnityEngine.EventSystems
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 Canvas canvas = t.GetComponent<Canvas>();
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if ((canvas != null && !canvas.enabled) || (group != null && group.enabled && !group.blocksRaycasts))
+                if (canvas != null && !canvas.enabled)
                     return false;
             }
             return true;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.InputSystem
 {
-    public enum InputActionType { Value, Button, PassThrough }
+    public enum InputActionType { Value, Button }
 
     public enum InputActionPhase { Disabled, Waiting, Started, Performed, Canceled }
 
@@ -12,12 +12,6 @@ namespace UnityEngine.InputSystem
     {
         public struct CallbackContext
         {
-            internal InputAction m_Action;
-            internal InputActionPhase m_Phase;
-
-            public InputAction action => m_Action;
-            public InputActionPhase phase => m_Phase;
-            public TValue ReadValue<TValue>() where TValue : struct => m_Action.ReadValue<TValue>();
         }
 
         // A plain binding has a path; a composite has named parts (up/down/left/right).
@@ -39,7 +33,6 @@ namespace UnityEngine.InputSystem
         private bool m_WasPressed;
         private float m_PressTime;
 
-        public string name { get; }
         public InputActionType type { get; }
         public bool enabled { get; private set; }
         public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
@@ -61,24 +54,12 @@ namespace UnityEngine.InputSystem
 
         public InputAction(string name = null, InputActionType type = default, string binding = null, string interactions = null, string processors = null, string expectedControlType = null)
         {
-            this.name = name;
             this.type = type;
-            AddInteractions(interactions);
+            // "hold" (default duration); "press" (press only) behaves as a plain button.
+            if (interactions == "hold")
+                m_HoldTime = 0.4f;
             if (binding != null)
-                this.AddBinding(binding);
-        }
-
-        // "hold" or "hold(duration=0.5)"; "press" (press only) behaves as a plain button.
-        internal void AddInteractions(string interactions)
-        {
-            if (string.IsNullOrEmpty(interactions))
-                return;
-            foreach (string interaction in interactions.Split(';'))
-            {
-                string n = interaction.Trim().ToLowerInvariant();
-                if (n.StartsWith("hold"))
-                    m_HoldTime = n.Contains('=') ? float.Parse(n.Substring(n.IndexOf('=') + 1).TrimEnd(')'), System.Globalization.CultureInfo.InvariantCulture) : 0.4f;
-            }
+                m_Bindings.Add(new Binding { path = binding });
         }
 
         public void Enable()
@@ -108,7 +89,7 @@ namespace UnityEngine.InputSystem
 
         public TValue ReadValue<TValue>() where TValue : struct
         {
-            object value = typeof(TValue) == typeof(Vector2) ? m_Value : typeof(TValue) == typeof(bool) ? IsPressed() : (object)m_Value.x;
+            object value = typeof(TValue) == typeof(Vector2) ? m_Value : (object)m_Value.x;
             return (TValue)value;
         }
 
@@ -151,8 +132,7 @@ namespace UnityEngine.InputSystem
         private void Fire(InputActionPhase newPhase)
         {
             phase = newPhase;
-            var context = new CallbackContext { m_Action = this, m_Phase = newPhase };
-            (newPhase == InputActionPhase.Started ? started : newPhase == InputActionPhase.Performed ? performed : canceled)?.Invoke(context);
+            (newPhase == InputActionPhase.Started ? started : newPhase == InputActionPhase.Performed ? performed : canceled)?.Invoke(default);
             if (newPhase == InputActionPhase.Canceled)
                 phase = InputActionPhase.Waiting;
         }
@@ -194,27 +174,17 @@ namespace UnityEngine.InputSystem
                 case "leftButton": return HostInput.IsMouseButton(0) ? Down : Vector2.zero;
                 case "rightButton": return HostInput.IsMouseButton(1) ? Down : Vector2.zero;
                 case "middleButton": return HostInput.IsMouseButton(2) ? Down : Vector2.zero;
-                case "scroll": return new Vector2(HostInput.ScrollDelta.x * ScrollPerNotch, HostInput.ScrollDelta.y * ScrollPerNotch);
                 case "scroll/y": return new Vector2(HostInput.ScrollDelta.y * ScrollPerNotch, 0);
-                case "delta": return HostInput.MouseDelta;
-                case "position": return HostInput.MousePosition;
                 default: return Vector2.zero;
             }
         }
 
-        // Unity key control names to KeyCode: "shift" is either shift key, "1" is Alpha1, "leftCtrl" is LeftControl.
+        // Unity key control names to KeyCode: "shift" is either shift key, "upArrow" is UpArrow.
         private static KeyCode[] Keys(string control)
         {
-            switch (control.ToLowerInvariant())
-            {
-                case "shift": return new[] { KeyCode.LeftShift, KeyCode.RightShift };
-                case "ctrl": return new[] { KeyCode.LeftControl, KeyCode.RightControl };
-                case "alt": return new[] { KeyCode.LeftAlt, KeyCode.RightAlt };
-                case "enter": return new[] { KeyCode.Return };
-            }
-            string name = control.Length == 1 && char.IsDigit(control[0]) ? "Alpha" + control
-                : control.Replace("Ctrl", "Control").Replace("numpad", "Keypad").Replace("digit", "Alpha");
-            return Enum.TryParse(name, true, out KeyCode key) ? new[] { key } : Array.Empty<KeyCode>();
+            if (control == "shift")
+                return new[] { KeyCode.LeftShift, KeyCode.RightShift };
+            return Enum.TryParse(control, true, out KeyCode key) ? new[] { key } : Array.Empty<KeyCode>();
         }
     }
 
@@ -224,23 +194,16 @@ namespace UnityEngine.InputSystem
         {
             internal InputAction.Binding m_Binding;
 
-            public CompositeSyntax With(string name, string binding, string groups = null, string processors = null)
+            public CompositeSyntax With(string name, string binding)
             {
                 m_Binding.parts.Add(new KeyValuePair<string, string>(name, binding));
                 return this;
             }
         }
 
-        public static void AddBinding(this InputAction action, string path, string interactions = null, string processors = null, string groups = null)
-        {
-            action.AddInteractions(interactions);
-            action.m_Bindings.Add(new InputAction.Binding { path = path });
-        }
-
         // "2DVector" with parts up/down/left/right (normalized, as its default mode).
-        public static CompositeSyntax AddCompositeBinding(this InputAction action, string composite, string interactions = null, string processors = null)
+        public static CompositeSyntax AddCompositeBinding(this InputAction action, string composite)
         {
-            action.AddInteractions(interactions);
             var binding = new InputAction.Binding { parts = new List<KeyValuePair<string, string>>() };
             action.m_Bindings.Add(binding);
             return new CompositeSyntax { m_Binding = binding };

@@ -10,7 +10,7 @@ namespace TMPro
 {
     public class TMP_FontAsset : ScriptableObject { }
 
-    public abstract class TMP_Text : MaskableGraphic
+    public abstract class TMP_Text : Graphic
     {
         public virtual string text { get; set; } = "";
         public TMP_FontAsset font { get; set; }
@@ -24,8 +24,6 @@ namespace TMPro
 
     public class TMP_InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
@@ -36,10 +34,7 @@ namespace TMPro
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public OnValidateInput onValidateInput { get; set; }
-        public int characterLimit { get; set; }
-        public ContentType contentType { get; set; }
         [field: NonSerialized] public bool isFocused { get; private set; }
 
         public Graphic placeholder { get; set; }
@@ -77,18 +72,12 @@ namespace TMPro
             m_SelectAll = true;
         }
 
-        public void DeactivateInputField()
-        {
-            if (!isFocused)
-                return;
-            isFocused = false;
-            onEndEdit.Invoke(m_Text);
-        }
+        public void DeactivateInputField() => isFocused = false;
 
         public override void OnPointerDown(PointerEventData eventData)
         {
             base.OnPointerDown(eventData);
-            if (eventData.button == PointerEventData.InputButton.Left && IsInteractable())
+            if (IsInteractable())
                 ActivateInputField();
         }
 
@@ -109,7 +98,7 @@ namespace TMPro
             DeactivateInputField();
         }
 
-        // One typed character: validated, cut to characterLimit, then appended at the end.
+        // One typed character: validated, then appended at the end.
         internal void KeyTyped(char c)
         {
             if (!isFocused || !IsActive() || !IsInteractable())
@@ -126,28 +115,12 @@ namespace TMPro
                 return;
             }
             string current = m_SelectAll ? "" : m_Text;
-            c = onValidateInput != null ? onValidateInput(current, current.Length, c) : Validate(current, c);
-            if (c == '\0' || (characterLimit > 0 && current.Length >= characterLimit))
+            if (onValidateInput != null)
+                c = onValidateInput(current, current.Length, c);
+            if (c == '\0')
                 return;
             m_SelectAll = false;
             text = current + c;
-        }
-
-        private char Validate(string current, char c)
-        {
-            bool digit = c >= '0' && c <= '9';
-            switch (contentType)
-            {
-                case ContentType.IntegerNumber:
-                case ContentType.Pin:
-                    return digit || (c == '-' && current.Length == 0) ? c : '\0';
-                case ContentType.DecimalNumber:
-                    return digit || (c == '-' && current.Length == 0) || (c == '.' && !current.Contains('.')) ? c : '\0';
-                case ContentType.Alphanumeric:
-                    return char.IsLetterOrDigit(c) ? c : '\0';
-                default:
-                    return c;
-            }
         }
     }
 
@@ -158,7 +131,6 @@ namespace TMPro
         {
             public string text;
 
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
         }
 
@@ -198,11 +170,6 @@ namespace TMPro
             RefreshShownValue();
         }
 
-        public void AddOptions(List<OptionData> options)
-        {
-            this.options.AddRange(options);
-            RefreshShownValue();
-        }
 
         public void ClearOptions()
         {

@@ -11,8 +11,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 }
 
@@ -25,16 +23,11 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         private float m_FillAmount = 1f;
 
         public Sprite sprite { get; set; }
-        public Type type { get; set; }
         public bool preserveAspect { get; set; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp(value, 0f, 1f); }
     }
@@ -43,19 +36,7 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
 
-        // Interactable only if every enabled CanvasGroup up the parents is interactable too.
-        public virtual bool IsInteractable()
-        {
-            if (!interactable)
-                return false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled && !group.interactable)
-                    return false;
-            }
-            return true;
-        }
+        public virtual bool IsInteractable() => interactable;
 
         public virtual void Select()
         {
@@ -65,7 +46,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsInteractable())
+            if (IsInteractable())
                 Select();
         }
 
@@ -81,7 +62,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
+            if (IsActive() && IsInteractable())
                 onClick.Invoke();
         }
     }
@@ -133,7 +114,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
+            if (IsActive() && IsInteractable())
                 isOn = !isOn;
         }
     }
@@ -173,13 +154,9 @@ namespace UnityEngine.UI
         {
             bool oldAllowSwitchOff = allowSwitchOff;
             allowSwitchOff = true;
+            // The game always asks for the callbacks.
             foreach (Toggle t in Members)
-            {
-                if (sendCallback)
-                    t.isOn = false;
-                else
-                    t.SetIsOnWithoutNotify(false);
-            }
+                t.isOn = false;
             allowSwitchOff = oldAllowSwitchOff;
         }
 
@@ -207,24 +184,20 @@ namespace UnityEngine.UI
 
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] private float m_Value;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
-        // Changing the range or rounding re-clamps the value, which fires onValueChanged if it moves.
+        // Changing the range re-clamps the value, which fires onValueChanged if it moves.
         public float minValue { get => m_MinValue; set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value, true); } } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value, true); } } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value, true); } } }
-        public float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
+        public float value { get => m_Value; set => Set(value, true); }
 
         public void SetValueWithoutNotify(float input) => Set(input, false);
 
         private void Set(float input, bool sendCallback)
         {
             float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers)
-                newValue = Mathf.Round(newValue);
             if (m_Value == newValue)
                 return;
             m_Value = newValue;
@@ -242,7 +215,6 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : UIBehaviour
     {
-        public float scaleFactor { get; set; } = 1f;
         public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
         public float matchWidthOrHeight { get; set; }
     }

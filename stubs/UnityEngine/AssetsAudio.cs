@@ -6,22 +6,21 @@ namespace UnityEngine
 {
     public class AudioClip : Object { }
 
-    // Play starts only with a clip, as in Unity; playing then lasts until Stop.
+    // No clip is ever given a source here, so as in Unity Play starts nothing and isPlaying stays false.
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool isPlaying { get; private set; }
+        public bool isPlaying => false;
 
-        public void Play() => isPlaying = clip != null;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
         public void PlayOneShot(AudioClip clip) { }
     }
 
     public class ParticleSystem : Component
     {
-        public void Play(bool withChildren = true) { }
+        public void Play() { }
     }
 }
 

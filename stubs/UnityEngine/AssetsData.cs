@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
@@ -22,7 +21,7 @@ namespace UnityEngine
         };
 
         public static string ToJson(object obj, bool prettyPrint = false) =>
-            obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+            obj == null ? "" : JsonConvert.SerializeObject(obj, Formatting.None, settings);
 
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
 
@@ -69,7 +68,7 @@ namespace UnityEngine
                 JsonObjectContract contract = base.CreateObjectContract(objectType);
                 contract.DefaultCreatorNonPublic = false;
                 if (contract.DefaultCreator == null && !objectType.IsAbstract)
-                    contract.DefaultCreator = () => New(objectType);
+                    contract.DefaultCreator = () => Engine.Create(objectType);
                 return contract;
             }
 
@@ -88,9 +87,6 @@ namespace UnityEngine
             }
         }
 
-        static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
-            ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
-
         class NullAsEmpty : IValueProvider
         {
             readonly IValueProvider inner;
@@ -99,8 +95,7 @@ namespace UnityEngine
             public NullAsEmpty(IValueProvider inner, Type type) { this.inner = inner; this.type = type; }
 
             public void SetValue(object target, object value) => inner.SetValue(target, value);
-            public object GetValue(object target) =>
-                inner.GetValue(target) ?? (type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : New(type));
+            public object GetValue(object target) => inner.GetValue(target) ?? Engine.Empty(type);
         }
 
         class AssetRefConverter : JsonConverter
@@ -203,7 +198,8 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-        static readonly string[] textTypes = { ".txt", ".json", ".bytes", ".csv", ".tsv", ".aoc" }, imageTypes = { ".png", ".jpg", ".jpeg" };
+        // The kinds of file the game's resources hold.
+        static readonly string[] textTypes = { ".txt", ".json" }, imageTypes = { ".png" };
 
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
@@ -229,13 +225,12 @@ namespace UnityEngine
                 .Select(f => LoadFile(f, typeof(T))).OfType<T>().ToArray();
         }
 
-        // Texts are TextAssets, images Texture2D (or a whole-image Sprite), ".asset" files the JSON fields of
-        // the ScriptableObject type asked for.
+        // Texts are TextAssets, images Texture2D, ".asset" files the JSON fields of the ScriptableObject type asked for.
         static Object LoadFile(string file, Type type)
         {
             string ext = Path.GetExtension(file).ToLowerInvariant();
             Type kind = textTypes.Contains(ext) ? typeof(TextAsset)
-                : imageTypes.Contains(ext) ? (type == typeof(Sprite) ? typeof(Sprite) : typeof(Texture2D))
+                : imageTypes.Contains(ext) ? typeof(Texture2D)
                 : ext == ".asset" && typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract ? type : null;
             if (kind == null || !type.IsAssignableFrom(kind))
                 return null;
@@ -249,11 +244,6 @@ namespace UnityEngine
                 Texture2D tex = new Texture2D(1, 1);
                 tex.LoadImage(File.ReadAllBytes(file));
                 asset = tex;
-            }
-            else if (kind == typeof(Sprite))
-            {
-                Texture2D tex = (Texture2D)LoadFile(file, typeof(Texture2D));
-                asset = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             }
             else
                 asset = ScriptableObject.CreateInstance(kind);

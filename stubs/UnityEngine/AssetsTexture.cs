@@ -125,11 +125,11 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
+
         public float pixelsPerUnit => 100f;
         public Vector4 border { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
     }
 
     public class Mesh : Object
@@ -140,13 +140,9 @@ namespace UnityEngine
         public int[] triangles { get; set; }
     }
 
-    public class Shader : Object { }
-
     public class Material : Object
     {
         public Texture mainTexture { get; set; }
-
-        public Material(Shader shader) { }
     }
 
     public class Renderer : Component
@@ -154,16 +150,14 @@ namespace UnityEngine
         Material material_;
 
         public bool enabled { get; set; } = true;
-        public Material material { get => material_ ??= new Material(null); set => material_ = value; }
+        public Material material { get => material_ ??= new Material(); set => material_ = value; }
     }
 
     public class MeshRenderer : Renderer { }
 
     public class LineRenderer : Renderer
     {
-        Vector3[] positions = new Vector3[0];
-
-        public void SetPositions(Vector3[] positions) => this.positions = (Vector3[])positions.Clone();
+        public void SetPositions(Vector3[] positions) { }
     }
 
     public class MeshFilter : Component

@@ -13,20 +13,13 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> serializedFields = new Dictionary<Type, FieldInfo[]>();
         static readonly Assembly stubs = typeof(Object).Assembly;
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion rotation)
+        internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion rotation)
         {
             if (original == null)
                 throw new ArgumentException("The Object you want to instantiate is null.");
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            GameObject source = original is Component oc ? oc.gameObject : original as GameObject;
-            if (source == null)
-            {
-                Object copy = (Object)Create(original.GetType());
-                CopyFields(original, copy, map, 0);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-
+            // The game instantiates GameObjects and components only.
+            GameObject source = original is Component oc ? oc.gameObject : (GameObject)original;
             List<Component> added = new List<Component>();
             GameObject root = CopyTree(source, map, added);
             root.name = source.name + "(Clone)";
@@ -39,12 +32,6 @@ namespace UnityEngine
             {
                 t.parentTransform = parent;
                 parent.children.Add(t);
-                if (worldPositionStays)
-                {
-                    Transform s = source.transform;
-                    t.position = s.position;
-                    t.rotation = s.rotation;
-                }
             }
             if (position.HasValue)
             {
@@ -85,7 +72,10 @@ namespace UnityEngine
             return go;
         }
 
-        static object Create(Type type) => type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+        // What Unity puts for a null string, array, list or plain object it serializes: "", [] or an empty instance.
+        internal static object Empty(Type type) => type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Create(type);
+
+        internal static object Create(Type type) => type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
             ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
 
         static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth)
@@ -169,7 +159,7 @@ namespace UnityEngine
                 Type type = f.FieldType;
                 if (f.DeclaringType.Assembly == stubs || type.IsValueType || typeof(Object).IsAssignableFrom(type) || f.GetValue(target) != null)
                     continue;
-                object value = type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Create(type);
+                object value = Empty(type);
                 f.SetValue(target, value);
                 if (!(value is string || value is IEnumerable || value is UnityEventBase))
                     FillSerializedDefaults(value, depth + 1);

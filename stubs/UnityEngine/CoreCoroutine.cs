@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Coroutine and yield instructions (not Unity's code); Engine resumes them each frame.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -51,11 +50,12 @@ namespace UnityEngine
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
+        public void Reset() { }
     }
 
     public sealed class WaitForSecondsRealtime : CustomYieldInstruction
     {
+        readonly float waitTime;
         float until = -1f;
 
         public WaitForSecondsRealtime(float time)
@@ -63,31 +63,18 @@ namespace UnityEngine
             waitTime = time;
         }
 
-        public float waitTime { get; set; }
-
+        // The host steps frames at a fixed rate, so real time is the sum of unscaled steps.
         public override bool keepWaiting
         {
             get
             {
                 if (until < 0f)
-                    until = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < until;
+                    until = Time.unscaledTime + waitTime;
+                bool wait = Time.unscaledTime < until;
                 if (!wait)
                     until = -1f;
                 return wait;
             }
         }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => !predicate();
     }
 }

@@ -11,14 +11,14 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        readonly List<(Delegate call, object[] args)> persistent = new List<(Delegate, object[])>();
+        readonly List<Delegate> persistent = new List<Delegate>();
         readonly List<Delegate> listeners = new List<Delegate>();
         Delegate[] current;
 
         public int GetPersistentEventCount() => persistent.Count;
         public void RemoveAllListeners() => Change(() => listeners.Clear());
 
-        internal void AddPersistent(Delegate call, object[] args) => persistent.Add((call, args));
+        internal void AddPersistent(Delegate call) => persistent.Add(call);
         protected void AddCall(Delegate call) => Change(() => listeners.Add(call));
         protected void RemoveCall(Delegate call) => Change(() => listeners.RemoveAll(d => d.Equals(call)));
 
@@ -28,13 +28,13 @@ namespace UnityEngine.Events
             current = null;
         }
 
-        // Persistent calls first (with their fixed argument, if any), then a snapshot of the runtime listeners.
+        // Persistent calls first, then a snapshot of the runtime listeners.
         protected Delegate[] Prepare(object[] eventArgs)
         {
-            foreach ((Delegate call, object[] args) in persistent.ToArray())
+            foreach (Delegate call in persistent.ToArray())
                 try
                 {
-                    call.DynamicInvoke(args ?? eventArgs);
+                    call.DynamicInvoke(eventArgs);
                 }
                 catch (TargetInvocationException e)
                 {
@@ -47,11 +47,10 @@ namespace UnityEngine.Events
         internal UnityEventBase CopyFresh(Func<object, object> remap)
         {
             UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            foreach ((Delegate call, object[] args) in persistent)
+            foreach (Delegate call in persistent)
             {
                 object target = remap(call.Target);
-                copy.persistent.Add((target == call.Target ? call : Delegate.CreateDelegate(call.GetType(), target, call.Method),
-                    args == null ? null : Array.ConvertAll(args, a => remap(a))));
+                copy.persistent.Add(target == call.Target ? call : Delegate.CreateDelegate(call.GetType(), target, call.Method));
             }
             return copy;
         }
@@ -89,10 +88,6 @@ namespace UnityEditor.Events
 
     public static class UnityEventTools
     {
-        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call, null);
-        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call, null);
-        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) => unityEvent.AddPersistent(call, new object[0]);
-        public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) => unityEvent.AddPersistent(call, new object[] { argument });
-        public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) => unityEvent.AddPersistent(call, new object[] { argument });
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
     }
 }

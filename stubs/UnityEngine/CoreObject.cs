@@ -33,12 +33,13 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0f) => Engine.QueueDestroy(obj, t);
         public static void DontDestroyOnLoad(Object target) => Engine.KeepOnLoad(target);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null, default);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null, default);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null, default);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, null, default);
+        // The game passes worldPositionStays false only, which is what the two-argument form does.
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => (T)Engine.Clone(original, parent, worldPositionStays, null, default);
+            => (T)Engine.Clone(original, parent, null, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => (T)Engine.Clone(original, null, false, position, rotation);
+            => (T)Engine.Clone(original, null, position, rotation);
 
         public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
             => new List<T>(Engine.FindAll<T>(includeInactive)).ToArray();
@@ -58,11 +59,6 @@ namespace UnityEngine
             transform = new Transform();
             Attach(transform);
             Engine.Register(this);
-        }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-                AddComponent(type);
         }
 
         public bool activeSelf => activeFlag;
@@ -115,7 +111,6 @@ namespace UnityEngine
                     return c;
             return null;
         }
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -166,8 +161,9 @@ namespace UnityEngine
         public Transform transform => owner.transform;
         public string tag { get => owner.tag; set => owner.tag = value; }
 
+
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
+        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 

@@ -56,7 +56,12 @@ namespace UnityEngine
             MethodInfo mi = c.info.methods[message];
             if (mi == null)
                 return;
-            Action call = (c.calls ??= new Action[messages.Length])[message] ??= (Action)mi.CreateDelegate(typeof(Action), c);
+            Safe((c.calls ??= new Action[messages.Length])[message] ??= (Action)mi.CreateDelegate(typeof(Action), c));
+        }
+
+        // A script's exception is logged and the frame goes on, as in Unity.
+        static void Safe(Action call)
+        {
             try
             {
                 call();
@@ -98,13 +103,9 @@ namespace UnityEngine
         internal static IEnumerable<T> FindAll<T>(bool includeInactive)
         {
             foreach (GameObject go in SceneObjects(includeInactive))
-            {
-                if (go is T found)
-                    yield return found;
                 foreach (Component c in go.components)
                     if (c is T match)
                         yield return match;
-            }
         }
 
         public static void Step(float deltaSeconds)
@@ -114,14 +115,7 @@ namespace UnityEngine
             HostInput.BeginFrame();
             if (FrameStart != null)
                 foreach (Action handler in FrameStart.GetInvocationList())
-                    try
-                    {
-                        handler();
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
+                    Safe(handler);
 
             TakeSnapshot();
             foreach (Component c in snapshot)
@@ -280,27 +274,15 @@ namespace UnityEngine
                 if (active && (c.awoken || !building))
                     Activate(c);
                 else if (!active && !go.activeInHierarchy)
-                {
-                    Disable(c);
-                    if (c is MonoBehaviour mb)
-                        StopRoutines(mb);
-                }
+                    Deactivate(c);
             }
             foreach (Transform child in go.transform.children.ToArray())
                 if (child.gameObject.activeFlag)
                     Propagate(child.gameObject, active);
         }
 
-        internal static void KeepOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go == null)
-                return;
-            if (go.transform.parentTransform != null)
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-            else
-                go.keepOnLoad = true;
-        }
+        // Only root objects are kept across loads (LoadScene looks at roots), as in Unity.
+        internal static void KeepOnLoad(Object target) => (target as GameObject ?? ((Component)target).gameObject).keepOnLoad = true;
 
         internal static void QueueDestroy(Object obj, float delay)
         {
@@ -321,9 +303,7 @@ namespace UnityEngine
             }
             else if (obj is Component c)
             {
-                Disable(c);
-                if (c is MonoBehaviour mb)
-                    StopRoutines(mb);
+                Deactivate(c);
                 if (c.awoken)
                     Call(c, OnDestroy);
                 c.destroyed = true;
@@ -333,14 +313,17 @@ namespace UnityEngine
                 obj.destroyed = true;
         }
 
+        static void Deactivate(Component c)
+        {
+            Disable(c);
+            if (c is MonoBehaviour mb)
+                StopRoutines(mb);
+        }
+
         static void DisableTree(GameObject go)
         {
             foreach (Component c in go.components.ToArray())
-            {
-                Disable(c);
-                if (c is MonoBehaviour mb)
-                    StopRoutines(mb);
-            }
+                Deactivate(c);
             foreach (Transform child in go.transform.children.ToArray())
                 DisableTree(child.gameObject);
         }

@@ -12,8 +12,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
-        // The host steps frames at a fixed rate, so real time is the sum of unscaled steps.
-        public static float realtimeSinceStartup => unscaledTime;
 
         public static float timeScale
         {

@@ -15,11 +15,7 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public Transform parent
-        {
-            get { return parentTransform; }
-            set { SetParent(value, true); }
-        }
+        public Transform parent => parentTransform;
         public Transform root
         {
             get
@@ -34,30 +30,15 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-        public void SetParent(Transform p) => SetParent(p, true);
+        // Only the host calls it, with worldPositionStays false: local values are kept.
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == parentTransform)
                 return;
-            for (Transform t = p; t != null; t = t.parentTransform)
-                if (t == this)
-                {
-                    Debug.LogError("Cannot make '" + name + "' a child of itself or of its own child");
-                    return;
-                }
             bool was = gameObject.activeInHierarchy;
-            Vector3 worldPos = position, worldScale = lossyScale;
-            Quaternion worldRot = rotation;
             parentTransform?.children.Remove(this);
             parentTransform = p;
             p?.children.Add(this);
-            if (worldPositionStays)
-            {
-                position = worldPos;
-                rotation = worldRot;
-                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-                localScale = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
-            }
             if (was != gameObject.activeInHierarchy)
                 Engine.ActivationChanged(gameObject, !was);
         }
@@ -80,16 +61,6 @@ namespace UnityEngine
         {
             get { return parentTransform == null ? localRot : Mul(parentTransform.rotation, localRot); }
             set { localRot = parentTransform == null ? value : Mul(Inverse(parentTransform.rotation), value); }
-        }
-        public Vector3 lossyScale
-        {
-            get
-            {
-                if (parentTransform == null)
-                    return localScl;
-                Vector3 ps = parentTransform.lossyScale;
-                return new Vector3(ps.x * localScl.x, ps.y * localScl.y, ps.z * localScl.z);
-            }
         }
         public Vector3 eulerAngles
         {

@@ -12,7 +12,7 @@ namespace UnityEngine
 
         public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 one => new Vector2(1, 1);
-        public static Vector2 right => new Vector2(1, 0);
+
         public float magnitude => MathF.Sqrt(x * x + y * y);
         public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 

@@ -33,13 +33,12 @@ namespace UnityEngine
 
         public static void InitState(int seed) => rng = new System.Random(seed);
 
-        public static float value => (float)rng.NextDouble();
 
         // int: max excluded (min when equal); float: both ends included.
         public static int Range(int minInclusive, int maxExclusive) =>
             maxExclusive > minInclusive ? rng.Next(minInclusive, maxExclusive) : maxExclusive < minInclusive ? rng.Next(maxExclusive + 1, minInclusive + 1) : minInclusive;
 
-        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
+        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * (float)rng.NextDouble();
     }
 
     [Serializable]
