@@ -87,10 +87,10 @@ namespace Host
                         break;
                     case "map":
                         int x = int.Parse(w[1]), y = int.Parse(w[2]);
-                        if (SceneManager.GetActiveScene().buildIndex == 0 || SceneManager.GetActiveScene().buildIndex > 1 && TerrainEditor.grid == null)
+                        int scene = SceneManager.GetActiveScene().buildIndex;
+                        if (scene == 0 || scene > 1 && TerrainEditor.grid == null)
                             throw new KeyNotFoundException("no map shown");
-                        Vector3 p = Camera.main.WorldToScreenPoint(TerrainEditor.grid != null && SceneManager.GetActiveScene().buildIndex > 1
-                            ? TerrainEditor.grid.GetWorldPosition(x, y, true) : Map.grid.GetWorldPosition(x, y, true));
+                        Vector3 p = Camera.main.WorldToScreenPoint(scene > 1 ? TerrainEditor.grid.GetWorldPosition(x, y, true) : Map.grid.GetWorldPosition(x, y, true));
                         HostInput.SetMousePosition(new Vector2(p.x, p.y));
                         EventSystem.HostPointerTarget = null;
                         // The pointer rests on the tile for a frame before the press, as a player's hand does.

@@ -2,7 +2,6 @@
 // scenes use. Objects are named as a player reads them (English label of their localization key).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using TMPro;
 using UnityEditor.Events;
 using UnityEngine;
@@ -321,9 +320,7 @@ namespace Host
                 string e = raw.Trim(), f = e.TrimEnd('+', '-');
                 string[] s = f.Split(':', '=');
                 string key = f.Contains(':') ? s[1] : null, name = key != null ? En(key) : s.Length > 1 ? s[1] : s[0];
-                Type t = null;
-                for (Type b = c.GetType(); t == null; b = b.BaseType)
-                    t = b.GetField(s[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.FieldType;
+                Type t = Kit.Field(c, s[0]).FieldType;
                 object o = t == typeof(Button) ? Btn(p, name, key)
                     : t == typeof(Toggle) ? Tgl(p, name, key, e.EndsWith("+"))
                     : t == typeof(Slider) ? Slider(Kit.Slider(name, p, 1, 30))
