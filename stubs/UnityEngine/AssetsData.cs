@@ -118,7 +118,6 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> prefs;
-        static string loadedFrom;
 
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
@@ -126,12 +125,11 @@ namespace UnityEngine
         {
             get
             {
-                if (prefs == null || loadedFrom != FilePath)
+                if (prefs == null)
                 {
-                    loadedFrom = FilePath;
                     prefs = new Dictionary<string, object>();
-                    if (File.Exists(loadedFrom))
-                        foreach (JProperty p in JObject.Parse(File.ReadAllText(loadedFrom)).Properties())
+                    if (File.Exists(FilePath))
+                        foreach (JProperty p in JObject.Parse(File.ReadAllText(FilePath)).Properties())
                             prefs[p.Name] = p.Value.Type == JTokenType.Integer ? (int)p.Value
                                 : p.Value.Type == JTokenType.Float ? (float)p.Value : (string)p.Value;
                 }
@@ -160,15 +158,22 @@ namespace UnityEngine
     {
         static string version_;
 
+        static string persistentDataPath_;
+
+        // Fixed for the run, as in Unity: env PERSISTENT_DATA_PATH, else ~/.local/share/game-data (created).
         public static string persistentDataPath
         {
             get
             {
-                string path = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
-                if (string.IsNullOrEmpty(path))
-                    path = Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "", ".local", "share", "game-data");
-                Directory.CreateDirectory(path);
-                return path;
+                if (persistentDataPath_ == null)
+                {
+                    string path = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+                    if (string.IsNullOrEmpty(path))
+                        path = Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "", ".local", "share", "game-data");
+                    Directory.CreateDirectory(path);
+                    persistentDataPath_ = path;
+                }
+                return persistentDataPath_;
             }
         }
 
