@@ -160,6 +160,8 @@ namespace Host
             B.W(d, "showcaseName", Kit.Text("Name", page), "showcaseInfo", Kit.Text("Details", page), "workshopShowcaseName", Kit.Text("Name", ws), "workshopShowcaseInfo", Kit.Text("Details", ws),
                 "workshopSettingsHeaderText", B.Loc(Kit.Text("Text", head), "menu_ws_new_item").GetComponent<TextLocalizer>(), "itemTitleInput", Input(pub, "Title", "menu_ws_title"),
                 "itemDescriptionInput", Input(pub, "Description", "menu_ws_description"));
+            // The title names the published file, so path characters are kept out, as in the name prompts.
+            Kit.Add<TextValidator>(d.itemTitleInput.gameObject).validationType = TextValidator.ValidationType.ExcludePath;
             B.Fill(d, page, "previewImage=Preview;playButton:menu_play;editButton:menu_edit;deleteButton:menu_delete;openWorkshopPageButton:menu_ws_open_page");
             B.Fill(d, ws, "workshopPreview=Preview");
             B.Fill(d, pub, @"updateButton:menu_ws_update;cancelUpdateButton:menu_ws_cancel_update;createdItemsDropdown=Created items;historicalTag:menu_ws_tag_historical;

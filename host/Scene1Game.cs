@@ -107,6 +107,8 @@ namespace Host
             SetupUI su = Kit.Add<SetupUI>(Kit.UI("Setup", ui));
             Transform p = su.transform;
             B.Fill(su, B.Fill(su, p, "_randomSimulationView=Random world panel"), "_nationCountSlider:setup_r_nations;_cityCountSlider:setup_r_cities;_playRandomButton:setup_r_play");
+            // Settings.randomCitiesToSpawn starts at 0: capitals only.
+            Kit.Get<Slider>(su, "_cityCountSlider").minValue = 0;
             Transform s = B.Fill(su, p, "_scenarioView=Scenario panel");
             B.Fill(su, B.Fill(su, s, "_territoryNationBackground=Selected nation"), "_territoryNation=Nation name");
             B.Fill(su, s, @"_spawnToggle:setup_s_spawn_button;_territoryToggle:setup_s_territory_button;_territoryBrushSize=Territory brush size;
@@ -129,9 +131,13 @@ namespace Host
             NationView nv = Kit.Add<NationView>(Kit.UI("Nation view", ui));
             Transform p = B.Fill(nv, nv.transform, "panelObject=Nation info");
             Kit.Set(nv, "nationName", B.Btn(p, "Nation name").transform.GetChild(0).GetComponent<TextMeshProUGUI>());
-            B.Fill(nv, p, @"color=Color;age;years;alliance;renameAllianceBtn=Rename alliance;integrationSlider=Integration;seizeSlider=Seize;skull=Skull;
+            B.Fill(nv, p, @"color=Color;age;years;alliance;renameAllianceBtn=Rename alliance;skull=Skull;
                 crown=Crown;area;maxArea;gold;goldPlus=Add gold;goldMinus=Remove gold;goldEdit=Edit gold;luck;luckPlus=Add luck;luckMinus=Remove luck;
                 revoltChance;revoltChancePlus=Raise revolt chance;revoltChanceMinus=Lower revolt chance;puppetMasterView=Puppets-");
+            // A liege's hold on its puppets: the integration timer counts down to 0, and a city is seized at 100.
+            B.Fill(nv, Kit.Get<GameObject>(nv, "puppetMasterView").transform, "integrationSlider=Integration;seizeSlider=Seize");
+            Kit.Get<Slider>(nv, "integrationSlider").minValue = Kit.Get<Slider>(nv, "seizeSlider").minValue = 0;
+            Kit.Get<Slider>(nv, "seizeSlider").maxValue = 100;
             B.Fill(nv, B.Fill(nv, p, "goldEditView=Gold editor-"), "goldInput=Gold input;goldEditAccept=Accept gold");
             B.W(nv, "yearsTooltip", B.Tip(Kit.Get<TextMeshProUGUI>(nv, "years")), "allianceTooltip", B.Tip(Kit.Get<TextMeshProUGUI>(nv, "alliance")),
                 "origin", B.Link("Origin", p), "killer", B.Link("Killer", p), "puppetMaster", B.Link("Liege", B.Fill(nv, p, "puppetView=Puppet of-")),

@@ -187,9 +187,10 @@ public class AreaPainter : MySingleton<AreaPainter>
                 if (paintType == PaintType.Terrain)
                 {
                     // Crossings can only be placed on plain land tiles, and terrain types only on land
-                    // tiles.
+                    // tiles. An owned city is left untouched by unclaimable terrain.
                     if ((selectedTerrain != LandTile.Type.Crossing || tile.type == LandTile.Type.Land)
-                    && (!Constants.LANDTYPES_TERRAIN.Contains(selectedTerrain) || tile.isLand))
+                    && (!Constants.LANDTYPES_TERRAIN.Contains(selectedTerrain) || tile.isLand)
+                    && !(tile.owner != null && tile.city != null && Constants.LANDTYPES_UNCLAIMABLE.Contains(selectedTerrain)))
                     {
                         // Keeps Map.landArea in step: it moves only when a tile crosses between
                         // land and non-land.
@@ -203,13 +204,8 @@ public class AreaPainter : MySingleton<AreaPainter>
 
                         if (tile.owner != null)
                         {
-                            // Unclaimable terrain removes ownership first, except under a city,
-                            // which is left untouched.
+                            // Unclaimable terrain removes ownership first.
                             if (Constants.LANDTYPES_UNCLAIMABLE.Contains(selectedTerrain)) {
-                                if (tile.city != null)
-                                {
-                                    continue;
-                                }
                                 tile.PaintTile(null);
                                 tile.SetType(selectedTerrain);
                             }

@@ -111,12 +111,13 @@ public class BaseMenuPanel : MonoBehaviour
 
     protected void CreateRows()
     {
-        // Destroy is deferred to the end of the frame, so old rows still count as children until
-        // then.
+        // Destroy is deferred to the end of the frame, so the old rows are also detached and no
+        // longer count as children.
         foreach (Transform t in listContent)
         {
             Destroy(t.gameObject);
         }
+        listContent.DetachChildren();
 
         MenuListRow previous = null;
 
@@ -169,8 +170,7 @@ public class BaseMenuPanel : MonoBehaviour
 
         if (listContent.childCount > 0)
         {
-            // Because destroyed rows linger until the frame ends, child 0 right after CreateRows
-            // may still be an old row.
+            // CreateRows detaches the old rows, so child 0 is the first row that matches.
             if (listContent.GetChild(0).TryGetComponent(out Toggle toggle))
             {
                 if (toggle != null)

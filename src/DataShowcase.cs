@@ -103,7 +103,7 @@ public class DataShowcase : MonoBehaviour
 
         cancelUpdateButton.gameObject.SetActive(isUpdating);
         createdItemsDropdown.gameObject.SetActive(isUpdating);
-        updateButton.gameObject.SetActive(!isUpdating);
+        updateButton.gameObject.SetActive(!isUpdating && SteamWorkshop.publishedWorkshopItems.Count > 0);
     }
 
     /// <summary>

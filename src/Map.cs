@@ -672,7 +672,12 @@ public class Map : MySingleton<Map>, IDataPersistence
         {
             Directory.CreateDirectory(Path.Combine(Application.dataPath, "Screenshots"));
         }
-        // The random file name can repeat, so a later screenshot may overwrite an earlier one.
-        File.WriteAllBytes(Path.Combine(Application.dataPath, "Screenshots", UnityEngine.Random.Range(0, 1000).ToString() + ".png"), bytes);
+        // Each screenshot takes the first free number, so none overwrites an earlier one.
+        int number = 0;
+        while (File.Exists(Path.Combine(Application.dataPath, "Screenshots", number + ".png")))
+        {
+            number++;
+        }
+        File.WriteAllBytes(Path.Combine(Application.dataPath, "Screenshots", number + ".png"), bytes);
     }
 }

@@ -71,6 +71,12 @@ public class Session : BaseStateMachine
         activeGameState = new State_ActiveGame(this);
     }
 
+    private void OnDestroy()
+    {
+        setupState?.RemoveHandlers();
+        manualSpawnState?.RemoveHandlers();
+    }
+
     protected override BaseState GetInitialState()
     {
         // In the editor no state runs, so no frame logic happens until ChangeState is called.
@@ -99,10 +105,10 @@ public class Session : BaseStateMachine
     public void SetAudio()
     {
         // Stored volumes are passed straight to the exposed mixer parameters; a missing key reads
-        // as 0.
+        // as 0, or as -10 for music, as in AudioLevelManager.
         audioMixer.SetFloat("Game Volume", PlayerPrefs.GetInt("Game Volume"));
         audioMixer.SetFloat("UI Volume", PlayerPrefs.GetInt("UI Volume"));
-        audioMixer.SetFloat("Music Volume", PlayerPrefs.GetInt("Music Volume"));
+        audioMixer.SetFloat("Music Volume", PlayerPrefs.GetInt("Music Volume", -10));
     }
 
     public bool isEmpireRank(Nation nation)

@@ -5,8 +5,8 @@ public class State_Setup : BaseState
     public State_Setup(Session stateMachine) : base("State_Setup", stateMachine) { }
 
     /// <summary>
-    /// Handlers are added here and removed in Exit, so setup-play events reach this state only
-    /// while it is active.
+    /// Handlers are added here and removed in Exit or with the scene, so setup-play events reach
+    /// this state only while it is active.
     /// </summary>
     public override void Enter()
     {
@@ -31,10 +31,18 @@ public class State_Setup : BaseState
     public override void Exit()
     {
         base.Exit();
-        ActionService.randomSetupPlay -= PlayRandomSetup;
-        ActionService.scenarioSetupPlay -= PlayScenario;
+        RemoveHandlers();
         MySingleton<SetupUI>.Instance.Unfollow();
         MySingleton<SetupUI>.Instance.CloseAnySetupUI();
+    }
+
+    /// <summary>
+    /// Also called when the game scene is unloaded, since the static events outlive the scene.
+    /// </summary>
+    public void RemoveHandlers()
+    {
+        ActionService.randomSetupPlay -= PlayRandomSetup;
+        ActionService.scenarioSetupPlay -= PlayScenario;
     }
 
     public override void LateUpdateLogic()

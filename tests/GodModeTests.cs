@@ -126,7 +126,7 @@ public class GodModeTests
         string[] s = Screens(new HostRun(), "104 50,20 40", new string[0], "map 104 50", "screen", "hold W", "frames 10", "release W", "wait 2", "screen",
             "hold D", "wait 3", "release D", "hold UpArrow", "wait 3", "release UpArrow", "wait 2", "screen", "map 60 37 move", "scroll 2", "wait 3", "screen",
             "scroll 20", "wait 5", "screen", "scroll -50", "wait 5", "screen", "map 40 30 move", "hold Mouse2", "map 60 30 move", "wait 2", "release Mouse2",
-            "click Actions", "click Rename", "hold D", "key F", "frames 30", "release D", "wait 2", "screen", "click Cancel", "key F", "wait 4", "screen", "key F12");
+            "click Actions", "click Rename", "hold D", "key F", "frames 30", "release D", "wait 2", "screen", "click Cancel", "key F", "wait 4", "screen", "key F12", "key F12");
         float[][] c = s.Skip(1).Select(Cam).ToArray();
 
         Assert.Contains("Nations left: 2", s[0]);
@@ -138,6 +138,7 @@ public class GodModeTests
         Assert.Equal(15, c[5][2], 0.01);
         Assert.Equal(c[5][0] - 20, c[6][0], 1.0);
         Assert.Equal(new[] { 104f, 50f }, c[7].Take(2));
+        Assert.Equal(2, Shots(start).Length);
         Texture2D shot = Shots(start).Last(), map = Png(Path.Combine(AppContext.BaseDirectory, "Resources", "Maps", "twin_continents.png"));
         for (int x = 0; x < map.width; x++)
             for (int y = 0; y < map.height; y++)

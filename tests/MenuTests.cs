@@ -31,7 +31,7 @@ public class MenuTests
         Assert.Contains("Title \"Spiel beenden\"", s[6]);
     }
 
-    // Job 2: premade and custom maps listed (a too small one left out), search, size in the info pane, Play opens the setup dialog.
+    // Job 2: premade and custom maps listed (a too small one left out), search selects the first match, size in the info pane, Play opens it.
     [Fact]
     public void NewGameListsCustomMapsSearchesAndPlaysTheSelectedOne()
     {
@@ -40,14 +40,15 @@ public class MenuTests
         Png(run, "Beta Land", 100, 50);
         Png(run, "Tiny", 20, 20);
         string[] s = Parts(run.Run("wait 2", "click NewGameTab", "wait 1", "screen", "mark", "type Search zzz", "screen", "mark", "type Search",
-            "click Beta Land", "screen", "mark", "click Play", "wait 3", "screen"));
+            "screen", "mark", "type Search bet", "screen", "mark", "click Play", "wait 3", "screen"));
         Assert.True(new[] { "Twin Continents", "Alpha Isles", "Beta Land" }.All(m => s[0].Contains("[ ] \"" + m) || s[0].Contains("[x] \"" + m)));
         Assert.DoesNotContain("Tiny", s[0]);
         Assert.DoesNotContain("List row", s[1]);
         Assert.Contains("Alpha Isles", s[2]);
-        Assert.Contains("Details \"Custom map / Size: 100x50\"", s[2]);
-        Assert.Contains("Grid size is 5000", s[3]);
-        Assert.Contains("Randomize world", s[3]);
+        Assert.Contains("[x] \"Beta Land", s[3]);
+        Assert.Contains("Details \"Custom map / Size: 100x50\"", s[3]);
+        Assert.Contains("Grid size is 5000", s[4]);
+        Assert.Contains("Randomize world", s[4]);
     }
 
     // Job 3: Delete asks; no keeps the map, yes removes the file and its row.

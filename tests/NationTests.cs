@@ -36,6 +36,9 @@ public class NationTests
             Assert.Contains(line, s[0]);
         Assert.Contains($"Nation row(Clone) [button] \"{n[0]}\"", s[1]);
         Assert.Contains($"Liege [button] \"{n[3]}\"", s[1]);
+        // Only a liege shows its hold on its puppets.
+        Assert.DoesNotContain("Seize", s[1]);
+        Assert.Contains("Seize [slider", s[3]);
         Assert.Contains("enemies \"1 (1)\"", s[1]);
         Assert.Contains(Name(n[0]), s[2]);
         Assert.StartsWith(" 15 40", s[3]);

@@ -19,18 +19,20 @@ public class PlatformTests
 
     static string Item(HostRun run, int id) => File.ReadAllText(run.File($"SteamStandIn/items/{id}/item.json"));
 
-    // Job 21: rules accepted once, short title refused, a map and a scenario published as new items, one updated;
+    // Job 21: rules accepted once, short title refused, path characters kept out of it, a map and a scenario published as new items, one updated;
     // subscribed items listed as workshop content and played.
     [Fact]
     public void WorkshopPublishesUpdatesAndListsSubscribedItems()
     {
         var run = WithMap();
         string map = run.Run(GreenIsle.Concat(new[] { "click Open Workshop page", "wait 1", "screen", "click Accept", "wait 1",
-            "type Title ab", "click Publish", "wait 1", "screen", "wait 3", "type Title Green Isle Deluxe", "type Description Small",
+            "type Title ab", "click Publish", "wait 1", "screen", "wait 3", "type Title Green Isle Deluxe/", "type Description Small",
             "click Historical", "click Publish", "click Continue", "wait 2" }).Concat(TwoNations)
             .Concat(new[] { "click Save scenario", "wait 1", "type Input Island Wars", "click Submit", "wait 1" }).ToArray());
         Assert.Contains("Title \"Workshop rules\"", map);
         Assert.Contains("Title \"Title too short\"", map);
+        // No items of the player's own yet: nothing to update.
+        Assert.DoesNotContain("Update [button]", map);
         Assert.Contains("\"title\": \"Green Isle Deluxe\"", Item(run, 1));
         Assert.Contains("Small\\n\\nSize: 70x60", Item(run, 1));
         Assert.Contains("Maps - Historical", Item(run, 1));

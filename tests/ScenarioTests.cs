@@ -19,7 +19,7 @@ public class ScenarioTests
             "type Territory brush size 2", "map 14 38 hold", "map 14 38 up",
             "click Erase", "map 18 44 hold", "map 18 44 up", "click Erase",
             "click Spawn cities", "map 20 45", "map 60 10", "click Paint terrain", "click Mountain", "map 40 15",
-            "type Start year 1500", "map 45 30 right", "click Rename", "type Input Northreach", "click Submit", "wait 1", "type Hue 0.3",
+            "type Start year 1500", "map 45 30 right", "click Rename", "type Input Northreach", "click Submit", "wait 1", "type Hue 0.3", "type Saturation 1", "type Brightness 1",
             "map 100 50 right", "click Delete",
             "click Save scenario", "type Input", "click Submit", "screen", "type Input My scenario", "click Submit", "wait 1",
             "click Save scenario", "click Submit", "wait 1", "screen", "click Continue", "wait 1",
@@ -58,8 +58,11 @@ public class ScenarioTests
     public void TerritoryNeedsANationSaveAndPlayTwoAndPlayAsksWhenUnsaved()
     {
         // Events.allNations holds a placeholder at index 0: "Count > 1" is one nation, "Count > 2" two.
+        // Isle has 2510 land tiles, 10 more than Save map needs; water held on a capital leaves the tile and the count.
         HostRun run = new HostRun();
-        string[] screens = run.Run(Open.Concat(new[] { "screen", "map 20 40", "screen", "map 45 30", "screen",
+        run.CustomMap("Isle", 60, 50, (x, y) => x < 50 || x == 50 && y < 10);
+        string[] screens = run.Run(Open.Select(c => c.Replace("Twin Continents", "Isle")).Concat(new[] { "screen", "map 20 40", "screen", "map 45 30",
+            "click Paint terrain", "click Terrain types/Water", "type Terrain brush size 1", "map 20 40 hold", "frames 30", "map 20 40 up", "type Start year -300", "screen",
             "click Play", "wait 1", "screen", "click Continue", "wait 2", "screen", "quit" }).ToArray()).Split("Scenario panel:");
 
         Assert.Contains("Paint territory [ ] \"Paint territory\" (disabled)", screens[1]);
@@ -67,8 +70,10 @@ public class ScenarioTests
         Assert.Contains("Save scenario [button] \"Save scenario\" (disabled)", screens[2]);
         Assert.Contains("Play [button] \"Play\" (disabled)", screens[2]);
         Assert.DoesNotContain("(disabled)", screens[3]);
+        Assert.Contains("Start year [input] \"-300\"", screens[3]);
         Assert.Contains("Scenario not saved", screens[4]);
         Assert.Contains("Nations left: 2", screens[4].Split("Press Space to start")[1]);
+        Assert.Contains("Year -300", screens[4]);
         Assert.Empty(Directory.GetFiles(run.File("Custom Scenarios")));
     }
 

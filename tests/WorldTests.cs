@@ -18,11 +18,16 @@ public class WorldTests
     [Fact]
     public void SetupDialogOffersThreeWaysAndQuitGoesBackToTheMenu()
     {
-        string output = new HostRun().Run(Setup.Concat(new[] { "screen", "click Quit", "wait 3", "screen", "quit" }).ToArray());
+        string output = new HostRun().Run(Setup.Concat(new[] { "screen", "click Quit", "wait 3", "screen" }).Concat(Random.Skip(1))
+            .Concat(new[] { "type Cities 0", "screen", "click Play", "wait 1", "quit" }).ToArray());
 
         int menu = output.IndexOf("NewGameTab");
         Assert.All(new[] { "Create scenario", "Randomize world", "Alternate [button] \"Quit\"" }, s => Assert.InRange(output.IndexOf(s), 0, menu));
         Assert.DoesNotContain("Exception", output);
+        // Only the game scene of the second visit starts the game, and a world of capitals only can be made.
+        Assert.Contains("Cities [slider 0]", output);
+        Assert.Contains("stat map_default_plays=1", output);
+        Assert.DoesNotContain("map_default_plays=2", output);
     }
 
     [Fact]
@@ -76,7 +81,7 @@ public class WorldTests
         string[] screens = output.Split("Canvas:").Skip(1).ToArray();
         Assert.Contains("Input [input] \"\"", screens[0]);
         Assert.Contains("A save called 'My world' already exists. Replace it?", screens[1]);
-        Assert.Contains("Music volume", screens[2]);
+        Assert.Contains("Music volume [slider 30]", screens[2]);
         Assert.Contains("Space: pause", screens[3]);
         Assert.Contains("Press Space to start", output);
         string[] dates = Dates(output);

@@ -115,8 +115,18 @@ namespace UnityEngine.EventSystems
             TMP_InputField field = selected != null ? selected.GetComponent<TMP_InputField>() : null;
             if (field == null)
                 return;
+            // As in Unity's event dispatch, a handler's exception is logged and the next key is still handled.
             foreach (char c in text)
-                field.KeyTyped(c);
+            {
+                try
+                {
+                    field.KeyTyped(c);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
         }
 
         private static bool ReceivesRaycasts(GameObject go)

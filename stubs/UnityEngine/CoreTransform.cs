@@ -43,6 +43,12 @@ namespace UnityEngine
                 Engine.ActivationChanged(gameObject, !was);
         }
 
+        public void DetachChildren()
+        {
+            foreach (Transform child in children.ToArray())
+                child.SetParent(null, true);
+        }
+
         public void SetAsLastSibling()
         {
             if (parentTransform != null && parentTransform.children.Remove(this))
