@@ -50,27 +50,29 @@ public class NationTests
     [Fact]
     public void Job13_WarPeaceAnnexAllyDonatePuppetActOnTheClickedNation()
     {
-        var (s, n, all) = Play(new HostRun(), "map 15 41", "click Actions", "click AI off", "map 17 41", "click Attack", "map 15 41",
-            "click War to the death", "map 19 41", "click Enemies", "screen", "map 15 41", "screen",
+        // A is renamed first: a generated name could repeat B's or C's.
+        const string a = "West Aland";
+        var (s, n, all) = Play(new HostRun(), "map 15 41", "click Actions", "click Rename", "type Input " + a, "click Submit", "click AI off",
+            "map 17 41", "click Attack", "map 15 41", "click War to the death", "map 19 41", "click Enemies", "screen", "map 15 41", "screen",
             "map 17 41", "click Peace", "map 15 41", "screen", "click Annex", "map 19 41", "screen",
             // Ally with A, whose AI is off: a manual alliance ignores the AI's rules.
             "click Ally", "map 15 41", "click Donate", "map 15 41", "screen", "click Leave alliance", "click Take as puppet", "map 15 41", "screen",
             "click Release puppet", "map 15 41", "screen");
 
-        Assert.Contains($"[button] \"{n[0]}\"", s[0]);
+        Assert.Contains($"[button] \"{a}\"", s[0]);
         Assert.Contains($"[button] \"{n[2]}\"", s[0]);
         Assert.Contains($"Nation row(Clone) [button] \"{n[1]}\"", s[1]);
         Assert.Contains("AI off [x]", s[1]);
-        Assert.DoesNotContain($"[button] \"{n[0]}\"", s[2]);
+        Assert.DoesNotContain($"[button] \"{a}\"", s[2]);
         Assert.Contains("enemies \"1 (2)\"", s[2]);
         Assert.Contains("area \"9 / <color=#52B5DB>9</color>\"", s[3]);
         Assert.Contains("kills \"1\"", s[3]);
-        Assert.Contains($"{n[1]} | and | {n[0]} | formed an alliance", s[4]);
-        Assert.Contains($"{n[1]} | donated 10 gold to | {n[0]}", s[4]);
+        Assert.Contains($"{n[1]} | and | {a} | formed an alliance", s[4]);
+        Assert.Contains($"{n[1]} | donated 10 gold to | {a}", s[4]);
         Assert.Contains("gold \"40\"", s[4]);
-        Assert.Contains($"{n[0]} | became a puppet of | {n[1]}", s[5]);
+        Assert.Contains($"{a} | became a puppet of | {n[1]}", s[5]);
         Assert.Contains("Release puppet [ ] \"Release puppet\"\n", s[5]);
-        Assert.Contains($"{n[1]} | released | {n[0]}", s[6]);
+        Assert.Contains($"{n[1]} | released | {a}", s[6]);
         Assert.DoesNotContain("Cannot ally", all);
     }
 
