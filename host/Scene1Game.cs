@@ -17,7 +17,7 @@ namespace Host
         {
             Transform ui = B.Common();
 
-            B.W(Kit.Add<Map>(B.Map), "defaultTexture", Resources.Load<Texture2D>("Maps/twin_continents"), "mapBorber", B.Border, "water", B.Sprite("Water"));
+            B.W(Kit.Add<Map>(B.Map), "defaultTexture", Resources.Load<Texture2D>("Maps/twin_continents"), "mapBorber", B.Border, "water", B.Sprite("Map water"));
             GameObject nation = Kit.Prefab("Nation");
             Kit.Add<NationLogic>(nation);
             Transform cities = Kit.Canvas("Cities").transform;

@@ -62,7 +62,7 @@ public class ScenarioTests
         HostRun run = new HostRun();
         run.CustomMap("Isle", 60, 50, (x, y) => x < 50 || x == 50 && y < 10);
         string[] screens = run.Run(Open.Select(c => c.Replace("Twin Continents", "Isle")).Concat(new[] { "screen", "map 20 40", "screen", "map 45 30",
-            "click Paint terrain", "click Terrain types/Water", "type Terrain brush size 1", "map 20 40 hold", "frames 30", "map 20 40 up", "type Start year -300", "screen",
+            "click Paint terrain", "click Water", "type Terrain brush size 1", "map 20 40 hold", "frames 30", "map 20 40 up", "type Start year -300", "screen",
             "click Play", "wait 1", "screen", "click Continue", "wait 2", "screen", "quit" }).ToArray()).Split("Scenario panel:");
 
         Assert.Contains("Paint territory [ ] \"Paint territory\" (disabled)", screens[1]);
