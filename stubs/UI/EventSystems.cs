@@ -117,16 +117,7 @@ namespace UnityEngine.EventSystems
                 return;
             // As in Unity's event dispatch, a handler's exception is logged and the next key is still handled.
             foreach (char c in text)
-            {
-                try
-                {
-                    field.KeyTyped(c);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
+                Engine.Safe(() => field.KeyTyped(c));
         }
 
         private static bool ReceivesRaycasts(GameObject go)

@@ -60,7 +60,7 @@ namespace UnityEngine
         }
 
         // A script's exception is logged and the frame goes on, as in Unity.
-        static void Safe(Action call)
+        internal static void Safe(Action call)
         {
             try
             {
