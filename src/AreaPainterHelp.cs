@@ -17,11 +17,13 @@ public class AreaPainterHelp : MonoBehaviour
     
     void UpdateTexts(AreaPainter.PaintType type)
     {
-        // City mode has no case, so the previous hint stays visible.
         switch(type)
         {
             case AreaPainter.PaintType.Nation:
                 leftClick.text = LocalizationSystem.Localize("move_help_spawn");
+                break;
+            case AreaPainter.PaintType.City:
+                leftClick.text = LocalizationSystem.Localize("setup_s_spawn_cities_button");
                 break;
             case AreaPainter.PaintType.Territory:
                 leftClick.text = LocalizationSystem.Localize("setup_s_territory_button");

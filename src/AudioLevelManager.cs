@@ -22,8 +22,8 @@ public class AudioLevelManager : MySingleton<AudioLevelManager>
     {
         audioMixer.GetFloat(key, out var value);
         Debug.Log(key + " " + value.ToString());
-        // Converts mixer -40..40 to the slider's 0..80; a muted -80 gives -40, not 0.
-        return Mathf.RoundToInt(value + 40);
+        // Converts mixer -40..40 to the slider's 0..80; a muted -80 gives 0.
+        return Mathf.Max(Mathf.RoundToInt(value + 40), 0);
     }
 
     public void SetValue(string key, float value)

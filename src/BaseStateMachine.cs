@@ -24,12 +24,11 @@ public class BaseStateMachine : MonoBehaviour
     }
 
     /// <summary>
-    /// Needs a current state, since Exit is called without a null check; the old state exits before
-    /// the new one enters.
+    /// The old state, if there is one, exits before the new one enters.
     /// </summary>
     public void ChangeState(BaseState newState)
     {
-        currentState.Exit();
+        currentState?.Exit();
 
         currentState = newState;
         currentState.Enter();

@@ -20,6 +20,12 @@ public class CanvasSize : MonoBehaviour
         ActionService.uiScaleChanged += UpdateScale;
     }
 
+    // The event is static and outlives the scene, so the canvas leaves it when destroyed.
+    void OnDestroy()
+    {
+        ActionService.uiScaleChanged -= UpdateScale;
+    }
+
     //Changes the referenceResolution of the current UI.
     void UpdateScale(float value)
     {

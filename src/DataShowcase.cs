@@ -58,8 +58,7 @@ public class DataShowcase : MonoBehaviour
 
     private void OnEnable()
     {
-        // Listeners are added on every enable and never removed, so each re-enable adds another
-        // copy of each handler.
+        // Listeners are added on every enable and removed on disable, so each handler runs once.
         openWorkshopPageButton.onClick.AddListener(OpenWorkshopView);
         rulesButton.onClick.AddListener(ShowRules);
         cancelButton.onClick.AddListener(() => { SetWorkshopPageOn(false); });
@@ -76,6 +75,11 @@ public class DataShowcase : MonoBehaviour
     private void OnDisable()
     {
         SteamWorkshop.createdItemsListUpdated -= BuildCreatedItemsListOptions;
+        openWorkshopPageButton.onClick.RemoveAllListeners();
+        rulesButton.onClick.RemoveAllListeners();
+        cancelButton.onClick.RemoveAllListeners();
+        updateButton.onClick.RemoveAllListeners();
+        cancelUpdateButton.onClick.RemoveAllListeners();
     }
 
     /// <summary>

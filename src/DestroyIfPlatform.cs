@@ -5,9 +5,9 @@ public class DestroyIfPlatform : MonoBehaviour
     public bool destroyIfDesktop = true;
     private void Awake()
     {
-        if (destroyIfDesktop)
+        if (destroyIfDesktop && !Application.isMobilePlatform)
         {
-            // With the flag set this object is always removed on startup.
+            // With the flag set this object is removed on startup on a desktop platform.
             Destroy(gameObject);
         }
     }

@@ -162,7 +162,7 @@ public class Events : MySingleton<Events>, IDataPersistence
 
     internal bool ManualDonate(Nation selected, Nation clicked)
     {
-        if (clicked != null && selected.alliance == clicked.alliance)
+        if (clicked != null && selected.alliance != null && selected.alliance == clicked.alliance)
         {
             DoDonation(selected, clicked, true);
             return true;
@@ -1068,9 +1068,9 @@ public class Events : MySingleton<Events>, IDataPersistence
     private void DiamondExpand(Nation myNation, Nation origin, LandTile centerTile)
     {
         float distance = 9999;
-        List<City> cities = origin.cities;
-        // This adds to origin.cities itself, not to a copy.
-        cities.Add(centerTile.city);
+        // The origin's other cities: the center city has already moved to the revolt nation.
+        List<City> cities = new List<City>(origin.cities);
+        cities.Remove(centerTile.city);
         foreach (var item in cities)
         {
             float dist = Vector2.Distance(Map.grid.GetWorldPosition(centerTile), Map.grid.GetWorldPosition(item.tile));

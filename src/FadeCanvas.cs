@@ -19,7 +19,8 @@ public class FadeCanvas : MySingleton<FadeCanvas>
         yield return null;
         yield return new WaitForSecondsRealtime(0.1f);
         loadingText.gameObject.SetActive(false);
-        screen.DOColor(new Color(0, 0, 0, 0), 1);
+        // Unscaled, like the fade-out, so it also runs while Time.timeScale is zero.
+        screen.DOColor(new Color(0, 0, 0, 0), 1).SetUpdate(true);
 
         if (fadeMusicIn) 
         { MySingleton<MusicStarter>.Instance.FadeMusicIn(1); }

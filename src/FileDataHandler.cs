@@ -39,7 +39,7 @@ public class FileDataHandler
 
         // Remove maps that are too big or too small to prevent crashes
         if (mapImage.width * mapImage.height > 500000 || mapImage.width < 50 || mapImage.height < 50)
-        { return null; }
+        { Object.Destroy(mapImage); return null; }
 
         // Point filtering keeps each pixel's colour exact when the map is scaled instead of
         // blending neighbours.

@@ -23,7 +23,7 @@ public class GameSounds : MySingleton<GameSounds>
         Inputs.onZoom += UpdatePopupVolume;
     }
 
-    void OnDisable()
+    void OnDestroy()
     {
         Inputs.onZoom -= UpdatePopupVolume;
     }

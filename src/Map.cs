@@ -451,11 +451,11 @@ public class Map : MySingleton<Map>, IDataPersistence
                 case LandTile.Type.Land:
                     return Constants.MAP_LAND_COLOR;
                 case LandTile.Type.Desert:
-                    return Constants.CROSSING_COLOR;
-                case LandTile.Type.Hill:
-                    return Constants.MOUNTAIN_COLOR;
-                case LandTile.Type.Mountain:
                     return Constants.DESERT_COLOR;
+                case LandTile.Type.Hill:
+                    return Constants.HILL_COLOR;
+                case LandTile.Type.Mountain:
+                    return Constants.MOUNTAIN_COLOR;
                 default:
                     {
                         if (Session.Instance.DisplayCrossings() && t.type == LandTile.Type.Crossing) { return new Color(1f, 1f, 1f, 0.4f); }

@@ -66,21 +66,21 @@ public class ModalWindowPanel : MySingleton<ModalWindowPanel>
 
     public void Confirm()
     {
-        // The callback runs before Close, so a callback that calls Show again is then closed
-        // straight away by this Close.
-        onConfirmAction?.Invoke();
+        // Close runs before the callback, so a callback that calls Show again keeps its dialog
+        // open.
         Close();
+        onConfirmAction?.Invoke();
     }
 
     public void Decline()
     {
-        onDeclineAction?.Invoke();
         Close();
+        onDeclineAction?.Invoke();
     }
     public void Alternate()
     {
-        onAlternateAction?.Invoke();
         Close();
+        onAlternateAction?.Invoke();
     }
 
 

@@ -97,7 +97,9 @@ public class NationActionsView : MySingleton<NationActionsView>
 
 	void ChangeName()
     {
-		// A minimum length of 1 keeps the name from being blank after trimming.
+		// A minimum length of 1 keeps the name from being blank after trimming. The nation whose
+		// name the dialog offers is the one renamed, even if another is selected meanwhile.
+		Nation nation = selectedNation;
 		ModalInputPanel.Instance.Show(LocalizationSystem.Localize("nv_rename"), LocalizationSystem.Localize("setup_s_new_nation_name"), selectedNation.name, 1, name =>
         {
 			// Selection can be cleared while the dialog is open; renaming is skipped in that case.
@@ -106,7 +108,7 @@ public class NationActionsView : MySingleton<NationActionsView>
 				Logger.Error("Tried renaming nation but selected nation was cleared", Logger.Category.NationView, new System.Exception("Nation View closed during naming"));
 				return;
 			}
-			selectedNation.name = name;
+			nation.name = name;
 
 		}, TextValidator.ValidationType.None);
 	}
@@ -240,9 +242,11 @@ public class NationActionsView : MySingleton<NationActionsView>
 			Events.Instance.ManualKill(selectedNation);
 			return;
 		}
+		// The dialog does not block map clicks, so the nation it names is kept for the confirm.
+		Nation nation = selectedNation;
 		ModalWindowPanel.Instance.Show(LocalizationSystem.Localize("ac_die_confirm_h", selectedNation.name), LocalizationSystem.Localize("ac_die_confirm_d"), () =>
 		{
-			Events.Instance.ManualKill(selectedNation);
+			Events.Instance.ManualKill(nation);
 		});
 	}
 

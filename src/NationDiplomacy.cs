@@ -121,6 +121,12 @@ public class NationDiplomacy : MySingleton<NationDiplomacy>
 
     private void Update()
     {
+        // With no nation selected the counts are left as they are.
+        if (Session.Instance.selectedNation == null)
+        {
+            return;
+        }
+
         // The alliance id list counts the selected nation itself, so one is taken away; no
         // alliance shows 0.
         allies.text = Session.Instance.selectedNation.alliance != null ? (Session.Instance.selectedNation.alliance.ids.Count - 1).ToString() : "0";

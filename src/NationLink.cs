@@ -91,8 +91,13 @@ public class NationLink : MonoBehaviour
 
     private void OnEnable()
     {
-        // The listener is added every time the object is enabled and never removed here.
+        // The listener is added every time the object is enabled and removed when it is disabled.
         button.onClick.AddListener(ClickLink);
+    }
+
+    private void OnDisable()
+    {
+        button.onClick.RemoveListener(ClickLink);
     }
 
     private void ClickLink()

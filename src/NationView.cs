@@ -172,7 +172,7 @@ public class NationView : MySingleton<NationView>
                 puppetView.SetActive(true);
                 puppetMaster.SetNation(Events.allNations[session.selectedNation.liegeId]);
             }
-            else if ((session.selectedNation.liegeId == 0) && (puppetView.activeSelf))
+            else if ((session.selectedNation.liegeId <= 0) && (puppetView.activeSelf))
             {
                 puppetView.SetActive(false);
             }
@@ -223,6 +223,9 @@ public class NationView : MySingleton<NationView>
     {
         if (session.selectedNation.alliance != null)
         {
+            // The alliance whose name the dialog offers is the one renamed, even if another nation
+            // is selected meanwhile.
+            Alliance renamed = session.selectedNation.alliance;
             MySingleton<ModalInputPanel>.Instance.Show(LocalizationSystem.Localize("nv_rename_alliance_h"), LocalizationSystem.Localize("nv_rename_alliance_d"), session.selectedNation.alliance.name, 3, name =>
             {
                 // The selection can be cleared while the rename modal is open.
@@ -232,8 +235,8 @@ public class NationView : MySingleton<NationView>
                     return;
                 }
 
-                session.selectedNation.alliance.name = name;
-                session.selectedNation.alliance.ne = true;
+                renamed.name = name;
+                renamed.ne = true;
             }, TextValidator.ValidationType.None);
         }
     }

@@ -87,9 +87,9 @@ public class NewGamePanel : BaseMenuPanel
             }
 
             Directory.CreateDirectory(Constants.WORKSHOP_DELIVERY_PATH);
-            // The copy is named after the workshop title, not the map's own name; overwrite is
-            // allowed.
-            File.Copy(Path.Combine(Constants.MAP_PATH, selectedRow.data.GetDataName() + ".png"), Path.Combine(Constants.WORKSHOP_DELIVERY_PATH, showcase.itemTitleInput.text + ".png"),
+            // The copy is named after the trimmed workshop title without path characters, not the
+            // map's own name; overwrite is allowed.
+            File.Copy(Path.Combine(Constants.MAP_PATH, selectedRow.data.GetDataName() + ".png"), Path.Combine(Constants.WORKSHOP_DELIVERY_PATH, string.Concat(showcase.itemTitleInput.text.Trim().Split(Constants.PATH_CHARS.ToCharArray())) + ".png"),
                 true);
 
             // A visible created-items dropdown means an update of an existing item whose index is

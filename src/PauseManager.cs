@@ -141,6 +141,9 @@ public class PauseManager : MySingleton<PauseManager>
         Session.Instance.showMenu = false;
         MySingleton<Inputs>.Instance.movementBlockers.Remove(this);
         menu.SetActive(false);
+        // The game that opening the menu paused goes on again.
+        if (Session.Instance.activeStateOn)
+            ResumeGame();
     }
 
     public void OnRestart()

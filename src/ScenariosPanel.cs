@@ -117,8 +117,8 @@ public class ScenariosPanel : BaseMenuPanel
 
             Directory.CreateDirectory(Constants.WORKSHOP_DELIVERY_PATH);
             // Scenario files live under SCENARIO_PATH with the ".aoc" extension; the copy takes
-            // the workshop title as its name.
-            File.Copy(Path.Combine(Constants.SCENARIO_PATH, selectedRow.data.gameData.filename + ".aoc"), Path.Combine(Constants.WORKSHOP_DELIVERY_PATH, showcase.itemTitleInput.text + ".aoc"), true);
+            // the trimmed workshop title without path characters as its name.
+            File.Copy(Path.Combine(Constants.SCENARIO_PATH, selectedRow.data.gameData.filename + ".aoc"), Path.Combine(Constants.WORKSHOP_DELIVERY_PATH, string.Concat(showcase.itemTitleInput.text.Trim().Split(Constants.PATH_CHARS.ToCharArray())) + ".aoc"), true);
 
             var updatingCurrentItem = showcase.createdItemsDropdown.gameObject.activeInHierarchy;
 

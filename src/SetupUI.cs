@@ -134,9 +134,9 @@ public class SetupUI : MySingleton<SetupUI>
 
         _yearInput.onValueChanged.AddListener((string year) =>
         {
-            // An empty field resets the start time to zero; non-numeric text makes Convert.ToInt32
-            // throw, so the field's content type has to stay integer.
-            Events.Instance.gameStartTime = year.Length > 0 ? TimeFunctions.YearsToMonths(Convert.ToInt32(year)) : 0;
+            // An empty field resets the start time to zero; text that is no whole year yet, such as
+            // a lone minus sign, leaves it as it is.
+            Events.Instance.gameStartTime = year.Length > 0 ? (int.TryParse(year, out int value) ? TimeFunctions.YearsToMonths(value) : Events.Instance.gameStartTime) : 0;
         });
         
         _saveScenarioButton.onClick.AddListener(SaveScenario);
@@ -334,11 +334,13 @@ public class SetupUI : MySingleton<SetupUI>
     
     private void RenameNation()
     {
+        // The rename applies to the nation the dialog names, even if another is selected before
+        // it is confirmed.
+        Nation nation = Session.Instance.selectedNation;
         ModalInputPanel.Instance.Show(LocalizationSystem.Localize("setup_s_rename_nation", _nationName.text), LocalizationSystem.Localize("setup_s_new_nation_name"), 
             _nationName.text, 1, (string name) =>
             {
-                // The rename applies to whichever nation is selected when the dialog is confirmed.
-                Session.Instance.selectedNation.name = name;
+                nation.name = name;
             }, TextValidator.ValidationType.None);
     }
     

@@ -33,7 +33,7 @@ public class SpeedAdjust : MonoBehaviour
         speedText.text = ((Mathf.Round(Session.Instance.gameSpeed * 10f)) / 10f) + "x";
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         slower.onClick.RemoveAllListeners();
         faster.onClick.RemoveAllListeners();

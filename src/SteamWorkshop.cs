@@ -88,6 +88,7 @@ public static class SteamWorkshop
 
             Logger.LogApi($"<b>{pCallback.m_unNumResultsReturned}</b> User created items loaded", Logger.Category.SteamWorkshop);
         }
+        SteamUGC.ReleaseQueryUGCRequest(pCallback.m_handle);
         createdItemsListUpdated?.Invoke(publishedWorkshopItems);
     }
     /// <summary>

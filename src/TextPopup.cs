@@ -91,7 +91,7 @@ public class TextPopup : MonoBehaviour
         if (rectTransform.sizeDelta.x < 360)
         {
             GetComponent<ContentSizeFitter>().enabled = false;
-            rectTransform.sizeDelta = new Vector2(360, 30);
+            rectTransform.sizeDelta = new Vector2(360, Mathf.Max(rectTransform.sizeDelta.y, 30));
         }
     }
 

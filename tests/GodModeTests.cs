@@ -123,7 +123,9 @@ public class GodModeTests
     public void CameraMovesDragsAndZoomsWithinLimitsFocusesTheNationAndF12SavesTheMap()
     {
         DateTime start = DateTime.UtcNow;
-        string[] s = Screens(new HostRun(), "104 50,20 40", new string[0], "map 104 50", "screen", "hold W", "frames 10", "release W", "wait 2", "screen",
+        // Free desert, hill and mountain tiles are painted beside 110,50 for the map's terrain colours.
+        string[] s = Screens(new HostRun(), "104 50,20 40", new[] { "click Paint terrain", "type Terrain brush size 1", "click Desert", "map 110 46",
+            "click Hill", "map 110 47", "click Mountain", "map 110 48" }, "map 104 50", "screen", "hold W", "frames 10", "release W", "wait 2", "screen",
             "hold D", "wait 3", "release D", "hold UpArrow", "wait 3", "release UpArrow", "wait 2", "screen", "map 60 37 move", "scroll 2", "wait 3", "screen",
             "scroll 20", "wait 5", "screen", "scroll -50", "wait 5", "screen", "map 40 30 move", "hold Mouse2", "map 60 30 move", "wait 2", "release Mouse2",
             "click Actions", "click Rename", "hold D", "key F", "frames 30", "release D", "wait 2", "screen", "click Cancel", "key F", "wait 4", "screen", "key F12", "key F12");
@@ -145,5 +147,18 @@ public class GodModeTests
                 Assert.Equal(map.GetPixel(x, y) == Color.white, shot.GetPixel(x, y).a == 0);
         Assert.NotEqual(Color.white, shot.GetPixel(104, 50));
         Assert.Equal(Color.white, shot.GetPixel(110, 50));
+        Assert.Equal(new[] { Constants.DESERT_COLOR, Constants.HILL_COLOR, Constants.MOUNTAIN_COLOR }, new[] { 46, 47, 48 }.Select(y => shot.GetPixel(110, y)));
+    }
+
+    // Job 15's Classic revolt shape: the revolt takes the diamond around its city up to the nearest other city of the nation it leaves.
+    [Fact]
+    public void ClassicRevoltTakesTheDiamondUpToTheNearestOtherCity()
+    {
+        string[] s = Screens(new HostRun(), "15 40,75 40", new[] { "click Paint territory", "type Territory brush size 5", "map 15 40 right",
+            "map 17 40 hold", "map 27 40 hold", "map 27 40 up", "click Spawn cities", "click Cores by default", "map 27 40" },
+            "click God mode", "type Revolt shape Classic", "map 27 40 city", "click Start revolt", "wait 1", "map 15 41", "screen");
+
+        Assert.Contains(" | revolted against | ", s[0]);
+        Assert.Contains("area \"12 / <color=#52B5DB>40</color>\"", s[0]);
     }
 }

@@ -55,8 +55,9 @@ public class NationTests
         var (s, n, all) = Play(new HostRun(), "map 15 41", "click Actions", "click Rename", "type Input " + a, "click Submit", "click AI off",
             "map 17 41", "click Attack", "map 15 41", "click War to the death", "map 19 41", "click Enemies", "screen", "map 15 41", "screen",
             "map 17 41", "click Peace", "map 15 41", "screen", "click Annex", "map 19 41", "screen",
-            // Ally with A, whose AI is off: a manual alliance ignores the AI's rules.
-            "click Ally", "map 15 41", "click Donate", "map 15 41", "screen", "click Leave alliance", "click Take as puppet", "map 15 41", "screen",
+            // Ally with A, whose AI is off: a manual alliance ignores the AI's rules. D, with no alliance, is clicked while the alliance is renamed.
+            "click Ally", "map 15 41", "click Rename alliance", "map 75 41", "type Input Twin Crowns", "click Submit", "map 17 41",
+            "click Donate", "map 15 41", "screen", "click Leave alliance", "click Take as puppet", "map 15 41", "screen",
             "click Release puppet", "map 15 41", "screen");
 
         Assert.Contains($"[button] \"{a}\"", s[0]);
@@ -70,6 +71,7 @@ public class NationTests
         Assert.Contains($"{n[1]} | and | {a} | formed an alliance", s[4]);
         Assert.Contains($"{n[1]} | donated 10 gold to | {a}", s[4]);
         Assert.Contains("gold \"40\"", s[4]);
+        Assert.Contains("alliance \"Twin Crowns\"", s[4]);
         Assert.Contains($"{a} | became a puppet of | {n[1]}", s[5]);
         Assert.Contains("Release puppet [ ] \"Release puppet\"\n", s[5]);
         Assert.Contains($"{n[1]} | released | {a}", s[6]);
@@ -80,12 +82,13 @@ public class NationTests
     public void Job13_RenameRecolourRevoltKillAiGoldLuckAndRevoltChance()
     {
         DateTime start = DateTime.UtcNow;
-        var (s, n, _) = Play(new HostRun(), "map 17 41", "click Actions", "click Rename", "type Input", "click Submit", "screen",
-            "type Input Northmark", "click Submit", "click Add gold", "hold LeftShift", "click Add gold", "release LeftShift", "click Remove gold",
+        // C is clicked while B is renamed, and D while A waits for the kill's confirm.
+        var (s, n, _) = Play(new HostRun(), "map 17 41", "click Actions", "click Rename", "type Input", "click Submit", "screen", "map 19 41",
+            "type Input Northmark", "click Submit", "map 17 41", "click Add gold", "hold LeftShift", "click Add gold", "release LeftShift", "click Remove gold",
             "click Add luck", "click Raise revolt chance", "click Raise revolt chance", "click Lower revolt chance", "click AI off", "click AI off",
             "click Edit gold", "type Gold input 12x", "screen", "click Edit gold", "type Gold input 777", "screen",
             "click Colour", "type Hue 0", "type Saturation 1", "type Brightness 1", "click Colour", "map 0 0", "key F12",
-            "map 15 41", "click Revolt", "click Random revolt", "click Kill", "screen", "click Continue", "wait 1",
+            "map 15 41", "click Revolt", "click Random revolt", "click Kill", "screen", "map 75 41", "click Continue", "wait 1",
             "map 75 41", "hold LeftShift", "click Kill", "release LeftShift", "screen");
 
         Assert.Contains("Title \"Rename nation\"", s[0]);

@@ -19,7 +19,7 @@ public class ScenarioTests
             "type Territory brush size 2", "map 14 38 hold", "map 14 38 up",
             "click Erase", "map 18 44 hold", "map 18 44 up", "click Erase",
             "click Spawn cities", "map 20 45", "map 60 10", "click Paint terrain", "click Mountain", "map 40 15",
-            "type Start year 1500", "map 45 30 right", "click Rename", "type Input Northreach", "click Submit", "wait 1", "type Hue 0.3", "type Saturation 1", "type Brightness 1",
+            "type Start year 1500", "map 45 30 right", "click Rename", "map 90 30 right", "type Input Northreach", "click Submit", "wait 1", "map 45 30 right", "type Hue 0.3", "type Saturation 1", "type Brightness 1",
             "map 100 50 right", "click Delete",
             "click Save scenario", "type Input", "click Submit", "screen", "type Input My scenario", "click Submit", "wait 1",
             "click Save scenario", "click Submit", "wait 1", "screen", "click Continue", "wait 1",
@@ -42,6 +42,8 @@ public class ScenarioTests
         JsonElement data = JsonDocument.Parse(File.ReadAllText(run.File("Custom Scenarios/My scenario.aoc"))).RootElement;
         JsonElement[] nations = data.GetProperty("nations").EnumerateArray().ToArray();
         Assert.Equal(3, nations.Length);
+        // The nation at 45,30 is renamed, though 90,30 was clicked while its dialog was open.
+        Assert.Equal("Northreach", nations[1].GetProperty("name").GetString());
         JsonElement color = nations[1].GetProperty("color");
         Assert.True(color.GetProperty("g").GetSingle() > color.GetProperty("r").GetSingle() + 0.2f);
         int[] owner = data.GetProperty("owner").EnumerateArray().Select(e => e.GetInt32()).ToArray();

@@ -74,7 +74,7 @@ public class WorldTests
             "click Save game", "wait 1", "type Input", "click Submit", "wait 1", "screen",
             "type Input My world", "click Submit", "wait 1", "click Save game", "wait 1", "type Input My world", "click Submit", "wait 1", "screen",
             "click Continue", "wait 1", "click Settings", "wait 1", "screen", "click Close", "click Controls", "wait 1", "screen", "click OK",
-            "click Restart", "wait 1", "click Continue", "wait 3", "screen", "key Escape", "click Quit to menu", "wait 1", "click Continue", "wait 3",
+            "click Resume", "wait 5", "screen", "key Escape", "click Restart", "wait 1", "click Continue", "wait 3", "screen", "key Escape", "click Quit to menu", "wait 1", "click Continue", "wait 3",
             "click LoadGameTab", "wait 2", "click Play", "wait 3", "screen", "key Escape", "click Save game", "wait 1", "type Input Loaded", "click Submit",
             "wait 1", "quit" }).ToArray());
 
@@ -84,8 +84,9 @@ public class WorldTests
         Assert.Contains("Music volume [slider 30]", screens[2]);
         Assert.Contains("Space: pause", screens[3]);
         Assert.Contains("Press Space to start", output);
+        // Only Resume lets time pass; Restart reloads the save.
         string[] dates = Dates(output);
-        Assert.True(dates.Length == 6 && dates.Skip(1).All(d => d == dates[0]), string.Join(", ", dates));
+        Assert.True(dates.Length == 7 && dates[4] != dates[0] && dates.Where((d, i) => i != 4).All(d => d == dates[0]), string.Join(", ", dates));
 
         var handler = new FileDataHandler(run.File("Saves"), "", "");
         GameData saved = handler.LoadFile(run.File("Saves/My world/Save.aoc")), loaded = handler.LoadFile(run.File("Saves/Loaded/Save.aoc"));

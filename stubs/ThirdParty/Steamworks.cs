@@ -406,6 +406,8 @@ namespace Steamworks
             return index < results.Count;
         }
 
+        public static bool ReleaseQueryUGCRequest(UGCQueryHandle_t handle) => queries.Remove(handle.m_UGCQueryHandle);
+
         public static uint GetNumSubscribedItems()
         {
             return (uint)Ids(SubscribedDir).Count();

@@ -194,6 +194,8 @@ namespace UnityEngine
         }
 
         public static bool isEditor => false;
+        // The host runs on a desktop.
+        public static bool isMobilePlatform => false;
         public static int targetFrameRate { get; set; } = -1;
 
         public static void Quit() => Engine.RequestQuit();
