@@ -29,10 +29,10 @@ public class Alliance
             }
             else if (ids.Count > 1 && !ne) this.name = Names.GetAllianceName(Events.allNations[ids[0]]);
 
-            MySingleton<NationDiplomacy>.Instance.CheckDiplomacyUpdate(nation);
+            NationDiplomacy.Instance.CheckDiplomacyUpdate(nation);
 
             // The map is only redrawn while the alliance view is shown.
-            if (Session.Instance.allianceView) MySingleton<Map>.Instance.UpdateWholeMap();
+            if (Session.Instance.allianceView) Map.Instance.UpdateWholeMap();
         }
     }
 
@@ -46,7 +46,7 @@ public class Alliance
         ids.Clear();
         Events.alliances.Remove(this);
 
-        if (Session.Instance.allianceView) MySingleton<Map>.Instance.UpdateWholeMap();
+        if (Session.Instance.allianceView) Map.Instance.UpdateWholeMap();
     }
 
     /// <summary>

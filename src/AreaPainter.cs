@@ -86,8 +86,8 @@ public class AreaPainter : MySingleton<AreaPainter>
                 if (t.isOwnableLand() && t.city == null)
                 {
                     // Owner id 0 is passed when the tile is unowned or cores are turned off.
-                    MySingleton<Events>.Instance.SpawnCity(t, (t.owner != null && spawnCitiesAsCores) ? t.owner.id : 0);
-                    MySingleton<GameSounds>.Instance.PlaySpawnSound();
+                    Events.Instance.SpawnCity(t, (t.owner != null && spawnCitiesAsCores) ? t.owner.id : 0);
+                    GameSounds.Instance.PlaySpawnSound();
                 }
                 break;
         }
@@ -140,9 +140,9 @@ public class AreaPainter : MySingleton<AreaPainter>
     void DoManualSpawn(LandTile location)
     {
         // CreateNewNation may return null, in which case nothing is selected and no sound plays.
-        Nation spawn = MySingleton<Events>.Instance.CreateNewNation(location.x, location.y);
+        Nation spawn = Events.Instance.CreateNewNation(location.x, location.y);
         if (spawn != null){
-            MySingleton<GameSounds>.Instance.PlaySpawnSound();
+            GameSounds.Instance.PlaySpawnSound();
             Session.Instance.SetSelectedNation(spawn);
       }
     }
@@ -196,10 +196,10 @@ public class AreaPainter : MySingleton<AreaPainter>
                         // land and non-land.
                         if (Constants.LANDTYPES_NON_LAND.Contains(selectedTerrain) && !Constants.LANDTYPES_NON_LAND.Contains(tile.type))
                         {
-                            MySingleton<Map>.Instance.landArea--;
+                            Map.Instance.landArea--;
                         } else if (Constants.LANDTYPES_NON_LAND.Contains(tile.type) && !Constants.LANDTYPES_NON_LAND.Contains(selectedTerrain))
                         {
-                            MySingleton<Map>.Instance.landArea++;
+                            Map.Instance.landArea++;
                         }
 
                         if (tile.owner != null)
@@ -228,7 +228,7 @@ public class AreaPainter : MySingleton<AreaPainter>
                             tile.SetType(selectedTerrain);
                         }
                       // The tile is queued for redraw only if it passed the terrain checks above.
-                      MySingleton<Map>.Instance.AddToUpdateTiles(tile);
+                      Map.Instance.AddToUpdateTiles(tile);
                     }
                 }
             }
@@ -241,7 +241,7 @@ public class AreaPainter : MySingleton<AreaPainter>
     public void SetPaintType(PaintType paintType, float brushSize = 0)
     {
         this.paintType = paintType;
-        MySingleton<Map>.Instance.UpdateWholeMap();
+        Map.Instance.UpdateWholeMap();
 
         // show brush gameobject if currently editting
         if (paintType == PaintType.Terrain || paintType == PaintType.Territory)

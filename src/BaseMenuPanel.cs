@@ -202,12 +202,12 @@ public class BaseMenuPanel : MonoBehaviour
         {
             // Maps are loaded through Settings.dataToLoadInGame alone, while saves and scenarios
             // also register their gameData with the persistence manager.
-            MySingletonPersistent<DataPersistenceManager>.Instance.SelectDataFromMenu(selectedRow.data.gameData);
+            DataPersistenceManager.Instance.SelectDataFromMenu(selectedRow.data.gameData);
         }
 
         // Maps start a new game; saves and scenarios each take their own load path.
         Settings.initState = listType == ListType.Maps ? Settings.InitState.PlayEmptyMap : listType == ListType.Saves ? Settings.InitState.PlaySave : Settings.InitState.PlayScenario;
-        MySingleton<FadeCanvas>.Instance.FadeToScene(1);
+        FadeCanvas.Instance.FadeToScene(1);
     }
 
     /// <summary>
@@ -224,7 +224,7 @@ public class BaseMenuPanel : MonoBehaviour
 
         if (selectedRow.data.dataType != DataCollection.DataType.Map)
         {
-            MySingletonPersistent<DataPersistenceManager>.Instance.SelectDataFromMenu(selectedRow.data.gameData);
+            DataPersistenceManager.Instance.SelectDataFromMenu(selectedRow.data.gameData);
         }
     }
 

@@ -76,7 +76,7 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
     {
         // Both the rename and give-name buttons open this dialog. An empty result swaps them, the
         // same way Activate chooses between them.
-        MySingleton<ModalInputPanel>.Instance.Show(LocalizationSystem.Localize("ac_rename_city"), "", cityToFollow.name, 0, delegate (string value)
+        ModalInputPanel.Instance.Show(LocalizationSystem.Localize("ac_rename_city"), "", cityToFollow.name, 0, delegate (string value)
         {
             cityToFollow.name = value;
             renameButton.transform.parent.gameObject.SetActive(value.Length > 0);
@@ -95,7 +95,7 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
     {
         // The peace sound plays only when a revolt nation was created. The popup closes either
         // way.
-        if(MySingleton<Events>.Instance.CreateRevoltNation(cityToFollow.tile, cityToFollow.owner) != null) MySingleton<GameSounds>.Instance.PlayPeaceSound();
+        if(Events.Instance.CreateRevoltNation(cityToFollow.tile, cityToFollow.owner) != null) GameSounds.Instance.PlayPeaceSound();
         gameObject.SetActive(false);
     }
 

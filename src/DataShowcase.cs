@@ -242,7 +242,7 @@ public class DataShowcase : MonoBehaviour
 
     private void ShowRules()
     {
-        MySingleton<ModalWindowPanel>.Instance.Show(
+        ModalWindowPanel.Instance.Show(
             LocalizationSystem.Localize("menu_ws_rules_h"),
             workshopLogo,
             LocalizationSystem.Localize("menu_ws_rules_d"),
@@ -264,7 +264,7 @@ public class DataShowcase : MonoBehaviour
         }
         else
         {
-            MySingleton<ModalWindowPanel>.Instance.Show(
+            ModalWindowPanel.Instance.Show(
             LocalizationSystem.Localize("menu_ws_rules_h"),
             workshopLogo,
             LocalizationSystem.Localize("menu_ws_rules_d"),

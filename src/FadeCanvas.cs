@@ -23,7 +23,7 @@ public class FadeCanvas : MySingleton<FadeCanvas>
         screen.DOColor(new Color(0, 0, 0, 0), 1).SetUpdate(true);
 
         if (fadeMusicIn) 
-        { MySingleton<MusicStarter>.Instance.FadeMusicIn(1); }
+        { MusicStarter.Instance.FadeMusicIn(1); }
     }
 
     public void FadeIn()
@@ -36,7 +36,7 @@ public class FadeCanvas : MySingleton<FadeCanvas>
         screen.raycastTarget = true;
         
         if (fadeMusicOut)
-        { MySingleton<MusicStarter>.Instance.FadeMusicOut(); }
+        { MusicStarter.Instance.FadeMusicOut(); }
 
         // SetUpdate(true) lets the fade run while Time.timeScale is zero; the screen stays a
         // raycast target so clicks are blocked until the next scene loads.

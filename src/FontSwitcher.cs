@@ -27,27 +27,27 @@ public class FontSwitcher : MonoBehaviour
     {
         if (fontType == FontType.NormalText)
         {
-            text.font = MySingleton<FontManager>.Instance.usePixelFont ? MySingleton<FontManager>.Instance.pixelFont : MySingleton<FontManager>.Instance.normalTextFont;
+            text.font = FontManager.Instance.usePixelFont ? FontManager.Instance.pixelFont : FontManager.Instance.normalTextFont;
         }
         else if (fontType == FontType.MapText)
         {
             // Map text changes its outline material as well, because the outline has to match the
             // chosen font.
-            text.font = MySingleton<FontManager>.Instance.usePixelFont ? MySingleton<FontManager>.Instance.pixelFont : MySingleton<FontManager>.Instance.normalTextFont;
-            text.fontSharedMaterial = MySingleton<FontManager>.Instance.usePixelFont ? MySingleton<FontManager>.Instance.mapOutlinePixelMaterial : MySingleton<FontManager>.Instance.mapOutlineMaterial;
+            text.font = FontManager.Instance.usePixelFont ? FontManager.Instance.pixelFont : FontManager.Instance.normalTextFont;
+            text.fontSharedMaterial = FontManager.Instance.usePixelFont ? FontManager.Instance.mapOutlinePixelMaterial : FontManager.Instance.mapOutlineMaterial;
         }
         else if (fontType == FontType.Title)
         {
-            text.font = MySingleton<FontManager>.Instance.usePixelFont ? MySingleton<FontManager>.Instance.pixelFont : MySingleton<FontManager>.Instance.normalTitleFont;
+            text.font = FontManager.Instance.usePixelFont ? FontManager.Instance.pixelFont : FontManager.Instance.normalTitleFont;
 
             // Outside pixel mode, title text keeps whatever material it already has and is not
             // reset to a default.
-            if (MySingleton<FontManager>.Instance.usePixelFont)
-            { text.fontSharedMaterial = MySingleton<FontManager>.Instance.pixelTitleMaterial; }
+            if (FontManager.Instance.usePixelFont)
+            { text.fontSharedMaterial = FontManager.Instance.pixelTitleMaterial; }
         }
         else
         {
-            text.font = MySingleton<FontManager>.Instance.usePixelFont ? MySingleton<FontManager>.Instance.pixelFont : MySingleton<FontManager>.Instance.boldTextFont;
+            text.font = FontManager.Instance.usePixelFont ? FontManager.Instance.pixelFont : FontManager.Instance.boldTextFont;
         }
     }
 }

@@ -66,7 +66,7 @@ public class GodModePanel : MySingleton<GodModePanel>
     public void SetActive(bool state)
     {
         if (state)
-            _t_coreToggle.isOn = MySingleton<AreaPainter>.Instance.spawnCitiesAsCores;
+            _t_coreToggle.isOn = AreaPainter.Instance.spawnCitiesAsCores;
         
         if (!state)
             _t_toggleGroup.SetAllTogglesOff(true);
@@ -76,18 +76,18 @@ public class GodModePanel : MySingleton<GodModePanel>
 
     private void SetupWorldAISettings()
     {
-        _wai_loopingMap.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.loopingMap;
-        _wai_startWars.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.startWars;
-        _wai_alwaysAnnex.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.alwaysAnnex;
-        _wai_joinAlliances.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.joinAlliances;
-        _wai_createAlliances.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.createAlliances;
-        _wai_leaveAlliances.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.leaveAlliances;
-        _wai_allianceSize.value = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.allianceSize;
-        _wai_corePurchases.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.corePurchases;
-        _wai_donations.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.donations;
-        _wai_unions.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.unifications;
-        _wai_revolts.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.revolts;
-        _wai_revoltNewNations.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.revoltNewNations;
+        _wai_loopingMap.isOn = WorldAISettings.Instance.aiSettings.loopingMap;
+        _wai_startWars.isOn = WorldAISettings.Instance.aiSettings.startWars;
+        _wai_alwaysAnnex.isOn = WorldAISettings.Instance.aiSettings.alwaysAnnex;
+        _wai_joinAlliances.isOn = WorldAISettings.Instance.aiSettings.joinAlliances;
+        _wai_createAlliances.isOn = WorldAISettings.Instance.aiSettings.createAlliances;
+        _wai_leaveAlliances.isOn = WorldAISettings.Instance.aiSettings.leaveAlliances;
+        _wai_allianceSize.value = WorldAISettings.Instance.aiSettings.allianceSize;
+        _wai_corePurchases.isOn = WorldAISettings.Instance.aiSettings.corePurchases;
+        _wai_donations.isOn = WorldAISettings.Instance.aiSettings.donations;
+        _wai_unions.isOn = WorldAISettings.Instance.aiSettings.unifications;
+        _wai_revolts.isOn = WorldAISettings.Instance.aiSettings.revolts;
+        _wai_revoltNewNations.isOn = WorldAISettings.Instance.aiSettings.revoltNewNations;
         // Option order must match the RevoltGenerationType enum order, because the index is cast
         // to and from the enum directly.
         _wai_revoltGeneration.ClearOptions();
@@ -100,12 +100,12 @@ public class GodModePanel : MySingleton<GodModePanel>
         });
         // Set after the options are added; a stored value past the last option would not map to an
         // entry.
-        _wai_revoltGeneration.value = (int)MySingletonPersistent<WorldAISettings>.Instance.aiSettings.revoltGeneration;
-        _wai_removeExclaves.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.removeExclaves;
-        _wai_createPuppets.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.createPuppets;
-        _wai_puppetIntegration.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.puppetIntegration;
-        _wai_puppetRevolts.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.puppetRevolts;
-        _wai_allowRazing.isOn = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.allowRazing;
+        _wai_revoltGeneration.value = (int)WorldAISettings.Instance.aiSettings.revoltGeneration;
+        _wai_removeExclaves.isOn = WorldAISettings.Instance.aiSettings.removeExclaves;
+        _wai_createPuppets.isOn = WorldAISettings.Instance.aiSettings.createPuppets;
+        _wai_puppetIntegration.isOn = WorldAISettings.Instance.aiSettings.puppetIntegration;
+        _wai_puppetRevolts.isOn = WorldAISettings.Instance.aiSettings.puppetRevolts;
+        _wai_allowRazing.isOn = WorldAISettings.Instance.aiSettings.allowRazing;
         // Option order must match the CombatEfficiencyType enum order for the same index cast.
         _wai_combatEfficiency.ClearOptions();
         _wai_combatEfficiency.AddOptions(new System.Collections.Generic.List<string>()
@@ -114,30 +114,30 @@ public class GodModePanel : MySingleton<GodModePanel>
             LocalizationSystem.Localize("was_ce_progressive"),
             LocalizationSystem.Localize("was_ce_static"),
         });
-        _wai_combatEfficiency.value = (int)MySingletonPersistent<WorldAISettings>.Instance.aiSettings.combatEfficiency;
+        _wai_combatEfficiency.value = (int)WorldAISettings.Instance.aiSettings.combatEfficiency;
 
         // Add Listeners
-        _wai_loopingMap.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.loopingMap = isOn; });
-        _wai_startWars.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.startWars = isOn; });
-        _wai_alwaysAnnex.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.alwaysAnnex = isOn; });
-        _wai_joinAlliances.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.joinAlliances = isOn; });
-        _wai_createAlliances.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.createAlliances = isOn; });
-        _wai_leaveAlliances.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.leaveAlliances = isOn; });
+        _wai_loopingMap.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.loopingMap = isOn; });
+        _wai_startWars.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.startWars = isOn; });
+        _wai_alwaysAnnex.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.alwaysAnnex = isOn; });
+        _wai_joinAlliances.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.joinAlliances = isOn; });
+        _wai_createAlliances.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.createAlliances = isOn; });
+        _wai_leaveAlliances.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.leaveAlliances = isOn; });
         // The slider gives a float, while the setting holds a whole number; 3.6 is stored as 4.
-        _wai_allianceSize.onValueChanged.AddListener(delegate (float value) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.allianceSize = Mathf.RoundToInt(value); });
-        _wai_corePurchases.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.corePurchases = isOn; });
-        _wai_donations.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.donations = isOn; });
-        _wai_unions.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.unifications = isOn; });
-        _wai_revolts.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.revolts = isOn; });
-        _wai_revoltNewNations.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.revoltNewNations = isOn; });
+        _wai_allianceSize.onValueChanged.AddListener(delegate (float value) { WorldAISettings.Instance.aiSettings.allianceSize = Mathf.RoundToInt(value); });
+        _wai_corePurchases.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.corePurchases = isOn; });
+        _wai_donations.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.donations = isOn; });
+        _wai_unions.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.unifications = isOn; });
+        _wai_revolts.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.revolts = isOn; });
+        _wai_revoltNewNations.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.revoltNewNations = isOn; });
         // Any index the dropdown reports becomes an enum value without a range check.
-        _wai_revoltGeneration.onValueChanged.AddListener(delegate (int valueIndex) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.revoltGeneration = (AISettings.RevoltGenerationType)valueIndex; });
-        _wai_removeExclaves.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.removeExclaves = isOn; });
-        _wai_allowRazing.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.allowRazing = isOn; });
-        _wai_createPuppets.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.createPuppets = isOn; });
-        _wai_puppetIntegration.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.puppetIntegration = isOn; });
-        _wai_puppetRevolts.onValueChanged.AddListener(delegate (bool isOn) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.puppetRevolts = isOn; });
-        _wai_combatEfficiency.onValueChanged.AddListener(delegate (int valueIndex) { MySingletonPersistent<WorldAISettings>.Instance.aiSettings.combatEfficiency = (AISettings.CombatEfficiencyType)valueIndex; });
+        _wai_revoltGeneration.onValueChanged.AddListener(delegate (int valueIndex) { WorldAISettings.Instance.aiSettings.revoltGeneration = (AISettings.RevoltGenerationType)valueIndex; });
+        _wai_removeExclaves.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.removeExclaves = isOn; });
+        _wai_allowRazing.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.allowRazing = isOn; });
+        _wai_createPuppets.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.createPuppets = isOn; });
+        _wai_puppetIntegration.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.puppetIntegration = isOn; });
+        _wai_puppetRevolts.onValueChanged.AddListener(delegate (bool isOn) { WorldAISettings.Instance.aiSettings.puppetRevolts = isOn; });
+        _wai_combatEfficiency.onValueChanged.AddListener(delegate (int valueIndex) { WorldAISettings.Instance.aiSettings.combatEfficiency = (AISettings.CombatEfficiencyType)valueIndex; });
     }
 
     /// <summary>
@@ -146,7 +146,7 @@ public class GodModePanel : MySingleton<GodModePanel>
     /// </summary>
     private void SetupTools()
     {
-        _t_coreToggle.isOn = MySingleton<AreaPainter>.Instance.spawnCitiesAsCores;
+        _t_coreToggle.isOn = AreaPainter.Instance.spawnCitiesAsCores;
 
         _t_spawnNations.onValueChanged.AddListener(ToolSwitch);
 
@@ -157,7 +157,7 @@ public class GodModePanel : MySingleton<GodModePanel>
         _t_territorySlider.onValueChanged.AddListener(TerritorySizeChanged);
 
         _t_spawnCities.onValueChanged.AddListener(ToolSwitch);
-        _t_coreToggle.onValueChanged.AddListener(delegate (bool isOn) { MySingleton<AreaPainter>.Instance.spawnCitiesAsCores = isOn; });
+        _t_coreToggle.onValueChanged.AddListener(delegate (bool isOn) { AreaPainter.Instance.spawnCitiesAsCores = isOn; });
     }
 
     /// <summary>
@@ -167,19 +167,19 @@ public class GodModePanel : MySingleton<GodModePanel>
     private void ToolSwitch(bool isOn)
     {
         // Any tool change, including switching all tools off, pauses the game.
-        MySingleton<PauseManager>.Instance.SetPause(true);
+        PauseManager.Instance.SetPause(true);
 
         // Checked in a fixed order; if two tools were on at once, the earlier branch wins.
         if (_t_spawnNations.isOn)
-            MySingleton<AreaPainter>.Instance.SetPaintType(AreaPainter.PaintType.Nation, 0f);
+            AreaPainter.Instance.SetPaintType(AreaPainter.PaintType.Nation, 0f);
         else if (_t_editTerrain.isOn)
-            MySingleton<AreaPainter>.Instance.SetPaintType(AreaPainter.PaintType.Terrain, _t_terrainSlider.value);
+            AreaPainter.Instance.SetPaintType(AreaPainter.PaintType.Terrain, _t_terrainSlider.value);
         else if (_t_editTerritory.isOn)
-            MySingleton<AreaPainter>.Instance.SetPaintType(AreaPainter.PaintType.Territory, _t_territorySlider.value);
+            AreaPainter.Instance.SetPaintType(AreaPainter.PaintType.Territory, _t_territorySlider.value);
         else if (_t_spawnCities.isOn)
-            MySingleton<AreaPainter>.Instance.SetPaintType(AreaPainter.PaintType.City, 0f);
+            AreaPainter.Instance.SetPaintType(AreaPainter.PaintType.City, 0f);
         else
-            MySingleton<AreaPainter>.Instance.SetPaintType(AreaPainter.PaintType.None, 0f);
+            AreaPainter.Instance.SetPaintType(AreaPainter.PaintType.None, 0f);
     }
 
     /// <summary>
@@ -188,8 +188,8 @@ public class GodModePanel : MySingleton<GodModePanel>
     /// </summary>
     private void TerrainSizeChanged(float size)
     {
-        if (MySingleton<AreaPainter>.Instance.paintType == AreaPainter.PaintType.Terrain)
-            MySingleton<AreaPainter>.Instance.UpdateBrushMesh((int)size);
+        if (AreaPainter.Instance.paintType == AreaPainter.PaintType.Terrain)
+            AreaPainter.Instance.UpdateBrushMesh((int)size);
     }
 
     /// <summary>
@@ -197,8 +197,8 @@ public class GodModePanel : MySingleton<GodModePanel>
     /// </summary>
     private void TerritorySizeChanged(float size)
     {
-        if (MySingleton<AreaPainter>.Instance.paintType == AreaPainter.PaintType.Territory)
-            MySingleton<AreaPainter>.Instance.UpdateBrushMesh((int)size);
+        if (AreaPainter.Instance.paintType == AreaPainter.PaintType.Territory)
+            AreaPainter.Instance.UpdateBrushMesh((int)size);
     }
 
     /// <summary>

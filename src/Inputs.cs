@@ -81,7 +81,7 @@ public class Inputs : MySingleton<Inputs>
                 if (!inputs.Touch.SecondTouch.inProgress &&
                     clickTarget == ClickTarget.Map)
                 {
-                    MySingleton<TerrainEditor>.Instance.ToggleValue(currentMousePosition);
+                    TerrainEditor.Instance.ToggleValue(currentMousePosition);
                 }
             }
         }
@@ -91,9 +91,9 @@ public class Inputs : MySingleton<Inputs>
             {
                 if (!inputs.Touch.SecondTouch.inProgress &&
                     clickTarget == ClickTarget.Map &&
-                    MySingleton<AreaPainter>.Instance.IsPainting())
+                    AreaPainter.Instance.IsPainting())
                 {
-                    MySingleton<AreaPainter>.Instance.Paint(currentMousePosition);
+                    AreaPainter.Instance.Paint(currentMousePosition);
                 }
             }
         }
@@ -153,7 +153,7 @@ public class Inputs : MySingleton<Inputs>
 
     private void OnScreenshot(InputAction.CallbackContext context)
     {
-        MySingleton<Map>.Instance.SaveScreenshot();
+        Map.Instance.SaveScreenshot();
     }
 
     public bool isPressingShift()
@@ -174,7 +174,7 @@ public class Inputs : MySingleton<Inputs>
         {
             // While the area painter is active, right-clicking empty space keeps the current
             // selection.
-            if (!MySingleton<AreaPainter>.Instance.IsActive())
+            if (!AreaPainter.Instance.IsActive())
             {
                 Session.Instance.SetSelectedNation(null);
 
@@ -190,11 +190,11 @@ public class Inputs : MySingleton<Inputs>
             tileUnderMouse = Map.grid.GetValue(this.mouseWorldPosition);
 
             // An active painter takes the click before nation actions and selection.
-            if (MySingleton<AreaPainter>.Instance.IsActive())
+            if (AreaPainter.Instance.IsActive())
             {
-                MySingleton<AreaPainter>.Instance.PerformClick(tileUnderMouse);
+                AreaPainter.Instance.PerformClick(tileUnderMouse);
             }
-            else if(!MySingleton<NationActionsView>.Instance.PerformOrCancelAction(tileUnderMouse.owner, true))
+            else if(!NationActionsView.Instance.PerformOrCancelAction(tileUnderMouse.owner, true))
             {
                 ClickNationOnMap(tileUnderMouse);
             }
@@ -215,7 +215,7 @@ public class Inputs : MySingleton<Inputs>
         // Non-land tiles such as crossings are selectable only when the setting shows them.
         if (t.owner != null && (t.isLand || Settings.displayCrossings))
         {
-            MySingleton<UISounds>.Instance.PlayMapClickSound();
+            UISounds.Instance.PlayMapClickSound();
             Session.Instance.SetSelectedNation(t.owner);
         }
         else
@@ -226,10 +226,10 @@ public class Inputs : MySingleton<Inputs>
 
     private void OnLeftHold(InputAction.CallbackContext context)
     {
-        if (MySingleton<AreaPainter>.Instance.IsPainting() &&
+        if (AreaPainter.Instance.IsPainting() &&
             clickTarget == ClickTarget.Map)
         {
-            MySingleton<UISounds>.Instance.PlayBrushSound();
+            UISounds.Instance.PlayBrushSound();
         }
     }
 
@@ -237,15 +237,15 @@ public class Inputs : MySingleton<Inputs>
     {
         if (clickTarget == ClickTarget.Map)
         {
-            MySingleton<TerrainEditor>.Instance.Paintbucket(this.mouseWorldPosition);
+            TerrainEditor.Instance.Paintbucket(this.mouseWorldPosition);
         }
     }
 
     private void OnLeftHoldTerrainEditor(InputAction.CallbackContext context)
     {
-        if (clickTarget == ClickTarget.Map && MySingleton<TerrainEditor>.Instance.IsActive())
+        if (clickTarget == ClickTarget.Map && TerrainEditor.Instance.IsActive())
         {
-            MySingleton<UISounds>.Instance.PlayBrushSound();
+            UISounds.Instance.PlayBrushSound();
         }
     }
 
@@ -317,7 +317,7 @@ public class Inputs : MySingleton<Inputs>
     {
         // Focusing is suppressed while a text input modal is open, so its key can be typed into
         // the field.
-        if (MySingleton<ModalInputPanel>.Instance.isActive) return;
+        if (ModalInputPanel.Instance.isActive) return;
 
         if (Session.Instance.selectedNation != null)
         {

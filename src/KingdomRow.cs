@@ -49,8 +49,8 @@ public class KingdomRow : MonoBehaviour
             button.onClick.RemoveAllListeners();
             button.onClick.AddListener(() =>
             {
-                MySingleton<UISounds>.Instance.PlaySmallButtonClick();
-                MySingleton<Inputs>.Instance.FocusNation(nation);
+                UISounds.Instance.PlaySmallButtonClick();
+                Inputs.Instance.FocusNation(nation);
                 Session.Instance.SetSelectedNation(nation);
             });
         }

@@ -409,13 +409,13 @@ public class LandTile
 
 			attacker.goldf += owner.goldf / 2f;
 
-			if (MySingletonPersistent<WorldAISettings>.Instance.aiSettings.allowRazing && Random.Range(0, 2) == 1)
+			if (WorldAISettings.Instance.aiSettings.allowRazing && Random.Range(0, 2) == 1)
 			{
 				Events.Instance.SpawnCityWithinBorders(attacker);
 				PopupCommands.Instance.Fire(this);
 				city.DestroyCity();
 			}
-			if (MySingletonPersistent<WorldAISettings>.Instance.aiSettings.alwaysAnnex)
+			if (WorldAISettings.Instance.aiSettings.alwaysAnnex)
             {
 				Events.Instance.NaturalAnnex(attacker, owner);
             }
@@ -493,7 +493,7 @@ public class LandTile
 			case 0:
 				// Left and right moves across the map edge only happen on a looping map; case 4
 				// leaves the tile idle this turn.
-				if (x > 0 || MySingletonPersistent<WorldAISettings>.Instance.aiSettings.loopingMap)
+				if (x > 0 || WorldAISettings.Instance.aiSettings.loopingMap)
 				{
 					pleft?.AttemptToTakeTile(owner);
 				}
@@ -504,7 +504,7 @@ public class LandTile
 				break;
 
 			case 2:
-				if (pright.x > 0 || MySingletonPersistent<WorldAISettings>.Instance.aiSettings.loopingMap)
+				if (pright.x > 0 || WorldAISettings.Instance.aiSettings.loopingMap)
 				{
 					pright?.AttemptToTakeTile(owner);
 				}

@@ -22,7 +22,7 @@ public class LoadGamePanel : BaseMenuPanel
             createNewMapButton.GetComponent<RectTransform>().sizeDelta.y + 5);
         // Subscribes before loading so a synchronous callback is not missed.
         DataLoader.onSavesLoaded += OnSavesLoaded;
-        MySingleton<DataLoader>.Instance.LoadAllSaves();
+        DataLoader.Instance.LoadAllSaves();
     }
 
     private void OnDisable()
@@ -49,12 +49,12 @@ public class LoadGamePanel : BaseMenuPanel
 
     protected override void DeleteItem()
     {
-        MySingleton<ModalWindowPanel>.Instance.Show(
+        ModalWindowPanel.Instance.Show(
             LocalizationSystem.Localize("menu_lg_delete_save_h"),
             LocalizationSystem.Localize("menu_lg_delete_save_d") + "\n'" + selectedRow.data.gameData.filename + "'",
             () =>
             {
-                MySingletonPersistent<DataPersistenceManager>.Instance.DeleteProfileData(selectedRow.data.gameData, false);
+                DataPersistenceManager.Instance.DeleteProfileData(selectedRow.data.gameData, false);
 
                 GameObject temp = selectedRow.gameObject;
                 dataCollections.Remove(selectedRow.data);

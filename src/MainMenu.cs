@@ -78,7 +78,7 @@ public class MainMenu : MonoBehaviour
             StartCoroutine(UpdatePosition());
         }
 
-        MySingleton<FadeCanvas>.Instance.FadeIn();
+        FadeCanvas.Instance.FadeIn();
 
         Settings.workshopRulesAccepted = Convert.ToBoolean(PlayerPrefs.GetInt("workshopRulesAccepted", 0));
 
@@ -147,9 +147,9 @@ public class MainMenu : MonoBehaviour
 
     void QuitGame()
     {
-        MySingleton<ModalWindowPanel>.Instance.ShowLoc("quit_game", "are_you_sure", () =>
+        ModalWindowPanel.Instance.ShowLoc("quit_game", "are_you_sure", () =>
         {
-            MySingleton<FadeCanvas>.Instance.FadeToScene(-1);
+            FadeCanvas.Instance.FadeToScene(-1);
         });
     }
 

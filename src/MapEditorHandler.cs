@@ -32,30 +32,30 @@ public class MapEditorHandler : MySingleton<MapEditorHandler>
             // Editing a saved map
             setupCanvas.enabled = false;
 
-            MySingleton<TerrainEditor>.Instance.EditExistingMap();
+            TerrainEditor.Instance.EditExistingMap();
         }
         else
         {
             // Creating a new map
             editorCanvas.enabled = false;
-            MySingleton<TerrainEditor>.Instance.brush.gameObject.SetActive(false);
+            TerrainEditor.Instance.brush.gameObject.SetActive(false);
         }
 
 
-        MySingleton<FadeCanvas>.Instance.FadeIn();
+        FadeCanvas.Instance.FadeIn();
     }
 
     private void QuitToMenu()
     {
-        MySingleton<ModalWindowPanel>.Instance.ShowLoc("quit_to_menu", "editor_quit_description", () =>
+        ModalWindowPanel.Instance.ShowLoc("quit_to_menu", "editor_quit_description", () =>
         {
-            MySingleton<FadeCanvas>.Instance.FadeToScene(0);
+            FadeCanvas.Instance.FadeToScene(0);
         });
     }
 
     public void Quit()
     {
-        MySingleton<FadeCanvas>.Instance.FadeToScene(0);
+        FadeCanvas.Instance.FadeToScene(0);
     }
 
     public void SaveMap()
@@ -66,12 +66,12 @@ public class MapEditorHandler : MySingleton<MapEditorHandler>
             LocalizationSystem.Localize("editor_my_map") + " " + System.DateTime.Now.ToString("MM-dd_HH-mm-ss")
             : Settings.dataToLoadInGame.GetDataName();
 
-        MySingleton<ModalInputPanel>.Instance.Show(LocalizationSystem.Localize("editor_map_name_h"), LocalizationSystem.Localize("editor_map_name_d"), defaultValue, 3, (string newName) =>
+        ModalInputPanel.Instance.Show(LocalizationSystem.Localize("editor_map_name_h"), LocalizationSystem.Localize("editor_map_name_d"), defaultValue, 3, (string newName) =>
         {
             // Saving over an existing file of the same name requires confirmation first.
             if (File.Exists(Path.Combine(Constants.MAP_PATH, newName + ".png")))
             {
-                MySingleton<ModalWindowPanel>.Instance.ShowLoc("editor_replace_map_h", "editor_replace_map_d", () =>
+                ModalWindowPanel.Instance.ShowLoc("editor_replace_map_h", "editor_replace_map_d", () =>
                 {
                     DoSaving(newName);
                 });
@@ -89,10 +89,10 @@ public class MapEditorHandler : MySingleton<MapEditorHandler>
     /// </summary>
     private void DoSaving(string name)
     {
-        byte[] mapPNG = MySingleton<TerrainEditor>.Instance.drawTexture.EncodeToPNG();
+        byte[] mapPNG = TerrainEditor.Instance.drawTexture.EncodeToPNG();
         File.WriteAllBytes(Path.Combine(Constants.MAP_PATH, name + ".png"), mapPNG);
 
-        MySingleton<FadeCanvas>.Instance.FadeToScene(0);
+        FadeCanvas.Instance.FadeToScene(0);
     }
 
     public void TurnOnEditor()
@@ -105,8 +105,8 @@ public class MapEditorHandler : MySingleton<MapEditorHandler>
     {
         // Saving is allowed only once the land count reaches the minimum; it is checked every
         // frame because painting changes the count.
-        saveBtn.interactable = MySingleton<TerrainEditor>.Instance.LandCount >= Constants.MIN_LAND_COUNT_IN_MAP;
-        landCountText.text = LocalizationSystem.Localize("editor_current_land_tiles", MySingleton<TerrainEditor>.Instance.LandCount);
-        requirementCheckmark.enabled = MySingleton<TerrainEditor>.Instance.LandCount >= Constants.MIN_LAND_COUNT_IN_MAP;
+        saveBtn.interactable = TerrainEditor.Instance.LandCount >= Constants.MIN_LAND_COUNT_IN_MAP;
+        landCountText.text = LocalizationSystem.Localize("editor_current_land_tiles", TerrainEditor.Instance.LandCount);
+        requirementCheckmark.enabled = TerrainEditor.Instance.LandCount >= Constants.MIN_LAND_COUNT_IN_MAP;
     }
 }

@@ -34,8 +34,8 @@ public class MapEditorSetup : MySingleton<MapEditorSetup>
 
     private void CreateEmptyMap()
     {
-        MySingleton<TerrainEditor>.Instance.CreateEmptyMap(width, height);
-        MySingleton<MapEditorHandler>.Instance.TurnOnEditor();
+        TerrainEditor.Instance.CreateEmptyMap(width, height);
+        MapEditorHandler.Instance.TurnOnEditor();
     }
 
     private void UpdateWidth(float value)

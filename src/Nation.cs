@@ -321,7 +321,7 @@ public class Nation : NationBase
 
 	public bool CanSeekAlliance()
 	{
-		return liegeId < 1 && (alliance == null || alliance.ids.Count < MySingletonPersistent<WorldAISettings>.Instance.aiSettings.allianceSize);
+		return liegeId < 1 && (alliance == null || alliance.ids.Count < WorldAISettings.Instance.aiSettings.allianceSize);
 	}
 
 	public bool CanGetAlliedTo(Nation b, bool manualAlly = false)
@@ -349,7 +349,7 @@ public class Nation : NationBase
 				return false;
 			}
 
-			if (!MySingletonPersistent<WorldAISettings>.Instance.aiSettings.createAlliances && alliance == null && b.alliance == null)
+			if (!WorldAISettings.Instance.aiSettings.createAlliances && alliance == null && b.alliance == null)
 				return false;
 
 			if (originId == b.id || id == b.originId)

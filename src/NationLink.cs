@@ -112,7 +112,7 @@ public class NationLink : MonoBehaviour
             return;
         }
         // Focus first: selecting re-points the nation panel's links, this one among them.
-        MySingleton<Inputs>.Instance.FocusNation(nation);
+        Inputs.Instance.FocusNation(nation);
         Session.Instance.SetSelectedNation(nation);
     }
 

@@ -28,7 +28,7 @@ public class NationLogic : MonoBehaviour
 
     private void Move()
     {
-        if (!me.aiDisabled && MySingletonPersistent<WorldAISettings>.Instance.aiSettings.corePurchases
+        if (!me.aiDisabled && WorldAISettings.Instance.aiSettings.corePurchases
             && me.GetCityCount() > 0 && me.goldf > CorePurchaseCost() + 100 && Random.Range(0, 4) == 0)
         {
             City buyCity = me.cities.Find(city => city.rightfulOwner != me && !city.tile.isTheCapital());
@@ -39,7 +39,7 @@ public class NationLogic : MonoBehaviour
                 
                 if (Settings.popupCities)
                 {
-                    MySingleton<GameSounds>.Instance.PlayCoinSound();
+                    GameSounds.Instance.PlayCoinSound();
                 }
 
                 buyCity.SetRightfulOwner(me);
@@ -53,7 +53,7 @@ public class NationLogic : MonoBehaviour
         {
             if (ShouldTryAlliance())
             {
-                if (MySingleton<Events>.Instance.TryAlliance(me))
+                if (Events.Instance.TryAlliance(me))
                     return;
             }
 
@@ -62,7 +62,7 @@ public class NationLogic : MonoBehaviour
                 return;
             }
 
-            Nation target = MySingleton<Events>.Instance.GetWarTarget(me);
+            Nation target = Events.Instance.GetWarTarget(me);
             if (target is null)
             {
                 return;
@@ -72,7 +72,7 @@ public class NationLogic : MonoBehaviour
             // for example a target with 1000 needs more than 200.
             if (me.goldf > target.goldf * 0.2f && me.goldf > 50)
             {
-                MySingleton<Events>.Instance.TryWar(me, target);
+                Events.Instance.TryWar(me, target);
             }
         }
     }
@@ -99,11 +99,11 @@ public class NationLogic : MonoBehaviour
 
         if (combatEfficiencyTimer < 0f)
         {
-            if (MySingletonPersistent<WorldAISettings>.Instance.aiSettings.combatEfficiency == AISettings.CombatEfficiencyType.Progressive)
+            if (WorldAISettings.Instance.aiSettings.combatEfficiency == AISettings.CombatEfficiencyType.Progressive)
             {
                 me.ModifyCE(Utils.RandomOne() * Random.Range(1, 4));
             }
-            else if (MySingletonPersistent<WorldAISettings>.Instance.aiSettings.combatEfficiency == AISettings.CombatEfficiencyType.Random)
+            else if (WorldAISettings.Instance.aiSettings.combatEfficiency == AISettings.CombatEfficiencyType.Random)
             {
                 me.RandomizeCE();
             }
@@ -153,27 +153,27 @@ public class NationLogic : MonoBehaviour
                     // as they are now.
                     bool shouldPuppetRevolt = PuppetWillRevolt(originalOwner);
 
-                    if (MySingletonPersistent<WorldAISettings>.Instance.aiSettings.puppetIntegration
+                    if (WorldAISettings.Instance.aiSettings.puppetIntegration
                         && !me.IsAlliedAndInWarWith(originalOwner)
                         && !me.IsWarEnemyOf(originalOwner)
                         && !seizedCity.tile.isTheCapital())
                     {
-                        MySingleton<Events>.Instance.SeizeTerritory(me, originalOwner, seizedCity);
-                        MySingleton<GameSounds>.Instance.PlayPuppetSound();
+                        Events.Instance.SeizeTerritory(me, originalOwner, seizedCity);
+                        GameSounds.Instance.PlayPuppetSound();
                     }
 
                     if (!originalOwner.aiDisabled
-                        && MySingletonPersistent<WorldAISettings>.Instance.aiSettings.puppetRevolts
+                        && WorldAISettings.Instance.aiSettings.puppetRevolts
                         && !originalOwner.destroyed
                         && shouldPuppetRevolt)
                     {
-                        MySingleton<Events>.Instance.ManualAttack(originalOwner, me, false);
+                        Events.Instance.ManualAttack(originalOwner, me, false);
                     }
-                    else if (MySingletonPersistent<WorldAISettings>.Instance.aiSettings.puppetIntegration
+                    else if (WorldAISettings.Instance.aiSettings.puppetIntegration
                         && !originalOwner.destroyed && seizedCity.tile.isTheCapital())
                     {
                         PopupCommands.Instance.SeizeTerritoryText(me, originalOwner, seizedCity);
-                        MySingleton<Events>.Instance.ManualAnnex(me, originalOwner);
+                        Events.Instance.ManualAnnex(me, originalOwner);
                     }
                 }
                 else
@@ -239,7 +239,7 @@ public class NationLogic : MonoBehaviour
     }
     private bool PuppetWillRevolt(Nation puppet)
     {
-        if (!MySingletonPersistent<WorldAISettings>.Instance.aiSettings.puppetRevolts)
+        if (!WorldAISettings.Instance.aiSettings.puppetRevolts)
         {
             return false;
         }
@@ -265,7 +265,7 @@ public class NationLogic : MonoBehaviour
 
     bool ShouldSupportAlly()
     {
-        if (MySingletonPersistent<WorldAISettings>.Instance.aiSettings.donations && me.alliance != null && me.wars.Count == 0)
+        if (WorldAISettings.Instance.aiSettings.donations && me.alliance != null && me.wars.Count == 0)
         {
             foreach (int id in me.alliance.ids)
             {
@@ -279,7 +279,7 @@ public class NationLogic : MonoBehaviour
                         return false;
                     }
 
-                    MySingleton<Events>.Instance.DoDonation(me, ally, false);
+                    Events.Instance.DoDonation(me, ally, false);
                     return true;
                 }
             }
@@ -290,7 +290,7 @@ public class NationLogic : MonoBehaviour
 
     bool ShouldTryAlliance()
     {
-        return MySingletonPersistent<WorldAISettings>.Instance.aiSettings.joinAlliances
+        return WorldAISettings.Instance.aiSettings.joinAlliances
             && Events.activeNations.Count > 2 && me.wars.Count == 0 && me.CanSeekAlliance()
             && ((me.GetAge() < 60 && Random.Range(0f, 1f) > 0.6f) || (me.GetAge() >= 60 && Random.Range(0f, 1f) > 0.4f));
     }

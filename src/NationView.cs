@@ -60,8 +60,8 @@ public class NationView : MySingleton<NationView>
         nationName.transform.parent.GetComponent<Button>().onClick.AddListener(ClickName);
         renameAllianceBtn.onClick.AddListener(RenameAlliance);
         // Shift changes the gold step from 200 to 1000; the minus button stops at 0.
-        goldPlus.onClick.AddListener(() => session.selectedNation.goldf += MySingleton<Inputs>.Instance.isPressingShift() ? 1000 : 200);
-        goldMinus.onClick.AddListener(() => session.selectedNation.goldf = Mathf.Max(session.selectedNation.goldf - (MySingleton<Inputs>.Instance.isPressingShift() ? 1000 : 200), 0));
+        goldPlus.onClick.AddListener(() => session.selectedNation.goldf += Inputs.Instance.isPressingShift() ? 1000 : 200);
+        goldMinus.onClick.AddListener(() => session.selectedNation.goldf = Mathf.Max(session.selectedNation.goldf - (Inputs.Instance.isPressingShift() ? 1000 : 200), 0));
         goldEdit.onClick.AddListener(() =>
         {
             goldEditView.SetActive(true);
@@ -215,8 +215,8 @@ public class NationView : MySingleton<NationView>
 
     public void ClickName()
     {
-        MySingleton<UISounds>.Instance.PlaySmallButtonClick();
-        MySingleton<Inputs>.Instance.FocusNation(session.selectedNation);
+        UISounds.Instance.PlaySmallButtonClick();
+        Inputs.Instance.FocusNation(session.selectedNation);
     }
 
     private void RenameAlliance()
@@ -226,7 +226,7 @@ public class NationView : MySingleton<NationView>
             // The alliance whose name the dialog offers is the one renamed, even if another nation
             // is selected meanwhile.
             Alliance renamed = session.selectedNation.alliance;
-            MySingleton<ModalInputPanel>.Instance.Show(LocalizationSystem.Localize("nv_rename_alliance_h"), LocalizationSystem.Localize("nv_rename_alliance_d"), session.selectedNation.alliance.name, 3, name =>
+            ModalInputPanel.Instance.Show(LocalizationSystem.Localize("nv_rename_alliance_h"), LocalizationSystem.Localize("nv_rename_alliance_d"), session.selectedNation.alliance.name, 3, name =>
             {
                 // The selection can be cleared while the rename modal is open.
                 if (session.selectedNation is null)

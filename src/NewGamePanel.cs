@@ -12,7 +12,7 @@ public class NewGamePanel : BaseMenuPanel
 {
     protected override void SetupUIComponents()
     {
-        dataCollections = MySingleton<DataLoader>.Instance.LoadAllMaps();
+        dataCollections = DataLoader.Instance.LoadAllMaps();
         CreateRows();
     }
 
@@ -20,18 +20,18 @@ public class NewGamePanel : BaseMenuPanel
     {
         // A null payload makes the target scene start an empty map.
         Settings.dataToLoadInGame = null;
-        MySingleton<FadeCanvas>.Instance.FadeToScene(2);
+        FadeCanvas.Instance.FadeToScene(2);
     }
 
     protected override void EditItem()
     {
         base.EditItem();
-        MySingleton<FadeCanvas>.Instance.FadeToScene(2);
+        FadeCanvas.Instance.FadeToScene(2);
     }
 
     protected override void DeleteItem()
     {
-        MySingleton<ModalWindowPanel>.Instance.ShowLoc("menu_ng_delete_map_h", "menu_ng_delete_map_d", () =>
+        ModalWindowPanel.Instance.ShowLoc("menu_ng_delete_map_h", "menu_ng_delete_map_d", () =>
         {
             // The file path is rebuilt from the row's name, so a renamed or removed file is
             // reported as missing and the row stays.
@@ -54,7 +54,7 @@ public class NewGamePanel : BaseMenuPanel
                 // row.
                 selectedRow.SelectNeighbour_And_UpdateTheirNeighbours();
                 Destroy(tempRow);
-                MySingleton<ModalAlertPanel>.Instance.ShowLoc("menu_ng_map_deleted_h", "menu_ng_map_deleted_d", true, 2f);
+                ModalAlertPanel.Instance.ShowLoc("menu_ng_map_deleted_h", "menu_ng_map_deleted_d", true, 2f);
             }
             else
             {
@@ -68,11 +68,11 @@ public class NewGamePanel : BaseMenuPanel
         // Titles under 3 characters after trimming are rejected before any file work.
         if (showcase.itemTitleInput.text.Trim().Length < 3)
         {
-            MySingleton<ModalAlertPanel>.Instance.ShowLoc("menu_ws_item_title_short_h", "menu_ws_item_title_short_d", true, 2f);
+            ModalAlertPanel.Instance.ShowLoc("menu_ws_item_title_short_h", "menu_ws_item_title_short_d", true, 2f);
             return;
         }
 
-        MySingleton<ModalWindowPanel>.Instance.ShowLoc("menu_ws_save_item_h", "menu_ws_save_item_d", () =>
+        ModalWindowPanel.Instance.ShowLoc("menu_ws_save_item_h", "menu_ws_save_item_d", () =>
         {
             // The delivery folder is wiped and recreated so only this one file is uploaded; the
             // older delivery folder is removed too.

@@ -20,13 +20,13 @@ public class NumberSelect : MonoBehaviour
         minus.onClick.AddListener(() => ModifyValue(-1));
         plus.onClick.AddListener(() => ModifyValue(1));
         // Starts from the stored setting, which is not clamped to the range until the first press.
-        value = MySingletonPersistent<WorldAISettings>.Instance.aiSettings.allianceSize;
+        value = WorldAISettings.Instance.aiSettings.allianceSize;
     }
 
     private void ModifyValue(int change)
     {
         value = Mathf.Clamp(value + change, minimum, maximum);
-        MySingletonPersistent<WorldAISettings>.Instance.aiSettings.allianceSize = value;
+        WorldAISettings.Instance.aiSettings.allianceSize = value;
     }
 
     private void Update()

@@ -34,7 +34,7 @@ public class PauseManager : MySingleton<PauseManager>
 
     void OnControls()
     {
-        MySingleton<ModalWindowPanel>.Instance.ShowContinue(LocalizationSystem.Localize("pm_controls"), LocalizationSystem.Localize("pm_controls_explain"), delegate { return; });
+        ModalWindowPanel.Instance.ShowContinue(LocalizationSystem.Localize("pm_controls"), LocalizationSystem.Localize("pm_controls_explain"), delegate { return; });
     }
 
     void OnSettings()
@@ -46,19 +46,19 @@ public class PauseManager : MySingleton<PauseManager>
     {
         // The current save's filename is offered as the default name, and the ExcludePath
         // validation applies to what the player types.
-        MySingleton<ModalInputPanel>.Instance.Show(LocalizationSystem.Localize("pm_save"), LocalizationSystem.Localize("pm_save_name"), MySingletonPersistent<DataPersistenceManager>.Instance.GetLoadedData().filename, 3, delegate (string name) {
+        ModalInputPanel.Instance.Show(LocalizationSystem.Localize("pm_save"), LocalizationSystem.Localize("pm_save_name"), DataPersistenceManager.Instance.GetLoadedData().filename, 3, delegate (string name) {
             // The filename is set before the existence check, so a declined overwrite still leaves
             // the new name set on the manager.
-            MySingletonPersistent<DataPersistenceManager>.Instance.SetFilename(name);
+            DataPersistenceManager.Instance.SetFilename(name);
                 // An existing file needs a confirmation before it is overwritten; both branches
                 // end by saving and marking the state as PlaySave.
-                if (MySingletonPersistent<DataPersistenceManager>.Instance.DoesCustomFileExist(name, false)) {
-                MySingleton<ModalWindowPanel>.Instance.Show(LocalizationSystem.Localize("pm_save_replace_h"), LocalizationSystem.Localize("pm_save_replace_d", name), delegate {
-                    MySingletonPersistent<DataPersistenceManager>.Instance.SaveGame(false);
+                if (DataPersistenceManager.Instance.DoesCustomFileExist(name, false)) {
+                ModalWindowPanel.Instance.Show(LocalizationSystem.Localize("pm_save_replace_h"), LocalizationSystem.Localize("pm_save_replace_d", name), delegate {
+                    DataPersistenceManager.Instance.SaveGame(false);
                     Settings.initState = Settings.InitState.PlaySave;
                 });
             } else {
-                MySingletonPersistent<DataPersistenceManager>.Instance.SaveGame(false);
+                DataPersistenceManager.Instance.SaveGame(false);
                 Settings.initState = Settings.InitState.PlaySave;
             }
         }, TextValidator.ValidationType.ExcludePath);
@@ -68,9 +68,9 @@ public class PauseManager : MySingleton<PauseManager>
     {
         // Pausing is ignored while a text input is open, the menu is shown or the area painter is
         // active, so the pause key cannot change state under those screens.
-        if (MySingleton<ModalInputPanel>.Instance.isActive ||
+        if (ModalInputPanel.Instance.isActive ||
             Session.Instance.showMenu ||
-            MySingleton<AreaPainter>.Instance.IsActive()) {
+            AreaPainter.Instance.IsActive()) {
             return;
         }
         SetPause(!Session.Instance.gamePaused);
@@ -101,7 +101,7 @@ public class PauseManager : MySingleton<PauseManager>
         // Music starts on the first resume of an active game only, and the flag keeps it from
         // fading in again.
         if (!Session.Instance.musicStarted && Session.Instance.activeStateOn) {
-            MySingleton<MusicStarter>.Instance.FadeMusicIn(3f);
+            MusicStarter.Instance.FadeMusicIn(3f);
             Session.Instance.musicStarted = true;
         }
     }
@@ -111,8 +111,8 @@ public class PauseManager : MySingleton<PauseManager>
         // Escape is ignored while any modal or the settings menu is open, so it closes those first
         // instead of toggling the menu underneath.
         if (Input.GetKeyDown(KeyCode.Escape) &&
-            !MySingleton<ModalInputPanel>.Instance.isActive &&
-            !MySingleton<ModalWindowPanel>.Instance.isActive &&
+            !ModalInputPanel.Instance.isActive &&
+            !ModalWindowPanel.Instance.isActive &&
             !settingsMenu.activeSelf) {
             if (Session.Instance.showMenu) {
                 HideMenu();
@@ -127,7 +127,7 @@ public class PauseManager : MySingleton<PauseManager>
         Session.Instance.showMenu = true;
         // The menu registers itself as a movement blocker; HideMenu removes the same entry, so
         // calls must stay paired.
-        MySingleton<Inputs>.Instance.movementBlockers.Add(this);
+        Inputs.Instance.movementBlockers.Add(this);
         menu.SetActive(true);
         // Saving is only possible with an active game state, and only then does opening the menu
         // pause the game.
@@ -139,7 +139,7 @@ public class PauseManager : MySingleton<PauseManager>
     public void HideMenu()
     {
         Session.Instance.showMenu = false;
-        MySingleton<Inputs>.Instance.movementBlockers.Remove(this);
+        Inputs.Instance.movementBlockers.Remove(this);
         menu.SetActive(false);
         // The game that opening the menu paused goes on again.
         if (Session.Instance.activeStateOn)
@@ -148,15 +148,15 @@ public class PauseManager : MySingleton<PauseManager>
 
     public void OnRestart()
     {
-        MySingleton<ModalWindowPanel>.Instance.ShowLoc("pm_restart", "pm_restart_d", delegate {
-            MySingleton<FadeCanvas>.Instance.FadeToScene((int)GameScene.Type.Game);
+        ModalWindowPanel.Instance.ShowLoc("pm_restart", "pm_restart_d", delegate {
+            FadeCanvas.Instance.FadeToScene((int)GameScene.Type.Game);
         });
     }
 
     public void OnQuit()
     {
-        MySingleton<ModalWindowPanel>.Instance.ShowLoc("quit_to_menu", "pm_quit_d", delegate {
-            MySingleton<FadeCanvas>.Instance.FadeToScene((int)GameScene.Type.Main);
+        ModalWindowPanel.Instance.ShowLoc("quit_to_menu", "pm_quit_d", delegate {
+            FadeCanvas.Instance.FadeToScene((int)GameScene.Type.Main);
         });
     }
 }

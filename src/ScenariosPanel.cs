@@ -45,7 +45,7 @@ public class ScenariosPanel : BaseMenuPanel
         createNewMapButton.GetComponentInChildren<TextLocalizer>().SetKey("menu_sc_create_new");
 
         DataLoader.onScenariosLoaded += OnScenariosLoaded;
-        MySingleton<DataLoader>.Instance.LoadAllScenarios();
+        DataLoader.Instance.LoadAllScenarios();
     }
 
     void OnScenariosLoaded(List<DataCollection> list)
@@ -69,19 +69,19 @@ public class ScenariosPanel : BaseMenuPanel
         base.EditItem();
         // Set before the fade so the loaded scene opens the scenario in edit mode.
         Settings.initState = Settings.InitState.EditScenario;
-        MySingleton<FadeCanvas>.Instance.FadeToScene(1);
+        FadeCanvas.Instance.FadeToScene(1);
     }
 
     protected override void DeleteItem()
     {
-        MySingleton<ModalWindowPanel>.Instance.Show(
+        ModalWindowPanel.Instance.Show(
             LocalizationSystem.Localize("menu_sc_delete_scenario_h"),
             LocalizationSystem.Localize("menu_sc_delete_scenario_d") + "\n'" + selectedRow.data.gameData.filename + "'",
             () =>
             {
                 // Removes the saved data first, then updates the list the same way the map panel
                 // does.
-                MySingletonPersistent<DataPersistenceManager>.Instance.DeleteProfileData(selectedRow.data.gameData, true);
+                DataPersistenceManager.Instance.DeleteProfileData(selectedRow.data.gameData, true);
                 var tempRow = selectedRow.gameObject;
                 dataCollections.Remove(selectedRow.data);
 
@@ -99,11 +99,11 @@ public class ScenariosPanel : BaseMenuPanel
     {
         if (showcase.itemTitleInput.text.Trim().Length < 3)
         {
-            MySingleton<ModalAlertPanel>.Instance.ShowLoc("menu_ws_item_title_short_h", "menu_ws_item_title_short_d", true, 2f);
+            ModalAlertPanel.Instance.ShowLoc("menu_ws_item_title_short_h", "menu_ws_item_title_short_d", true, 2f);
             return;
         }
 
-        MySingleton<ModalWindowPanel>.Instance.ShowLoc("menu_ws_save_item_h", "menu_ws_save_item_d", () =>
+        ModalWindowPanel.Instance.ShowLoc("menu_ws_save_item_h", "menu_ws_save_item_d", () =>
         {
             if (Directory.Exists(Constants.WORKSHOP_DELIVERY_PATH))
             {

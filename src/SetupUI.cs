@@ -152,7 +152,7 @@ public class SetupUI : MySingleton<SetupUI>
         // painter's current setting rather than the inspector default.
         _coresByDefaultToggle.isOn = AreaPainter.Instance.spawnCitiesAsCores;
         
-        GameData gameData = MySingletonPersistent<DataPersistenceManager>.Instance.GetLoadedData();
+        GameData gameData = DataPersistenceManager.Instance.GetLoadedData();
 
         // Only an existing loaded save gives the name and year; a fresh scenario keeps whatever
         // the fields held.
@@ -245,20 +245,20 @@ public class SetupUI : MySingleton<SetupUI>
                 _scenarioName = name;
 
                 //check if scenario exists
-                if (MySingletonPersistent<DataPersistenceManager>.Instance.DoesCustomFileExist(_scenarioName, true))
+                if (DataPersistenceManager.Instance.DoesCustomFileExist(_scenarioName, true))
                 {
                     ModalWindowPanel.Instance.ShowLoc("setup_s_replace_scenario_h", "setup_s_replace_scenario_d", () =>
                     {
-                        MySingletonPersistent<DataPersistenceManager>.Instance.SetFilename(_scenarioName);
-                        MySingletonPersistent<DataPersistenceManager>.Instance.SaveGame(true);
+                        DataPersistenceManager.Instance.SetFilename(_scenarioName);
+                        DataPersistenceManager.Instance.SaveGame(true);
                         // Only a confirmed overwrite marks the scenario as saved.
                         scenarioSavedOnce = true;
                     });
                 }
                 else
                 {
-                    MySingletonPersistent<DataPersistenceManager>.Instance.SetFilename(_scenarioName);
-                    MySingletonPersistent<DataPersistenceManager>.Instance.SaveGame(true);
+                    DataPersistenceManager.Instance.SetFilename(_scenarioName);
+                    DataPersistenceManager.Instance.SaveGame(true);
                     scenarioSavedOnce = true;
                 }
             }, TextValidator.ValidationType.ExcludePath);
@@ -270,7 +270,7 @@ public class SetupUI : MySingleton<SetupUI>
             _scenarioName, 3, (string name) =>
             {
                 //check if map exists
-                if (MySingletonPersistent<DataPersistenceManager>.Instance.DoesCustomMapExist(name))
+                if (DataPersistenceManager.Instance.DoesCustomMapExist(name))
                 {
                     ModalWindowPanel.Instance.ShowLoc("editor_replace_map_h", "editor_replace_map_d", () =>
                     {

@@ -38,7 +38,7 @@ public class State_CreateMap : BaseState
         else if (Settings.initState == Settings.InitState.PlayEmptyMap)
         {
             // Random games reset persisted data before building an empty map and go to setup.
-            MySingletonPersistent<DataPersistenceManager>.Instance.NewGame();
+            DataPersistenceManager.Instance.NewGame();
             Map.Instance.CreateEmptyMap();
             stateMachine.ChangeState(((Session)stateMachine).setupState);
         }

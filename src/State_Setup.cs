@@ -13,27 +13,27 @@ public class State_Setup : BaseState
         base.Enter();
         ActionService.randomSetupPlay += PlayRandomSetup;
         ActionService.scenarioSetupPlay += PlayScenario;
-        MySingleton<SetupUI>.Instance.InitializeSetupUI();
+        SetupUI.Instance.InitializeSetupUI();
         // Editing an existing scenario skips the method prompt and goes straight to scenario
         // setup.
         if (Settings.initState == Settings.InitState.EditScenario) // Load scenario
         {
-            MySingleton<SetupUI>.Instance.BeginScenarioSetup();
+            SetupUI.Instance.BeginScenarioSetup();
             return;
         }
 
         // The three callbacks match the three button keys in order: create scenario, randomize
         // world, quit to scene 0.
-        MySingleton<ModalWindowPanel>.Instance.Show(LocalizationSystem.Localize("setup_m_method"), (Sprite)null, LocalizationSystem.Localize("setup_m_advice"), "setup_m_create_scenario", "setup_m_randomize_world", "quit",
-        () => MySingleton<SetupUI>.Instance.BeginScenarioSetup(), () => MySingleton<SetupUI>.Instance.BeginRandomSetup(), () => MySingleton<FadeCanvas>.Instance.FadeToScene(0));
+        ModalWindowPanel.Instance.Show(LocalizationSystem.Localize("setup_m_method"), (Sprite)null, LocalizationSystem.Localize("setup_m_advice"), "setup_m_create_scenario", "setup_m_randomize_world", "quit",
+        () => SetupUI.Instance.BeginScenarioSetup(), () => SetupUI.Instance.BeginRandomSetup(), () => FadeCanvas.Instance.FadeToScene(0));
     }
 
     public override void Exit()
     {
         base.Exit();
         RemoveHandlers();
-        MySingleton<SetupUI>.Instance.Unfollow();
-        MySingleton<SetupUI>.Instance.CloseAnySetupUI();
+        SetupUI.Instance.Unfollow();
+        SetupUI.Instance.CloseAnySetupUI();
     }
 
     /// <summary>
@@ -48,14 +48,14 @@ public class State_Setup : BaseState
     public override void LateUpdateLogic()
     {
         base.LateUpdateLogic();
-        MySingleton<Map>.Instance.LateUpdateMap();
+        Map.Instance.LateUpdateMap();
     }
 
     public override void UpdateLogic()
     {
         base.UpdateLogic();
-        MySingleton<SetupUI>.Instance.UpdateSetup();
-        MySingleton<PauseManager>.Instance.HandleShowMenu();
+        SetupUI.Instance.UpdateSetup();
+        PauseManager.Instance.HandleShowMenu();
     }
 
     /// <summary>
@@ -63,10 +63,10 @@ public class State_Setup : BaseState
     /// </summary>
     private void PlayScenario()
     {
-        MySingleton<AreaPainter>.Instance.territoryEraseOn = false;
-        MySingleton<AreaPainter>.Instance.selectedTerrain = LandTile.Type.Land;
-        MySingleton<PauseManager>.Instance.SetPause(true);
-        MySingleton<ModalAlertPanel>.Instance.Show("", LocalizationSystem.Localize("press_space"), false, 5f);
+        AreaPainter.Instance.territoryEraseOn = false;
+        AreaPainter.Instance.selectedTerrain = LandTile.Type.Land;
+        PauseManager.Instance.SetPause(true);
+        ModalAlertPanel.Instance.Show("", LocalizationSystem.Localize("press_space"), false, 5f);
         stateMachine.ChangeState(((Session)stateMachine).activeGameState);
     }
 
@@ -76,7 +76,7 @@ public class State_Setup : BaseState
     /// </summary>
     private void PlayRandomSetup()
     {
-        MySingleton<Events>.Instance.SpawnRandomNationsAndCities();
+        Events.Instance.SpawnRandomNationsAndCities();
         stateMachine.ChangeState(((Session)stateMachine).activeGameState);
     }
 }

@@ -126,7 +126,7 @@ public class StatsManager : MySingleton<StatsManager>
 
     private void ClickNation(Nation n)
     {
-        MySingleton<Inputs>.Instance.FocusNation(n);
+        Inputs.Instance.FocusNation(n);
         Session.Instance.SetSelectedNation(n);
     }
 

@@ -62,7 +62,7 @@ public class SteamStatsManager : MySingletonPersistent<SteamStatsManager>
             else if (Settings.initState == Settings.InitState.EditScenario || Settings.initState == Settings.InitState.PlayScenario)
             {
                 // Scenario modes take the source from the loaded data, not from dataToLoadInGame.
-                GameData.DataSource source = MySingletonPersistent<DataPersistenceManager>.Instance.GetLoadedData().dataSource;
+                GameData.DataSource source = DataPersistenceManager.Instance.GetLoadedData().dataSource;
 
                 if (source == GameData.DataSource.Premade)
                 {

@@ -96,7 +96,7 @@ public static class SteamWorkshop
     /// </summary>
     private static void UpdateWorkshopItem(PublishedFileId_t itemId)
     {
-        MySingleton<ModalAlertPanel>.Instance.ShowLoc("ws_submission_start_h", "ws_submission_start_d", false, 3f);
+        ModalAlertPanel.Instance.ShowLoc("ws_submission_start_h", "ws_submission_start_d", false, 3f);
         UnityEvents.SendEvent("workshop_update_started");
         itemUpdateHandle = SteamUGC.StartItemUpdate((AppId_t)2186320, itemId);
         
@@ -155,7 +155,7 @@ public static class SteamWorkshop
         }
         else
         {
-            MySingleton<ModalAlertPanel>.Instance.ShowLoc("ws_creation_fail", "ws_not_right_files", true, 3f);
+            ModalAlertPanel.Instance.ShowLoc("ws_creation_fail", "ws_not_right_files", true, 3f);
             Debug.Log("Something went wrong " + SteamManager.Initialized);
         }
     }
@@ -165,7 +165,7 @@ public static class SteamWorkshop
         // to the agreement page instead.
         if (pCallback.m_bUserNeedsToAcceptWorkshopLegalAgreement)
         {
-            MySingleton<ModalAlertPanel>.Instance.ShowLoc("ws_submission_fail_h", "ws_submission_fail_d", true, 3f);
+            ModalAlertPanel.Instance.ShowLoc("ws_submission_fail_h", "ws_submission_fail_d", true, 3f);
             SteamFriends.ActivateGameOverlayToWebPage("http://steamcommunity.com/sharedfiles/workshoplegalagreement", EActivateGameOverlayToWebPageMode.k_EActivateGameOverlayToWebPageMode_Default);
             return;
         }
@@ -174,7 +174,7 @@ public static class SteamWorkshop
         {
             Debug.Log($"Item created with file id {pCallback.m_nPublishedFileId.m_PublishedFileId}");
             UnityEvents.SendEvent("workshop_item_created");
-            MySingleton<ModalAlertPanel>.Instance.ShowLoc("ws_submission_start_h", "ws_submission_start_d", false, 3f);
+            ModalAlertPanel.Instance.ShowLoc("ws_submission_start_h", "ws_submission_start_d", false, 3f);
             // Repeats the update steps of UpdateWorkshopItem for the newly created id.
             itemUpdateHandle = SteamUGC.StartItemUpdate((AppId_t)2186320, pCallback.m_nPublishedFileId);
             
@@ -201,7 +201,7 @@ public static class SteamWorkshop
         else
         {
             Debug.LogError("Item Creation Failed!! " + pCallback.m_eResult.ToString());
-            MySingleton<ModalAlertPanel>.Instance.Show(LocalizationSystem.Localize("ws_creation_fail"), 
+            ModalAlertPanel.Instance.Show(LocalizationSystem.Localize("ws_creation_fail"), 
                 LocalizationSystem.Localize("ws_error", pCallback.m_eResult), true, 3f);
         }
     }
@@ -210,7 +210,7 @@ public static class SteamWorkshop
         Debug.Log($"Submit item completed with state {pCallback.m_eResult}");
         if (pCallback.m_eResult == EResult.k_EResultOK)
         {
-            MySingleton<ModalAlertPanel>.Instance.ShowLoc("ws_published_h", "ws_published_d", false, 4f);
+            ModalAlertPanel.Instance.ShowLoc("ws_published_h", "ws_published_d", false, 4f);
             SteamFriends.ActivateGameOverlayToWebPage("steam://url/CommunityFilePage/" + pCallback.m_nPublishedFileId, 
                 EActivateGameOverlayToWebPageMode.k_EActivateGameOverlayToWebPageMode_Default);
             // Update the created workshop items list
@@ -219,7 +219,7 @@ public static class SteamWorkshop
         else
         {
             Debug.LogError("Item Creation Failed!! " + pCallback.m_eResult.ToString());
-            MySingleton<ModalAlertPanel>.Instance.Show(LocalizationSystem.Localize("ws_submission_fail_h"), 
+            ModalAlertPanel.Instance.Show(LocalizationSystem.Localize("ws_submission_fail_h"), 
                 LocalizationSystem.Localize("ws_error", pCallback.m_eResult), true, 3f);
         }
     }

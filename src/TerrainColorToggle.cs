@@ -11,12 +11,12 @@ public class TerrainColorToggle : MonoBehaviour
         toggle = GetComponent<Toggle>();
         // Starts checked only for the currently selected terrain. Unchecking never clears the
         // selection.
-        toggle.isOn = MySingleton<AreaPainter>.Instance.selectedTerrain == toggleValue;
+        toggle.isOn = AreaPainter.Instance.selectedTerrain == toggleValue;
         toggle.onValueChanged.AddListener(isOn =>
         {
             if (isOn)
             {
-                MySingleton<AreaPainter>.Instance.selectedTerrain = toggleValue;
+                AreaPainter.Instance.selectedTerrain = toggleValue;
             }
         });
     }

@@ -114,18 +114,18 @@ public class TextPopup : MonoBehaviour
 
     public void ClickNation(Nation n)
     {
-        MySingleton<UISounds>.Instance.PlaySmallButtonClick();
-        MySingleton<Inputs>.Instance.FocusNation(n);
+        UISounds.Instance.PlaySmallButtonClick();
+        Inputs.Instance.FocusNation(n);
         Session.Instance.SetSelectedNation(n);
     }
 
     public void ClickPopup()
     {
-        MySingleton<UISounds>.Instance.PlaySmallButtonClick();
+        UISounds.Instance.PlaySmallButtonClick();
         // A zero grid position means there is no point to focus.
         if (customGridPos != Vector2Int.zero)
         {
-            MySingleton<Inputs>.Instance.FocusPoint(customGridPos);
+            Inputs.Instance.FocusPoint(customGridPos);
         }
         if (nationToFocus != null)
         {
