@@ -18,7 +18,7 @@ public class City
     public string name = "";
 
     /// <summary>
-    /// Calling OnOnwerChanged once takes the owner from the tile and adds the city to that owner's
+    /// Calling OnOwnerChanged once takes the owner from the tile and adds the city to that owner's
     /// list.
     /// </summary>
     public City(LandTile tile, Nation rightfulOwner, string name)
@@ -28,13 +28,13 @@ public class City
         this.tile = tile;
         this.rightfulOwner = rightfulOwner;
 
-        this.tile.onOwnerChanged += OnOnwerChanged;
-        OnOnwerChanged();
+        this.tile.onOwnerChanged += OnOwnerChanged;
+        OnOwnerChanged();
 
         Events.allCities.Add(this);
     }
 
-    void OnOnwerChanged()
+    void OnOwnerChanged()
     {
         // Leaves the old owner's list before adopting the tile's owner. When activeStateOn is off,
         // losing all ownership also clears the rightful owner.
@@ -59,7 +59,7 @@ public class City
     {
         // Unsubscribing first stops later owner changes on the tile from re-adding this destroyed
         // city.
-        tile.onOwnerChanged -= OnOnwerChanged;
+        tile.onOwnerChanged -= OnOwnerChanged;
         if (owner != null) owner.cities.Remove(this);
         tile.city = null;
 

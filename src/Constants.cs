@@ -82,7 +82,7 @@ public static class Constants
     public static readonly List<LandTile.Type> LANDTYPES_NON_LAND = new List<LandTile.Type>() { LandTile.Type.Water, LandTile.Type.Crossing, LandTile.Type.Mountain };
     public static readonly List<LandTile.Type> LANDTYPES_UNCLAIMABLE = new List<LandTile.Type>() { LandTile.Type.Water, LandTile.Type.Mountain };
 
-    public static Dictionary<string, string[]> combatibleGameVersionsForSave = new Dictionary<string, string[]>() {
+    public static Dictionary<string, string[]> compatibleGameVersionsForSave = new Dictionary<string, string[]>() {
         {"0.9.0", new string[]{ "0.9.0" }}
     };
 }

@@ -22,7 +22,7 @@ public class DataLoader : MySingleton<DataLoader> {
     private List<DataCollection> defaultScenarios;
     private Dictionary<string, DataCollection> customScenarios;
     private Dictionary<string, DataCollection> workshopScenarios;
-    private string[] combatableVersions;
+    private string[] compatibleVersions;
 
     static public event Action<List<DataCollection>> onSavesLoaded;
     static public event Action<List<DataCollection>> onScenariosLoaded;
@@ -35,7 +35,7 @@ public class DataLoader : MySingleton<DataLoader> {
 		// Only saves and scenarios whose version is listed under "workingVersions" are kept.
 		var versionData = JsonConvert.DeserializeObject<Dictionary<string, string[]>>(Resources.Load<TextAsset>("versionData").text);
 		versionData.TryGetValue("workingVersions", out workingVersions);
-		combatableVersions = workingVersions;
+		compatibleVersions = workingVersions;
 
 
 		defaultMaps = new();
@@ -183,7 +183,7 @@ public class DataLoader : MySingleton<DataLoader> {
 						DataCollection outSave = loader.LoadSave(path);
 						// A save that fails to load or is now an unlisted version is dropped from
 						// the cache.
-						if (outSave != null && combatableVersions.Contains(outSave.gameData.version))
+						if (outSave != null && compatibleVersions.Contains(outSave.gameData.version))
 							saves[path] = outSave;
 						else 
 							saves.Remove(path);
@@ -192,7 +192,7 @@ public class DataLoader : MySingleton<DataLoader> {
 			}
 			else {
 				DataCollection outData = loader.LoadSave(path);
-				if (outData != null && combatableVersions.Contains(outData.gameData.version))
+				if (outData != null && compatibleVersions.Contains(outData.gameData.version))
 					saves.Add(path, outData);
 			}
 		}
@@ -233,13 +233,13 @@ public class DataLoader : MySingleton<DataLoader> {
 					DataCollection outScenario = loader.LoadScenario(path);
 					// Unlike the other refreshes, a changed scenario that fails to load keeps its
 					// old cached entry.
-					if(outScenario != null && combatableVersions.Contains(outScenario.gameData.version))
+					if(outScenario != null && compatibleVersions.Contains(outScenario.gameData.version))
 						customScenarios[path] = outScenario;
 				}
 			}
 			else {
 				DataCollection outScenario = loader.LoadScenario(path);
-				if(outScenario != null && combatableVersions.Contains(outScenario.gameData.version))
+				if(outScenario != null && compatibleVersions.Contains(outScenario.gameData.version))
 					customScenarios.Add(path, outScenario);
 			}
 		}
@@ -263,7 +263,7 @@ public class DataLoader : MySingleton<DataLoader> {
 					DataCollection outScenario = loader.LoadScenario(path);
 					// Both the data and its collection are marked Workshop so each reports the
 					// right source.
-					if(outScenario != null && combatableVersions.Contains(outScenario.gameData.version)) {
+					if(outScenario != null && compatibleVersions.Contains(outScenario.gameData.version)) {
 						outScenario.gameData.dataSource = GameData.DataSource.Workshop;
 						outScenario.dataSource = GameData.DataSource.Workshop;
 						workshopScenarios[path] = outScenario;
@@ -274,7 +274,7 @@ public class DataLoader : MySingleton<DataLoader> {
 			}
 			else {
 				DataCollection outScenario = loader.LoadScenario(path);
-				if(outScenario != null && combatableVersions.Contains(outScenario.gameData.version)) {
+				if(outScenario != null && compatibleVersions.Contains(outScenario.gameData.version)) {
 					outScenario.gameData.dataSource = GameData.DataSource.Workshop;
 					outScenario.dataSource = GameData.DataSource.Workshop;
 					workshopScenarios.Add(path, outScenario);

@@ -7,7 +7,7 @@ public class DataPersistenceManager : MySingletonPersistent<DataPersistenceManag
 	private GameData gameData;
 	private List<IDataPersistence> dataPersistenceObjects;
 	private FileDataHandler dataHandler;
-	private string[] combatableVersions;
+	private string[] compatibleVersions;
 
 	public override void Awake() {
 		base.Awake();
@@ -15,7 +15,7 @@ public class DataPersistenceManager : MySingletonPersistent<DataPersistenceManag
 		string[] workingVersions;
 		var versionData = JsonConvert.DeserializeObject<Dictionary<string, string[]>>(Resources.Load<TextAsset>("versionData").text);
 		versionData.TryGetValue("workingVersions", out workingVersions);
-		combatableVersions = workingVersions;
+		compatibleVersions = workingVersions;
 	}
 
 	public void NewGame() {

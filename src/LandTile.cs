@@ -108,23 +108,23 @@ public class LandTile
 	public Nation previousOwner { get; private set; }
 	public event Action onOwnerChanged;
 
-	void UpdateOwner(Nation newOner, bool tileLists, bool neighbours, bool alertSurroundings, bool updateMap, bool updateCallbacks = true, bool onlyAddCallbackIfUnsafe = false)
+	void UpdateOwner(Nation newOwner, bool tileLists, bool neighbours, bool alertSurroundings, bool updateMap, bool updateCallbacks = true, bool onlyAddCallbackIfUnsafe = false)
 	{
 		if (tileLists)
 		{
-			UpdateInTileLists(newOner);
+			UpdateInTileLists(newOwner);
 		}
 		if (neighbours)
 		{
-			UpdateNeighbours(newOner);
+			UpdateNeighbours(newOwner);
 		}
 		if (updateCallbacks)
 		{
-			UpdateCallbacks(newOner, onlyAddCallbackIfUnsafe);
+			UpdateCallbacks(newOwner, onlyAddCallbackIfUnsafe);
 		}
 		// Tile lists, neighbours and callbacks are updated before the owner is assigned because
 		// they read the old owner.
-		owner = newOner;
+		owner = newOwner;
 		if (alertSurroundings)
 		{
 			AlertSurroundingTiles();
@@ -164,9 +164,9 @@ public class LandTile
 		}
 	}
 
-	void UpdateCallbacks(Nation newOner, bool onlyAddCallbackIfUnsafe)
+	void UpdateCallbacks(Nation newOwner, bool onlyAddCallbackIfUnsafe)
 	{
-		if (newOner == owner)
+		if (newOwner == owner)
 		{
 			return;
 		}
@@ -175,12 +175,12 @@ public class LandTile
 		{
 			owner.nationAttack -= cachedNationAttack;
 		}
-		if (newOner != null)
+		if (newOwner != null)
 		{
 			if (!onlyAddCallbackIfUnsafe || !safe)
 			{
 				safe = false;
-				newOner.nationAttack += cachedNationAttack;
+				newOwner.nationAttack += cachedNationAttack;
 			}
 		}
 	}

@@ -22,7 +22,7 @@ public class LocLoader
 
     }
 
-    public Dictionary<string, string> GetDictionaryValues(string attribteId)
+    public Dictionary<string, string> GetDictionaryValues(string languageCode)
     {
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
 
@@ -39,7 +39,7 @@ public class LocLoader
         {
             // Contains, not equality: "es" also matches an "es-la" header, so the first matching
             // column wins and header order matters.
-            if (headers[i].Contains(attribteId))
+            if (headers[i].Contains(languageCode))
             {
                 attributeIndex = i;
                 break;

@@ -160,7 +160,7 @@ public class MainMenu : MonoBehaviour
         if (!wasClicked || creditsView == currentScreen)
             return;
 
-        ShowSceen(creditsView);
+        ShowScreen(creditsView);
     }
 
     void Options(bool wasClicked)
@@ -168,7 +168,7 @@ public class MainMenu : MonoBehaviour
         if (!wasClicked || settingsView == currentScreen)
             return;
 
-        ShowSceen(settingsView);
+        ShowScreen(settingsView);
     }
 
     void Scenarios(bool wasClicked)
@@ -176,7 +176,7 @@ public class MainMenu : MonoBehaviour
         if (!wasClicked || scenariosView == currentScreen)
             return;
 
-        ShowSceen(scenariosView);
+        ShowScreen(scenariosView);
         scenariosView.GetComponent<ScenariosPanel>().SelectFirst();
     }
 
@@ -185,7 +185,7 @@ public class MainMenu : MonoBehaviour
         if (!wasClicked || loadGameView == currentScreen)
             return;
 
-        ShowSceen(loadGameView);
+        ShowScreen(loadGameView);
         loadGameView.GetComponent<LoadGamePanel>().SelectFirst();
     }
 
@@ -194,7 +194,7 @@ public class MainMenu : MonoBehaviour
         if (!wasClicked || newGameView == currentScreen)
             return;
 
-        ShowSceen(newGameView);
+        ShowScreen(newGameView);
         newGameView.GetComponent<NewGamePanel>().SelectFirst();
     }
 
@@ -206,7 +206,7 @@ public class MainMenu : MonoBehaviour
     /// Slides newScreen into view; the direction follows the button order new game, load,
     /// scenarios, settings, credits, so a panel further right enters from the right.
     /// </summary>
-    void ShowSceen(RectTransform newScreen)
+    void ShowScreen(RectTransform newScreen)
     {
         // First panel opened: the intro is killed if still running and the logo and button row
         // jump to their compact layout. If the intro was skipped, introSequence is still null

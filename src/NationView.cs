@@ -70,8 +70,8 @@ public class NationView : MySingleton<NationView>
             goldInput.SetTextWithoutNotify(Mathf.Round(session.selectedNation.goldf).ToString());
             goldInput.Select();
         });
-        goldEditAccept.onClick.AddListener(() => SubmitGodlInput());
-        goldInput.onSubmit.AddListener(SubmitGodlInput);
+        goldEditAccept.onClick.AddListener(() => SubmitGoldInput());
+        goldInput.onSubmit.AddListener(SubmitGoldInput);
         luckPlus.onClick.AddListener(() =>
         {
             // Luck is stored as combat efficiency, where a lower value is the luckier one, so plus
@@ -92,7 +92,7 @@ public class NationView : MySingleton<NationView>
     /// <summary>
     /// Text that does not parse as an integer leaves gold unchanged but still closes the editor.
     /// </summary>
-    private void SubmitGodlInput(string _ = "")
+    private void SubmitGoldInput(string _ = "")
     {
         if (int.TryParse(goldInput.text, out int value))
         {

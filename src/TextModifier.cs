@@ -15,20 +15,20 @@ public class TextModifier : MonoBehaviour
     {
         float n = points.Length;
         float sumX = 0;
-        float sumy = 0;
+        float sumY = 0;
         float sumXY = 0;
         float sumXSqr = 0;
 
         foreach (Transform p in points)
         {
             sumX = sumX + p.position.x;
-            sumy = sumy + p.position.y;
+            sumY = sumY + p.position.y;
             sumXY = sumXY + (p.position.x * p.position.y);
             sumXSqr = sumXSqr + Mathf.Pow(p.position.x, 2);
         }
 
-        float slope = ((n * sumXY) - (sumX * sumy)) / ((n * sumXSqr) - (sumX * sumX));
+        float slope = ((n * sumXY) - (sumX * sumY)) / ((n * sumXSqr) - (sumX * sumX));
         text.transform.eulerAngles = new Vector3(0, 0, Mathf.Rad2Deg * Mathf.Atan(slope));
-        text.transform.position = new Vector3(sumX / n, sumy / n);
+        text.transform.position = new Vector3(sumX / n, sumY / n);
     }
 }
