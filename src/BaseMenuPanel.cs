@@ -255,8 +255,8 @@ public class BaseMenuPanel : MonoBehaviour
         watch.Start();
     }
 
-    protected void ThrowError(Exception obj)
+    protected void LogError(Exception exception)
     {
-        UnityEngine.Debug.LogError(obj.Message);
+        UnityEngine.Debug.LogError(exception.Message);
     }
 }

@@ -8,7 +8,7 @@ public class BiggestNationHighlight : MonoBehaviour
 {
     [SerializeField] SpriteRenderer spriteRenderer;
     float timer;
-    float updateFrequency = 1;
+    float updateInterval = 1;
 
 
     // Update is called once per frame
@@ -23,7 +23,7 @@ public class BiggestNationHighlight : MonoBehaviour
             // Timer starts at 0, so the first active frame updates at once.
             if (timer < 0)
             {
-                timer = updateFrequency;
+                timer = updateInterval;
 
                 Nation biggest = Events.activeNations[0];
 

@@ -179,13 +179,13 @@ public class BottomCanvas : MySingleton<BottomCanvas>, IPointerEnterHandler, IPo
     /// </summary>
     private void ToggleAllPopups()
     {
-        bool toggle = true;
+        bool turnOn = true;
 
         if (pu_wars.isOn && pu_defeats.isOn && pu_alliances.isOn && pu_revolts.isOn
             && pu_cities.isOn && pu_donations.isOn && pu_puppets.isOn)
-            toggle = false;
+            turnOn = false;
         pu_wars.isOn = pu_defeats.isOn = pu_alliances.isOn = pu_puppets.isOn = pu_revolts.isOn
-            = pu_cities.isOn = pu_donations.isOn = toggle;
+            = pu_cities.isOn = pu_donations.isOn = turnOn;
     }
 
     /// <summary>

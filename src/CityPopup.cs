@@ -135,12 +135,12 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
         cityName.text = cityToFollow.name;
 
         // All of these actions are hidden when the city's tile is the capital.
-        bool hasCity = !cityToFollow.tile.isTheCapital();
-        deleteButton.transform.parent.gameObject.SetActive(hasCity);
-        makeCapitalButton.transform.parent.gameObject.SetActive(hasCity);
-        coreButton.transform.parent.gameObject.SetActive(hasCity);
-        revertButton.transform.parent.gameObject.SetActive(hasCity);
-        revoltButton.gameObject.SetActive(hasCity);
+        bool isNotCapital = !cityToFollow.tile.isTheCapital();
+        deleteButton.transform.parent.gameObject.SetActive(isNotCapital);
+        makeCapitalButton.transform.parent.gameObject.SetActive(isNotCapital);
+        coreButton.transform.parent.gameObject.SetActive(isNotCapital);
+        revertButton.transform.parent.gameObject.SetActive(isNotCapital);
+        revoltButton.gameObject.SetActive(isNotCapital);
 
         if (cityLogic.city.rightfulOwner != null)
         {

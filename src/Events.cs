@@ -301,7 +301,7 @@ public class Events : MySingleton<Events>, IDataPersistence
         float attackerCash = 0;
         war.attackersLeft.ForEach((attacker) => attackerCash += allNations[attacker].goldf);
         float defenderCash = 0;
-        war.defendersLeft.ForEach((attacker) => defenderCash += allNations[attacker].goldf);
+        war.defendersLeft.ForEach((defender) => defenderCash += allNations[defender].goldf);
         // Each remaining participant needs at least 20 gold on average. For example, 3 defenders
         // holding 50 gold in total are under the 60 limit.
         return attackerCash < (war.attackersLeft.Count * 20) && defenderCash < (war.defendersLeft.Count * 20);

@@ -84,10 +84,10 @@ public class GameData
         var split = version.Split(".");
         var majorVersion = int.Parse(split[0]);
         var minorVersion = int.Parse(split[1]);
-        var fourthVersion = int.Parse(split[2]);
+        var patchVersion = int.Parse(split[2]);
         // Packs major.minor.patch into one int, e.g. "3.1.1" -> 1 + 100 + 30000 = 30101; minor and
         // patch must stay below 100 or orderings overlap, and fewer than three parts throws.
-        return fourthVersion + (minorVersion * 100) + (majorVersion * 10000);
+        return patchVersion + (minorVersion * 100) + (majorVersion * 10000);
     }
 
     public enum DataSource

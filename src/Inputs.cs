@@ -81,7 +81,7 @@ public class Inputs : MySingleton<Inputs>
                 if (!inputs.Touch.SecondTouch.inProgress &&
                     clickTarget == ClickTarget.Map)
                 {
-                    TerrainEditor.Instance.ToggleValue(currentMousePosition);
+                    TerrainEditor.Instance.PaintBrush(currentMousePosition);
                 }
             }
         }

@@ -82,7 +82,7 @@ public class MainMenu : MonoBehaviour
 
         Settings.workshopRulesAccepted = Convert.ToBoolean(PlayerPrefs.GetInt("workshopRulesAccepted", 0));
 
-        SetLanguageBoxPosition();
+        HideLanguageBox();
 
         SetVersionNumber();
 
@@ -112,7 +112,7 @@ public class MainMenu : MonoBehaviour
         mainButtonRow.position = posBeforeAnchor;
     }
 
-    void SetLanguageBoxPosition()
+    void HideLanguageBox()
     {
         languageView.gameObject.SetActive(false);
     }
@@ -153,45 +153,45 @@ public class MainMenu : MonoBehaviour
         });
     }
 
-    void Credits(bool wasClicked)
+    void Credits(bool isOn)
     {
         // Toggles also fire with false when switched off; only the newly switched-on toggle acts,
         // and reselecting the current panel does nothing.
-        if (!wasClicked || creditsView == currentScreen)
+        if (!isOn || creditsView == currentScreen)
             return;
 
         ShowScreen(creditsView);
     }
 
-    void Options(bool wasClicked)
+    void Options(bool isOn)
     {
-        if (!wasClicked || settingsView == currentScreen)
+        if (!isOn || settingsView == currentScreen)
             return;
 
         ShowScreen(settingsView);
     }
 
-    void Scenarios(bool wasClicked)
+    void Scenarios(bool isOn)
     {
-        if (!wasClicked || scenariosView == currentScreen)
+        if (!isOn || scenariosView == currentScreen)
             return;
 
         ShowScreen(scenariosView);
         scenariosView.GetComponent<ScenariosPanel>().SelectFirst();
     }
 
-    void LoadGame(bool wasClicked)
+    void LoadGame(bool isOn)
     {
-        if (!wasClicked || loadGameView == currentScreen)
+        if (!isOn || loadGameView == currentScreen)
             return;
 
         ShowScreen(loadGameView);
         loadGameView.GetComponent<LoadGamePanel>().SelectFirst();
     }
 
-    void NewGame(bool wasClicked)
+    void NewGame(bool isOn)
     {
-        if (!wasClicked || newGameView == currentScreen)
+        if (!isOn || newGameView == currentScreen)
             return;
 
         ShowScreen(newGameView);

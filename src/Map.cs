@@ -405,11 +405,11 @@ public class Map : MySingleton<Map>, IDataPersistence
         if (updateWholeMap)
         {
             LandTile[,] tiles = grid.GetMatrix();
-            int topBound = tiles.GetUpperBound(0);
-            int rightBound = tiles.GetUpperBound(1);
-            for (int i = tiles.GetLowerBound(0); i <= topBound; i++)
+            int lastX = tiles.GetUpperBound(0);
+            int lastY = tiles.GetUpperBound(1);
+            for (int i = tiles.GetLowerBound(0); i <= lastX; i++)
             {
-                for (int j = tiles.GetLowerBound(1); j <= rightBound; j++)
+                for (int j = tiles.GetLowerBound(1); j <= lastY; j++)
                 {
                     LandTile tile = tiles[i, j];
                     // Uses the same x + width * y layout as the texture pixels, so texel (x, y)

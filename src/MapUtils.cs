@@ -99,7 +99,7 @@ public static class MapUtils
     /// Preview of a save or scenario, one pixel a tile: owned tiles in their nation's colour, free
     /// land white, water blue and other terrain in its grey. height is the image height.
     /// </summary>
-    public static Texture2D SaveGameDataSearch(GameData data, out int height)
+    public static Texture2D CreatePreviewTexture(GameData data, out int height)
     {
         height = data.height;
         Color[] pixels = new Color[data.width * data.height];

@@ -55,7 +55,7 @@ public class ScenarioGenerator : MonoBehaviour
                     gameData.cities.Add(new SaveCity(x, y, n.id, ""));
                     gameData.owner.Add(n.id);
                 } else if (color != Color.white) {
-                    CheckExistingNation(color, out NationBase nation);
+                    GetOrCreateNation(color, out NationBase nation);
                     // Crossing tiles are owned but do not count towards maxArea.
                     if (type != LandTile.Type.Crossing) {
                         nation.maxArea++;
@@ -77,7 +77,7 @@ public class ScenarioGenerator : MonoBehaviour
             .Find(nation => nation.color == leftColor);
     }
 
-    private void CheckExistingNation(Color color, out NationBase nation)
+    private void GetOrCreateNation(Color color, out NationBase nation)
     {
         nation = nations
             .Find(a => a.color == color);

@@ -135,7 +135,7 @@ public class ScenariosPanel : BaseMenuPanel
             }
 
             // The preview comes from the scenario data; the out value is not used here.
-            workshop.previewImage = MapUtils.SaveGameDataSearch(selectedRow.data.gameData, out var empty);
+            workshop.previewImage = MapUtils.CreatePreviewTexture(selectedRow.data.gameData, out var empty);
             workshop.isScenario = true;
             workshop.itemTags = GetTags();
             SteamWorkshop.SubmitToWorkshop(workshop, updatingCurrentItem, showcase.createdItemsDropdown.value);

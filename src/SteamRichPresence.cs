@@ -9,11 +9,11 @@ public class SteamRichPresence : MySingletonPersistent<SteamRichPresence>
         Settings.richPresence = PlayerPrefs.GetInt("Rich Presence", 1) > 0;
         if (SteamManager.Initialized)
         {
-            ActionService.steamRichPresence += SendMessage;
+            ActionService.steamRichPresence += UpdateRichPresence;
         }
     }
 
-    private void SendMessage(string token, int year)
+    private void UpdateRichPresence(string token, int year)
     {
         if (!Settings.richPresence)
         {
@@ -32,6 +32,6 @@ public class SteamRichPresence : MySingletonPersistent<SteamRichPresence>
 
     private void OnDisable()
     {
-        ActionService.steamRichPresence -= SendMessage;
+        ActionService.steamRichPresence -= UpdateRichPresence;
     }
 }

@@ -9,7 +9,7 @@ public class SteamStatsManager : MySingletonPersistent<SteamStatsManager>
     private Callback<UserStatsReceived_t> userStatsRequestCallback;
     private Callback<UserStatsStored_t> userStatsStoredCallback;
 
-    private bool statsRequested;
+    private bool statsReceived;
 
     private void Start()
     {
@@ -19,7 +19,7 @@ public class SteamStatsManager : MySingletonPersistent<SteamStatsManager>
             userStatsStoredCallback = Callback<UserStatsStored_t>.Create(OnUserStatsStored);
             steamStatsUpdate += IncrementMapStats;
             // Stats must be received before GetStat and SetStat. OnUserStatsRecieved sets
-            // statsRequested when they arrive.
+            // statsReceived when they arrive.
             SteamUserStats.RequestCurrentStats();
         }
         else
@@ -42,7 +42,7 @@ public class SteamStatsManager : MySingletonPersistent<SteamStatsManager>
 
         // Without Steam, or before the stats reply, the update is dropped with a warning, not
         // queued.
-        if (SteamManager.Initialized && statsRequested)
+        if (SteamManager.Initialized && statsReceived)
         {
             if (Settings.initState == Settings.InitState.PlayEmptyMap)
             {
@@ -126,7 +126,7 @@ public class SteamStatsManager : MySingletonPersistent<SteamStatsManager>
         if (pCallback.m_eResult == EResult.k_EResultOK)
         {
             Logger.LogApi("User Stats Requested Successfully", Logger.Category.SteamAPI);
-            statsRequested = true;
+            statsReceived = true;
         }
         else
         {

@@ -260,8 +260,8 @@ public static class SteamWorkshop
                     }
                     else
                     {
-                        string[] mapFile = Directory.GetFiles(path, "*.aoc");
-                        if (mapFile.Length <= 0)
+                        string[] scenarioFile = Directory.GetFiles(path, "*.aoc");
+                        if (scenarioFile.Length <= 0)
                         {
                             string[] imageFile = Directory.GetFiles(path, "*.png");
                             if (imageFile.Length > 0)

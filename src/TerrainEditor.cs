@@ -194,7 +194,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
 
     public bool IsActive() => !moveCameraTgl.isOn;
 
-    public void ToggleValue(Vector3 worldPosition)
+    public void PaintBrush(Vector3 worldPosition)
     {
         if (!brushTgl.isOn) return;
         // Check which location the mouse is hovering over
@@ -239,15 +239,15 @@ public class TerrainEditor : MySingleton<TerrainEditor>
 
         // Get the pixel data from the mouse world position
         grid.GetXY(worldPosition, out int x, out int y);
-        LandTile.Type staticColorAtClicked = grid.GetValue(x, y);
+        LandTile.Type clickedTerrain = grid.GetValue(x, y);
         // Filling with the clicked cell's own type would requeue the same cells forever, so it
         // returns early.
-        if (staticColorAtClicked == chosenTerrain) return;
+        if (clickedTerrain == chosenTerrain) return;
 
         List<Vector2Int> toFloodIterate = new List<Vector2Int> { new Vector2Int(x, y) };
         recentlyBucketedPixels = new List<Vector2Int>();
         // Remembers the overwritten type so RevertBucket can restore it.
-        bucketedTerrain = staticColorAtClicked;
+        bucketedTerrain = clickedTerrain;
 
         while (toFloodIterate.Count > 0)
         {
@@ -260,15 +260,15 @@ public class TerrainEditor : MySingleton<TerrainEditor>
             toFloodIterate.RemoveAt(0);
             
             // Color all connected pixels of the same color
-            if (grid.GetValue(currentPixel.x, currentPixel.y) == staticColorAtClicked)
+            if (grid.GetValue(currentPixel.x, currentPixel.y) == clickedTerrain)
             {
                 // Log pixel
                 recentlyBucketedPixels.Add(currentPixel);
 
                 // Landcount
                 grid.SetValue(x2, y2, chosenTerrain);
-                if (Constants.LANDTYPES_WATER.Contains(staticColorAtClicked) && !Constants.LANDTYPES_WATER.Contains(chosenTerrain)) LandCount++;
-                else if (!Constants.LANDTYPES_WATER.Contains(staticColorAtClicked) && Constants.LANDTYPES_WATER.Contains(chosenTerrain)) LandCount--;
+                if (Constants.LANDTYPES_WATER.Contains(clickedTerrain) && !Constants.LANDTYPES_WATER.Contains(chosenTerrain)) LandCount++;
+                else if (!Constants.LANDTYPES_WATER.Contains(clickedTerrain) && Constants.LANDTYPES_WATER.Contains(chosenTerrain)) LandCount--;
 
                 // Paint
                 colorMap[y2 * grid.width + x2] = MapUtils.GetTerrainColor(chosenTerrain);
@@ -287,11 +287,11 @@ public class TerrainEditor : MySingleton<TerrainEditor>
     private void RevertBucket()
     {
         // Landcount
-        LandTile.Type currentColorValue = grid.GetValue(recentlyBucketedPixels[0].x, recentlyBucketedPixels[0].y);
+        LandTile.Type currentTerrain = grid.GetValue(recentlyBucketedPixels[0].x, recentlyBucketedPixels[0].y);
         // Restores the count in one step: reverting N cells from water to land adds N, the reverse
         // subtracts N.
-        if (Constants.LANDTYPES_WATER.Contains(currentColorValue) && !Constants.LANDTYPES_WATER.Contains(bucketedTerrain)) LandCount += recentlyBucketedPixels.Count;
-        else if (!Constants.LANDTYPES_WATER.Contains(currentColorValue) && Constants.LANDTYPES_WATER.Contains(bucketedTerrain)) LandCount -= recentlyBucketedPixels.Count;
+        if (Constants.LANDTYPES_WATER.Contains(currentTerrain) && !Constants.LANDTYPES_WATER.Contains(bucketedTerrain)) LandCount += recentlyBucketedPixels.Count;
+        else if (!Constants.LANDTYPES_WATER.Contains(currentTerrain) && Constants.LANDTYPES_WATER.Contains(bucketedTerrain)) LandCount -= recentlyBucketedPixels.Count;
         
         Vector2Int k;
         for (int i = 0; i < recentlyBucketedPixels.Count; i++)
