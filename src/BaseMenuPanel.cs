@@ -123,29 +123,29 @@ public class BaseMenuPanel : MonoBehaviour
 
         foreach (DataCollection data in dataCollections)
         {
-            MenuListRow prb;
+            MenuListRow newRow;
 
             // Matching is a case-insensitive substring test on the localized name, so players
             // search by the name they actually see.
             if ((searchField.text.Trim().Length <= 0 || data.GetDataNameLocalized().Contains(searchField.text.Trim(), StringComparison.OrdinalIgnoreCase)))
             {
                 GameObject row = Instantiate(mapRowPrefab, listContent);
-                prb = row.GetComponent<MenuListRow>();
+                newRow = row.GetComponent<MenuListRow>();
                
-                prb.Init(data);
+                newRow.Init(data);
 
                 // Rows are linked in display order into a doubly linked chain, which lets a
                 // deleted row hand selection to its neighbour.
                 if (previous != null)
                 {
-                    prb.previous = previous;
-                    previous.GetComponent<MenuListRow>().next = prb;
+                    newRow.previous = previous;
+                    previous.GetComponent<MenuListRow>().next = newRow;
                 }
-                previous = prb;
+                previous = newRow;
 
-                // Each lambda captures its own prb because it is declared inside the loop.
-                prb.selfToggle.onValueChanged.AddListener((bool isOn) => { DisplayRow(isOn, prb); });
-                prb.selfToggle.group = toggleGroup;
+                // Each lambda captures its own newRow because it is declared inside the loop.
+                newRow.selfToggle.onValueChanged.AddListener((bool isOn) => { DisplayRow(isOn, newRow); });
+                newRow.selfToggle.group = toggleGroup;
             }
         }
     }

@@ -151,7 +151,7 @@ public class DataShowcase : MonoBehaviour
         }
         else
         {
-            image = MapUtils.CreatePreviewTexture(dataCollection.gameData, out int height);
+            image = MapUtils.CreatePreviewTexture(dataCollection.gameData, out _);
 
             name = dataCollection.dataSource == GameData.DataSource.Premade ? LocalizationSystem.Localize(dataCollection.gameData.filename) : dataCollection.gameData.filename;
             showcaseName.text = workshopShowcaseName.text = itemTitleInput.text = name;

@@ -727,8 +727,8 @@ public class Events : MySingleton<Events>, IDataPersistence
     // returns true if alliance was created;
     public bool TryAlliance(Nation n)
     {
-        List<Nation> tempCopies = new List<Nation>(activeNations);
-        tempCopies.Sort(delegate (Nation a, Nation b)
+        List<Nation> nationsByDistance = new List<Nation>(activeNations);
+        nationsByDistance.Sort(delegate (Nation a, Nation b)
         {
             float aDist = Utils.DistanceSimple(n.capital.position, a.capital.position);
             float bDist = Utils.DistanceSimple(n.capital.position, b.capital.position);
@@ -739,7 +739,7 @@ public class Events : MySingleton<Events>, IDataPersistence
         // Index 0 is skipped because, after sorting by distance, it is n itself at distance 0. The
         // target is one of the next six nearest. This needs at least two active nations, or Range
         // returns 1 and the index is out of range.
-        var target = tempCopies[UnityEngine.Random.Range(1, Mathf.Min(7, tempCopies.Count))];
+        var target = nationsByDistance[UnityEngine.Random.Range(1, Mathf.Min(7, nationsByDistance.Count))];
 
         if (n.CanGetAlliedTo(target, false))
         {// Nation attempts to ally with some unknown nation
@@ -1009,10 +1009,10 @@ public class Events : MySingleton<Events>, IDataPersistence
         Map.Instance.UpdateNationTilesOnMap(revoltNation);
 
         // Give a percentage of nation's gold
-        float myMoney = origin.goldf * Mathf.Min(revoltNation.area / (float)originArea, 0.4f);
-        revoltNation.goldf = myMoney;
-        origin.goldf -= myMoney;
-        Debug.Log("revolt " + revoltNation.name + " from " + origin.name + " with gold gained " + myMoney);
+        float goldShare = origin.goldf * Mathf.Min(revoltNation.area / (float)originArea, 0.4f);
+        revoltNation.goldf = goldShare;
+        origin.goldf -= goldShare;
+        Debug.Log("revolt " + revoltNation.name + " from " + origin.name + " with gold gained " + goldShare);
 
         // Reduce revolt chance
         float revoltReduction = Mathf.Max(5f, 30f / (origin.GetCityCount() + 1));
@@ -1065,7 +1065,7 @@ public class Events : MySingleton<Events>, IDataPersistence
         return (Mathf.Pow(a.x - b.x, 2) + Mathf.Pow(a.y - b.y, 2));
     }
 
-    private void DiamondExpand(Nation myNation, Nation origin, LandTile centerTile)
+    private void DiamondExpand(Nation revoltNation, Nation origin, LandTile centerTile)
     {
         float distance = 9999;
         // The origin's other cities: the center city has already moved to the revolt nation.
@@ -1086,20 +1086,20 @@ public class Events : MySingleton<Events>, IDataPersistence
                 // GetValue is called on coordinates up to the radius away from the center, with no
                 // bounds check here.
                 LandTile t = Map.grid.GetValue(centerTile.x + i, centerTile.y + j);
-                if (t.owner == origin && !t.isTheCapital()) t.RevoltOnTile(myNation);
+                if (t.owner == origin && !t.isTheCapital()) t.RevoltOnTile(revoltNation);
                 if (i != 0)
                 {
                     t = Map.grid.GetValue(centerTile.x - i, centerTile.y + j);
-                    if (t.owner == origin && !t.isTheCapital()) t.RevoltOnTile(myNation);
+                    if (t.owner == origin && !t.isTheCapital()) t.RevoltOnTile(revoltNation);
                 }
                 if (j != 0)
                 {
                     t = Map.grid.GetValue(centerTile.x + i, centerTile.y - j);
-                    if (t.owner == origin && !t.isTheCapital()) t.RevoltOnTile(myNation);
+                    if (t.owner == origin && !t.isTheCapital()) t.RevoltOnTile(revoltNation);
                     if (i != 0)
                     {
                         t = Map.grid.GetValue(centerTile.x - i, centerTile.y - j);
-                        if (t.owner == origin && !t.isTheCapital()) t.RevoltOnTile(myNation);
+                        if (t.owner == origin && !t.isTheCapital()) t.RevoltOnTile(revoltNation);
                     }
                 }
             }

@@ -56,7 +56,7 @@ public class LoadGamePanel : BaseMenuPanel
             {
                 DataPersistenceManager.Instance.DeleteProfileData(selectedRow.data.gameData, false);
 
-                GameObject temp = selectedRow.gameObject;
+                GameObject deletedRowObject = selectedRow.gameObject;
                 dataCollections.Remove(selectedRow.data);
 
                 // Checked before Destroy, while the deleted row is still a child; one child means
@@ -69,7 +69,7 @@ public class LoadGamePanel : BaseMenuPanel
                 // Selection moves to a neighbour and the links are repaired before the row object
                 // is destroyed.
                 selectedRow.SelectNeighbour_And_UpdateTheirNeighbours();
-                Destroy(temp);
+                Destroy(deletedRowObject);
 
                 // With no saves left, the UI falls back to the new-game tab.
                 if (dataCollections.Count < 1)

@@ -1,26 +1,26 @@
 using UnityEngine;
 
 /// <summary>
-/// Slides a sword from pos1 to pos2 over one second of unscaled time and then starts the swing
+/// Slides a sword from start to end over one second of unscaled time and then starts the swing
 /// animation, whose events call SwingHit and SwingOver.
 /// </summary>
 public class MapSword : MonoBehaviour
 {
-    private Vector3 pos1;
-    private Vector3 pos2;
+    private Vector3 start;
+    private Vector3 end;
     private float lerpValue;
     
 
-    public void Init(Vector3 pos1, Vector3 pos2)
+    public void Init(Vector3 start, Vector3 end)
     {
-        this.pos1 = pos1;
-        transform.localPosition = pos1;
+        this.start = start;
+        transform.localPosition = start;
         GetComponent<ParticleSystem>().Play();
 
-        this.pos2 = pos2;
+        this.end = end;
         // This compares against the world position, while the movement uses local positions. A yaw
         // of 180 flips the sword to face left when the target is not to the right.
-        if (pos2.x > transform.position.x)
+        if (end.x > transform.position.x)
         {
             transform.eulerAngles = new Vector3(0f, 0f, -30f);
         }
@@ -45,7 +45,7 @@ public class MapSword : MonoBehaviour
         if (lerpValue<1f)
         {
             lerpValue += Time.unscaledDeltaTime;
-            transform.localPosition = Vector3.Lerp(pos1, pos2, lerpValue);
+            transform.localPosition = Vector3.Lerp(start, end, lerpValue);
             if (lerpValue >=1f)
             {
                 // The tilt is cleared before the swing, and the facing yaw is kept.

@@ -250,9 +250,9 @@ public class NationLogic : MonoBehaviour
         return Random.Range(0f, 1f) < revoltChance;
     }
 
-    void LuckChanged(Nation obj)
+    void LuckChanged(Nation nation)
     {
-        if (obj == me)
+        if (nation == me)
         {
             combatEfficiencyTimer = 10f;
         }

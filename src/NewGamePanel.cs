@@ -123,30 +123,30 @@ public class NewGamePanel : BaseMenuPanel
     /// </summary>
     protected override void ApplyTags(string tagsList)
     {
-        var arr = tagsList.Split(",");
+        var tags = tagsList.Split(",");
 
-        showcase.historicalTag.isOn = arr.Contains("Maps - Historical");
-        showcase.altHistoryTag.isOn = arr.Contains("Maps - Alternative History");
-        showcase.fantasyTag.isOn = arr.Contains("Maps - Fantasy");
-        showcase.modernDayTag.isOn = arr.Contains("Maps - Modern Day");
+        showcase.historicalTag.isOn = tags.Contains("Maps - Historical");
+        showcase.altHistoryTag.isOn = tags.Contains("Maps - Alternative History");
+        showcase.fantasyTag.isOn = tags.Contains("Maps - Fantasy");
+        showcase.modernDayTag.isOn = tags.Contains("Maps - Modern Day");
     }
 
     private System.Collections.Generic.List<string> GetTags()
     {
-        var l = new System.Collections.Generic.List<string>();
+        var tags = new System.Collections.Generic.List<string>();
 
         if (showcase.historicalTag.isOn)
-            l.Add("Maps - Historical");
+            tags.Add("Maps - Historical");
 
         if (showcase.altHistoryTag.isOn)
-            l.Add("Maps - Alternative History");
+            tags.Add("Maps - Alternative History");
 
         if (showcase.fantasyTag.isOn)
-            l.Add("Maps - Fantasy");
+            tags.Add("Maps - Fantasy");
 
         if (showcase.modernDayTag.isOn)
-            l.Add("Maps - Modern Day");
+            tags.Add("Maps - Modern Day");
 
-        return l;
+        return tags;
     }
 }

@@ -198,7 +198,7 @@ public class PopupCommands : MonoBehaviour
     private void CreateTextPopup(Color color, Vector2Int basePos, string text_key, params object[] parameters)
     {
         GameObject popup = Instantiate(textPopupPrefab, textPopupContainer, false);
-        TextPopup cs = popup.GetComponent<TextPopup>();
-        cs.Init(color, basePos, LocalizationSystem.Localize(text_key), parameters);
+        TextPopup textPopup = popup.GetComponent<TextPopup>();
+        textPopup.Init(color, basePos, LocalizationSystem.Localize(text_key), parameters);
     }
 }

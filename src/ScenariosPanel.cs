@@ -135,7 +135,7 @@ public class ScenariosPanel : BaseMenuPanel
             }
 
             // The preview comes from the scenario data; the out value is not used here.
-            workshop.previewImage = MapUtils.CreatePreviewTexture(selectedRow.data.gameData, out var empty);
+            workshop.previewImage = MapUtils.CreatePreviewTexture(selectedRow.data.gameData, out _);
             workshop.isScenario = true;
             workshop.itemTags = GetTags();
             SteamWorkshop.SubmitToWorkshop(workshop, updatingCurrentItem, showcase.createdItemsDropdown.value);
@@ -149,30 +149,30 @@ public class ScenariosPanel : BaseMenuPanel
     /// </summary>
     private List<string> GetTags()
     {
-        var l = new List<string>();
+        var tags = new List<string>();
 
         if(showcase.historicalTag.isOn)
-            l.Add("Scenarios - Historical");
+            tags.Add("Scenarios - Historical");
 
         if(showcase.altHistoryTag.isOn)
-            l.Add("Scenarios - Alternative History");
+            tags.Add("Scenarios - Alternative History");
 
         if(showcase.fantasyTag.isOn)
-            l.Add("Scenarios - Fantasy");
+            tags.Add("Scenarios - Fantasy");
 
         if(showcase.modernDayTag.isOn)
-            l.Add("Scenarios - Modern Day");
+            tags.Add("Scenarios - Modern Day");
 
-        return l;
+        return tags;
     }
 
     protected override void ApplyTags(string tagsList)
     {
-        var arr = tagsList.Split(",");
+        var tags = tagsList.Split(",");
 
-        showcase.historicalTag.isOn = arr.Contains("Scenarios - Historical");
-        showcase.altHistoryTag.isOn = arr.Contains("Scenarios - Alternative History");
-        showcase.fantasyTag.isOn = arr.Contains("Scenarios - Fantasy");
-        showcase.modernDayTag.isOn = arr.Contains("Scenarios - Modern Day");
+        showcase.historicalTag.isOn = tags.Contains("Scenarios - Historical");
+        showcase.altHistoryTag.isOn = tags.Contains("Scenarios - Alternative History");
+        showcase.fantasyTag.isOn = tags.Contains("Scenarios - Fantasy");
+        showcase.modernDayTag.isOn = tags.Contains("Scenarios - Modern Day");
     }
 }

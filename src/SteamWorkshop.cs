@@ -77,12 +77,12 @@ public static class SteamWorkshop
         {
             for (uint i = 0; i < pCallback.m_unNumResultsReturned; i++)
             {
-                SteamUGC.GetQueryUGCResult(pCallback.m_handle, i, out SteamUGCDetails_t temp);
+                SteamUGC.GetQueryUGCResult(pCallback.m_handle, i, out SteamUGCDetails_t details);
                 // Individual items with a failed status are skipped, so the logged count can
                 // exceed the list length.
-                if (temp.m_eResult == EResult.k_EResultOK)
+                if (details.m_eResult == EResult.k_EResultOK)
                 {
-                    publishedWorkshopItems.Add(temp);
+                    publishedWorkshopItems.Add(details);
                 }
             }
 

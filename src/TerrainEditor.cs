@@ -293,12 +293,12 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         if (Constants.LANDTYPES_WATER.Contains(currentTerrain) && !Constants.LANDTYPES_WATER.Contains(bucketedTerrain)) LandCount += recentlyBucketedPixels.Count;
         else if (!Constants.LANDTYPES_WATER.Contains(currentTerrain) && Constants.LANDTYPES_WATER.Contains(bucketedTerrain)) LandCount -= recentlyBucketedPixels.Count;
         
-        Vector2Int k;
+        Vector2Int pixel;
         for (int i = 0; i < recentlyBucketedPixels.Count; i++)
         {
-            k = new Vector2Int(recentlyBucketedPixels[i].x, recentlyBucketedPixels[i].y);
-            grid.SetValue(k.x, k.y, bucketedTerrain);
-            colorMap[k.y * grid.width + k.x] = MapUtils.GetTerrainColor(bucketedTerrain);
+            pixel = recentlyBucketedPixels[i];
+            grid.SetValue(pixel.x, pixel.y, bucketedTerrain);
+            colorMap[pixel.y * grid.width + pixel.x] = MapUtils.GetTerrainColor(bucketedTerrain);
         }
         updateNeeded = true;
         revertButton.interactable = false;
