@@ -23,7 +23,7 @@ public class BackgroundManager : MonoBehaviour
     private void SetImageBrightness()
     {
         float value = GetValueBasedOnTime();
-        (mainBackground).color = UnityEngine.Color.HSVToRGB(0.6472222f,value * 0.25f + 0.1f, 1 - 0.3f * value);
+        mainBackground.color = Color.HSVToRGB(0.6472222f,value * 0.25f + 0.1f, 1 - 0.3f * value);
     }
 
 
@@ -33,8 +33,7 @@ public class BackgroundManager : MonoBehaviour
     /// </summary>
     private float GetValueBasedOnTime()
     {
-        DateTime now = DateTime.Now;
-        int hour = now.Hour;
+        int hour = DateTime.Now.Hour;
         if (hour >=18 || hour<6)
         {
             if (hour >= 18)

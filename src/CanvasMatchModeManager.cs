@@ -8,7 +8,7 @@ public class CanvasMatchModeManager : MonoBehaviour
     void Start()
     {
         // Casting to float avoids integer division, which would turn 1920/1080 into 1.
-        float aspectRatio = (float)Screen.width / (float)Screen.height;
+        float aspectRatio = (float)Screen.width / Screen.height;
 
         // 16/9.5 is about 1.684, so 16:9 (about 1.778) counts as wide and matches height, while
         // 16:10 (1.6) matches width; inverted swaps the two.

@@ -75,8 +75,7 @@ public class DataCollection
                     // becomes "red_empire_north". Translated names are kept as they are.
                     if (LocalizationSystem.Localize(nation.name) == nation.name)
                     {
-                        string key_name = nation.name.ToLower().Replace(" ", "_").Replace("-", "_");
-                        nation.name = key_name;
+                        nation.name = nation.name.ToLower().Replace(" ", "_").Replace("-", "_");
                     }
                 }
                 else nation.name = LocalizationSystem.Localize(nation.name);

@@ -31,11 +31,9 @@ public class DataLoader : MySingleton<DataLoader> {
         base.Awake();
         loader = new FileDataHandler(Constants.SAVE_PATH, Constants.SCENARIO_PATH, Constants.MAP_PATH);
         
-        string[] workingVersions;
 		// Only saves and scenarios whose version is listed under "workingVersions" are kept.
 		var versionData = JsonConvert.DeserializeObject<Dictionary<string, string[]>>(Resources.Load<TextAsset>("versionData").text);
-		versionData.TryGetValue("workingVersions", out workingVersions);
-		compatibleVersions = workingVersions;
+		versionData.TryGetValue("workingVersions", out compatibleVersions);
 
 
 		defaultMaps = new();

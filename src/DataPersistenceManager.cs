@@ -12,10 +12,8 @@ public class DataPersistenceManager : MySingletonPersistent<DataPersistenceManag
 	public override void Awake() {
 		base.Awake();
 		dataHandler = new FileDataHandler(Constants.SAVE_PATH, Constants.SCENARIO_PATH, Constants.MAP_PATH);
-		string[] workingVersions;
 		var versionData = JsonConvert.DeserializeObject<Dictionary<string, string[]>>(Resources.Load<TextAsset>("versionData").text);
-		versionData.TryGetValue("workingVersions", out workingVersions);
-		compatibleVersions = workingVersions;
+		versionData.TryGetValue("workingVersions", out compatibleVersions);
 	}
 
 	public void NewGame() {

@@ -352,8 +352,8 @@ public class Map : MySingleton<Map>, IDataPersistence
     {
         // Rank thresholds are shares of ownable land: 1000 land tiles give a kingdom rank of 30
         // and an empire rank of 100.
-        Session.Instance.kingdomRank = Mathf.RoundToInt((float)landArea * 0.03f);
-        Session.Instance.empireRank = Mathf.RoundToInt((float)landArea * 0.1f);
+        Session.Instance.kingdomRank = Mathf.RoundToInt(landArea * 0.03f);
+        Session.Instance.empireRank = Mathf.RoundToInt(landArea * 0.1f);
     }
 
     public void UpdateWholeMap()

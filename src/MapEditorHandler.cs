@@ -19,8 +19,7 @@ public class MapEditorHandler : MySingleton<MapEditorHandler>
     {
         // The requirement text is built once with the constant minimum; the live count is updated
         // in Update.
-        string landLocalized = LocalizationSystem.Localize("editor_min_land_tiles", Constants.MIN_LAND_COUNT_IN_MAP);
-        requirementText.text = landLocalized;
+        requirementText.text = LocalizationSystem.Localize("editor_min_land_tiles", Constants.MIN_LAND_COUNT_IN_MAP);
 
         saveBtn.onClick.AddListener(SaveMap);
         quitBtn.onClick.AddListener(QuitToMenu);

@@ -311,12 +311,12 @@ public class Nation : NationBase
 	{
 		// Cube root damps growth; e.g. landValue equal to the base with 7 neighbours gives (7 +
 		// 1)^(1/3) = 2.
-		return Mathf.Pow((float)landValue / (float)Constants.BASE_LAND_VALUE * neighbours.Count + 1f, 1f / 3f);
+		return Mathf.Pow((float)landValue / Constants.BASE_LAND_VALUE * neighbours.Count + 1f, 1f / 3f);
 	}
 
 	public float GetWarGoldModifier()
 	{
-		return Mathf.Pow((float)landValue / (float)Constants.BASE_LAND_VALUE, 1f / 3f);
+		return Mathf.Pow((float)landValue / Constants.BASE_LAND_VALUE, 1f / 3f);
 	}
 
 	public bool CanSeekAlliance()

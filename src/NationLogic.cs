@@ -245,7 +245,7 @@ public class NationLogic : MonoBehaviour
         }
         // Chance is the puppet's share of area plus share of gold; for example area 50 against 200
         // and gold 100 against 400 gives 0.5, and a sum at or above 1 always revolts.
-        float revoltChance = (float)puppet.area / (float)me.area + puppet.goldf / me.goldf;
+        float revoltChance = (float)puppet.area / me.area + puppet.goldf / me.goldf;
 
         return Random.Range(0f, 1f) < revoltChance;
     }

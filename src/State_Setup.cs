@@ -24,7 +24,7 @@ public class State_Setup : BaseState
 
         // The three callbacks match the three button keys in order: create scenario, randomize
         // world, quit to scene 0.
-        ModalWindowPanel.Instance.Show(LocalizationSystem.Localize("setup_m_method"), (Sprite)null, LocalizationSystem.Localize("setup_m_advice"), "setup_m_create_scenario", "setup_m_randomize_world", "quit",
+        ModalWindowPanel.Instance.Show(LocalizationSystem.Localize("setup_m_method"), null, LocalizationSystem.Localize("setup_m_advice"), "setup_m_create_scenario", "setup_m_randomize_world", "quit",
         () => SetupUI.Instance.BeginScenarioSetup(), () => SetupUI.Instance.BeginRandomSetup(), () => FadeCanvas.Instance.FadeToScene(0));
     }
 

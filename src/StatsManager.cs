@@ -142,8 +142,7 @@ public class StatsManager : MySingleton<StatsManager>
         foreach (Nation n in rankedNations)
         {
             GameObject go = Instantiate(rowPrefab, rowContainer);
-            Nation nation = n;
-            SetNationRowData(nation, go);
+            SetNationRowData(n, go);
         }
     }
 
@@ -178,19 +177,19 @@ public class StatsManager : MySingleton<StatsManager>
             case GraphType.Area:
                 // Fill is relative to the leader: area 50 against a top area of 200 gives 0.25. A
                 // leader value of 0 divides by zero.
-                go.GetComponent<Image>().fillAmount = (float)nation.area / (float)rankedNations[0].area;
+                go.GetComponent<Image>().fillAmount = (float)nation.area / rankedNations[0].area;
                 go.GetComponentInChildren<TextMeshProUGUI>().text = string.Format("{0} ({1})", nation.name, nation.area);
                 break;
             case GraphType.MaxArea:
-                go.GetComponent<Image>().fillAmount = (float)nation.maxArea / (float)rankedNations[0].maxArea;
+                go.GetComponent<Image>().fillAmount = (float)nation.maxArea / rankedNations[0].maxArea;
                 go.GetComponentInChildren<TextMeshProUGUI>().text = string.Format("{0} ({1})", nation.name, nation.maxArea);
                 break;
             case GraphType.Age:
-                go.GetComponent<Image>().fillAmount = (float)nation.GetAge() / rankedNations[0].GetAge();
+                go.GetComponent<Image>().fillAmount = nation.GetAge() / rankedNations[0].GetAge();
                 go.GetComponentInChildren<TextMeshProUGUI>().text = string.Format("{0} ({1})", nation.name, TimeFunctions.GetNationAge(nation));
                 break;
             case GraphType.Gold:
-                go.GetComponent<Image>().fillAmount = (float)nation.goldf / rankedNations[0].goldf;
+                go.GetComponent<Image>().fillAmount = nation.goldf / rankedNations[0].goldf;
                 go.GetComponentInChildren<TextMeshProUGUI>().text = nation.name + " (" + nation.GetGoldText() + ")";
                 break;
         }
@@ -206,8 +205,7 @@ public class StatsManager : MySingleton<StatsManager>
         foreach (Alliance a in rankedAlliances)
         {
             GameObject go = Instantiate(rowPrefab, rowContainer);
-            Alliance alliance = a;
-            SetAllianceRowData(alliance, go);
+            SetAllianceRowData(a, go);
         }
     }
 
@@ -230,7 +228,7 @@ public class StatsManager : MySingleton<StatsManager>
         go.GetComponent<Image>().color = alliance.GetColor();
         go.GetComponentInChildren<TextMeshProUGUI>().color = Color.black;
         // Same leader-relative fill as nation rows, using rankedAlliances[0].
-        go.GetComponent<Image>().fillAmount = (float)alliance.GetArea() / (float)rankedAlliances[0].GetArea();
+        go.GetComponent<Image>().fillAmount = (float)alliance.GetArea() / rankedAlliances[0].GetArea();
         go.GetComponentInChildren<TextMeshProUGUI>().text = string.Format("{0} ({1})", alliance.name, alliance.GetArea());
         go.GetComponentInChildren<TextMeshProUGUI>().color = alliance.GetTextColor();
     }
