@@ -125,10 +125,10 @@ public class NewGamePanel : BaseMenuPanel
     {
         var tags = tagsList.Split(",");
 
-        showcase.historicalTag.isOn = tags.Contains("Maps - Historical");
-        showcase.altHistoryTag.isOn = tags.Contains("Maps - Alternative History");
-        showcase.fantasyTag.isOn = tags.Contains("Maps - Fantasy");
-        showcase.modernDayTag.isOn = tags.Contains("Maps - Modern Day");
+        showcase.historicalTag.isOn = tags.Contains(SteamWorkshop.TAG_M_HISTORICAL);
+        showcase.altHistoryTag.isOn = tags.Contains(SteamWorkshop.TAG_M_ALT_HISTORY);
+        showcase.fantasyTag.isOn = tags.Contains(SteamWorkshop.TAG_M_FANTASY);
+        showcase.modernDayTag.isOn = tags.Contains(SteamWorkshop.TAG_M_MODERN);
     }
 
     private System.Collections.Generic.List<string> GetTags()
@@ -136,16 +136,16 @@ public class NewGamePanel : BaseMenuPanel
         var tags = new System.Collections.Generic.List<string>();
 
         if (showcase.historicalTag.isOn)
-            tags.Add("Maps - Historical");
+            tags.Add(SteamWorkshop.TAG_M_HISTORICAL);
 
         if (showcase.altHistoryTag.isOn)
-            tags.Add("Maps - Alternative History");
+            tags.Add(SteamWorkshop.TAG_M_ALT_HISTORY);
 
         if (showcase.fantasyTag.isOn)
-            tags.Add("Maps - Fantasy");
+            tags.Add(SteamWorkshop.TAG_M_FANTASY);
 
         if (showcase.modernDayTag.isOn)
-            tags.Add("Maps - Modern Day");
+            tags.Add(SteamWorkshop.TAG_M_MODERN);
 
         return tags;
     }

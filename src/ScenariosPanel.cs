@@ -152,16 +152,16 @@ public class ScenariosPanel : BaseMenuPanel
         var tags = new List<string>();
 
         if(showcase.historicalTag.isOn)
-            tags.Add("Scenarios - Historical");
+            tags.Add(SteamWorkshop.TAG_S_HISTORICAL);
 
         if(showcase.altHistoryTag.isOn)
-            tags.Add("Scenarios - Alternative History");
+            tags.Add(SteamWorkshop.TAG_S_ALT_HISTORY);
 
         if(showcase.fantasyTag.isOn)
-            tags.Add("Scenarios - Fantasy");
+            tags.Add(SteamWorkshop.TAG_S_FANTASY);
 
         if(showcase.modernDayTag.isOn)
-            tags.Add("Scenarios - Modern Day");
+            tags.Add(SteamWorkshop.TAG_S_MODERN);
 
         return tags;
     }
@@ -170,9 +170,9 @@ public class ScenariosPanel : BaseMenuPanel
     {
         var tags = tagsList.Split(",");
 
-        showcase.historicalTag.isOn = tags.Contains("Scenarios - Historical");
-        showcase.altHistoryTag.isOn = tags.Contains("Scenarios - Alternative History");
-        showcase.fantasyTag.isOn = tags.Contains("Scenarios - Fantasy");
-        showcase.modernDayTag.isOn = tags.Contains("Scenarios - Modern Day");
+        showcase.historicalTag.isOn = tags.Contains(SteamWorkshop.TAG_S_HISTORICAL);
+        showcase.altHistoryTag.isOn = tags.Contains(SteamWorkshop.TAG_S_ALT_HISTORY);
+        showcase.fantasyTag.isOn = tags.Contains(SteamWorkshop.TAG_S_FANTASY);
+        showcase.modernDayTag.isOn = tags.Contains(SteamWorkshop.TAG_S_MODERN);
     }
 }

@@ -106,9 +106,9 @@ public class Session : BaseStateMachine
     {
         // Stored volumes are passed straight to the exposed mixer parameters; a missing key reads
         // as 0, or as -10 for music, as in AudioLevelManager.
-        audioMixer.SetFloat("Game Volume", PlayerPrefs.GetInt("Game Volume"));
-        audioMixer.SetFloat("UI Volume", PlayerPrefs.GetInt("UI Volume"));
-        audioMixer.SetFloat("Music Volume", PlayerPrefs.GetInt("Music Volume", -10));
+        audioMixer.SetFloat(AudioLevelManager.gameAudioKey, PlayerPrefs.GetInt(AudioLevelManager.gameAudioKey));
+        audioMixer.SetFloat(AudioLevelManager.uiAudioKey, PlayerPrefs.GetInt(AudioLevelManager.uiAudioKey));
+        audioMixer.SetFloat(AudioLevelManager.musicAudioKey, PlayerPrefs.GetInt(AudioLevelManager.musicAudioKey, -10));
     }
 
     public bool isEmpireRank(Nation nation)

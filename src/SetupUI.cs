@@ -396,7 +396,7 @@ public class SetupUI : MySingleton<SetupUI>
         // more than two.
         _territoryToggle.interactable = Events.allNations.Count > 1;
         // A map can only be saved once it has at least 2500 land area.
-        _saveMapButton.interactable = Map.Instance.landArea >= 2500;
+        _saveMapButton.interactable = Map.Instance.landArea >= Constants.MIN_LAND_COUNT_IN_MAP;
         _saveScenarioButton.interactable = Events.allNations.Count > 2;
         _requirementCheckmark.SetActive(Events.allNations.Count > 2);
         _playScenarioButton.interactable = Events.allNations.Count > 2;

@@ -95,7 +95,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
 
         // The water default is overwritten for every pixel below, so the loaded texture fully
         // determines the grid.
-        grid = new SimpleGrid<LandTile.Type>(mapTexture.width, mapTexture.height, 0.2f, new Vector3(), () => LandTile.Type.Water, false, false);
+        grid = new SimpleGrid<LandTile.Type>(mapTexture.width, mapTexture.height, Constants.MAP_CELL_SIZE, new Vector3(), () => LandTile.Type.Water, false, false);
         colorMap = new Color[grid.width * grid.height];
 
         for (int x = 0; x < mapTexture.width; x++)
@@ -118,7 +118,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
     {
         brush.gameObject.SetActive(true);
         {
-            grid = new SimpleGrid<LandTile.Type>(width, height, 0.2f, new Vector3(), () => LandTile.Type.Water, false, false);
+            grid = new SimpleGrid<LandTile.Type>(width, height, Constants.MAP_CELL_SIZE, new Vector3(), () => LandTile.Type.Water, false, false);
             colorMap = new Color[grid.width * grid.height];
             for (int y = 0; y < grid.height; y++)
             {
