@@ -179,7 +179,7 @@ public class Events : MySingleton<Events>, IDataPersistence
             b.ModifyCE(-2);
         PopupCommands.Instance.WarSupportText(a, b, amount);
         PopupCommands.Instance.MoneySprite(a, b);
-        if (Settings.popupDonations | manual) GameSounds.Instance.PlayCoinSound();
+        if (Settings.popupDonations || manual) GameSounds.Instance.PlayCoinSound();
     }
 
     public void ManualRevolt(Nation n)

@@ -612,7 +612,7 @@ public class Map : MySingleton<Map>, IDataPersistence
         }
         // Land is opaque; non-land shows at 0.4 alpha only when crossings are displayed, otherwise
         // it is invisible.
-        c.a = t.isLand ? 1f : !t.isLand && Session.Instance.DisplayCrossings() ? 0.4f : 0f;
+        c.a = t.isLand ? 1f : Session.Instance.DisplayCrossings() ? 0.4f : 0f;
         return c;
     }
 

@@ -117,17 +117,15 @@ public class TerrainEditor : MySingleton<TerrainEditor>
     public void CreateEmptyMap(int width, int height)
     {
         brush.gameObject.SetActive(true);
+        grid = new SimpleGrid<LandTile.Type>(width, height, Constants.MAP_CELL_SIZE, new Vector3(), () => LandTile.Type.Water, false, false);
+        colorMap = new Color[grid.width * grid.height];
+        for (int y = 0; y < grid.height; y++)
         {
-            grid = new SimpleGrid<LandTile.Type>(width, height, Constants.MAP_CELL_SIZE, new Vector3(), () => LandTile.Type.Water, false, false);
-            colorMap = new Color[grid.width * grid.height];
-            for (int y = 0; y < grid.height; y++)
+            for (int x = 0; x < grid.width; x++)
             {
-                for (int x = 0; x < grid.width; x++)
-                {
-                    // Every cell still holds the grid's default value here, so this fills the
-                    // buffer with the default terrain color.
-                    colorMap[y * grid.width + x] = MapUtils.GetTerrainColor(grid.GetValue(x, y));
-                }
+                // Every cell still holds the grid's default value here, so this fills the
+                // buffer with the default terrain color.
+                colorMap[y * grid.width + x] = MapUtils.GetTerrainColor(grid.GetValue(x, y));
             }
         }
         InitializeMapMeshAndTexture(width, height);
