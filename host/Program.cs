@@ -52,13 +52,13 @@ namespace Host
         public static bool Run(string line)
         {
             line = line.Trim();
-            string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length == 0 || line.StartsWith("#"))
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || line.StartsWith("#"))
                 return !Engine.QuitRequested;
-            string rest = line.Substring(w[0].Length).Trim();
+            string rest = line.Substring(words[0].Length).Trim();
             try
             {
-                switch (w[0])
+                switch (words[0])
                 {
                     case "frames":
                         Frames(int.Parse(rest));
@@ -71,22 +71,22 @@ namespace Host
                         break;
                     case "type":
                         // NAME may hold spaces: the most leading words that name an input.
-                        int n = w.Length;
-                        while (n > 2 && !Exists(string.Join(" ", w[1..n])))
+                        int n = words.Length;
+                        while (n > 2 && !Exists(string.Join(" ", words[1..n])))
                             n--;
-                        Type(Find(string.Join(" ", w[1..n]), true), string.Join(" ", w[n..]));
+                        Type(Find(string.Join(" ", words[1..n]), true), string.Join(" ", words[n..]));
                         break;
                     case "key":
-                        Key(w[1], true);
+                        Key(words[1], true);
                         Frames(1);
-                        Key(w[1], false);
+                        Key(words[1], false);
                         break;
                     case "hold":
                     case "release":
-                        Key(w[1], w[0] == "hold");
+                        Key(words[1], words[0] == "hold");
                         break;
                     case "map":
-                        int x = int.Parse(w[1]), y = int.Parse(w[2]);
+                        int x = int.Parse(words[1]), y = int.Parse(words[2]);
                         int scene = SceneManager.GetActiveScene().buildIndex;
                         if (scene == 0 || scene > 1 && TerrainEditor.grid == null)
                             throw new KeyNotFoundException("no map shown");
@@ -95,7 +95,7 @@ namespace Host
                         EventSystem.HostPointerTarget = null;
                         // The pointer rests on the tile for a frame before the press, as a player's hand does.
                         Frames(1);
-                        string mode = w.Length > 3 ? w[3] : "left";
+                        string mode = words.Length > 3 ? words[3] : "left";
                         // "move" only moves the pointer (e.g. while a held middle button drags the map).
                         if (mode == "move")
                             break;
@@ -105,12 +105,12 @@ namespace Host
                             EventSystem.HostClick(CityDot(x, y));
                             break;
                         }
-                        int b = mode == "right" ? 1 : 0;
-                        HostInput.SetMouseButton(b, mode != "up");
+                        int button = mode == "right" ? 1 : 0;
+                        HostInput.SetMouseButton(button, mode != "up");
                         if (mode != "hold" && mode != "up")
                         {
                             Frames(1);
-                            HostInput.SetMouseButton(b, false);
+                            HostInput.SetMouseButton(button, false);
                         }
                         break;
                     case "screen":
@@ -220,7 +220,7 @@ namespace Host
         // or on a disabled canvas (not drawn).
         static float[] Box(Transform t)
         {
-            float[] p = t.parent == null ? new float[] { 0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height } : Box(t.parent);
+            float[] p = t.parent == null ? new float[] { 0, 0, Screen.width, Screen.height } : Box(t.parent);
             if (p == null || t.localScale.x == 0 || t.localScale.y == 0 || t.GetComponent<Canvas>() is Canvas c && !c.enabled)
                 return null;
             RectTransform r = t.GetComponent<RectTransform>();
@@ -237,7 +237,7 @@ namespace Host
             return b;
         }
 
-        static bool OnScreen(Transform t) => Box(t) is float[] b && b[0] < UnityEngine.Screen.width && b[2] > 0 && b[1] < UnityEngine.Screen.height && b[3] > 0;
+        static bool OnScreen(Transform t) => Box(t) is float[] b && b[0] < Screen.width && b[2] > 0 && b[1] < Screen.height && b[3] > 0;
 
         // What `screen` prints: one line per visible text or control, indented under the objects that group several.
         static List<string> Lines(Transform t)

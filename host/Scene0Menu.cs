@@ -63,16 +63,16 @@ namespace Host
             Kit.Add<Image>(rowPrefab);
             MenuListRow listRow = Kit.Add<MenuListRow>(rowPrefab);
             listRow.selfToggle = Kit.Add<Toggle>(rowPrefab);
-            B.W(listRow, "icon", Kit.Image("Icon", rowPrefab.transform), "title", Kit.Text("Title", rowPrefab.transform), "timeText", Kit.Text("Time", rowPrefab.transform));
+            B.Wire(listRow, "icon", Kit.Image("Icon", rowPrefab.transform), "title", Kit.Text("Title", rowPrefab.transform), "timeText", Kit.Text("Time", rowPrefab.transform));
             BaseMenuPanel[] panels = { Panel<NewGamePanel>("NewGame", BaseMenuPanel.ListType.Maps, c, rowPrefab), Panel<LoadGamePanel>("LoadGame", BaseMenuPanel.ListType.Saves, c, rowPrefab),
                 Panel<ScenariosPanel>("Scenarios", BaseMenuPanel.ListType.Scenarios, c, rowPrefab) };
-            B.W(panels[1], "newGameMainTgl", tabs[0], "loadGameMainTgl", tabs[1]);
-            B.W(panels[2], "newGameMainTgl", tabs[0], "scenariosMainTgl", tabs[2]);
+            B.Wire(panels[1], "newGameMainTgl", tabs[0], "loadGameMainTgl", tabs[1]);
+            B.Wire(panels[2], "newGameMainTgl", tabs[0], "scenariosMainTgl", tabs[2]);
 
             RectTransform settings = View("Settings", c);
             SettingsMenu sm = Kit.Add<SettingsMenu>(settings.gameObject);
             B.Loc(Kit.Text("Title", settings), "settings_h");
-            B.W(sm, "scrollView", Rect(Kit.UI("Scroll view", settings), 800, 600, 0, 0), "scrollBar", Rect(Kit.UI("Scroll bar", settings), 20, 600, 420, 0));
+            B.Wire(sm, "scrollView", Rect(Kit.UI("Scroll view", settings), 800, 600, 0, 0), "scrollBar", Rect(Kit.UI("Scroll bar", settings), 20, 600, 420, 0));
             B.Fill(sm, settings, @"zoomSensitivity:settings_scroll_sensitivity;resolutionDropdown:settings_resolution;uiScale:settings_ui_size;fullscreen:settings_fullscreen;
                 pixelFont:settings_pixel_font;gameVolume:settings_game_volume;uiVolume:settings_ui_volume;musicVolume:settings_music_volume;richPresence:settings_rich_presence;closeButton:close");
             foreach (var (f, min, max) in new[] { ("zoomSensitivity", 0.1f, 5f), ("uiScale", -3f, 3f), ("gameVolume", 0f, 80f), ("uiVolume", 0f, 80f), ("musicVolume", 0f, 80f) })
@@ -86,7 +86,7 @@ namespace Host
             B.Loc(Kit.Text("Title", credits), "menu_credits");
             B.Loc(Kit.Text("Text", credits), "menu_credits_text");
 
-            B.W(Kit.Add<MainMenu>(c.gameObject), "backgroundManager", background, "logo", logo, "particleImage", Kit.Add<ParticleImage>(Kit.UI("Particles", logo)),
+            B.Wire(Kit.Add<MainMenu>(c.gameObject), "backgroundManager", background, "logo", logo, "particleImage", Kit.Add<ParticleImage>(Kit.UI("Particles", logo)),
                 "versionNumber", Kit.Text("Version", c), "mainButtonRow", row, "newGameTgl", tabs[0], "loadGameTgl", tabs[1], "scenariosTgl", tabs[2], "settingsTgl", tabs[3],
                 "creditsTgl", tabs[4], "quitBtn", B.Btn(row, "Quit", "menu_quit"), "languageButton", B.Btn(row, "Language", "menu_language"), "languageView", languages,
                 "newGameView", panels[0].transform, "loadGameView", panels[1].transform, "scenariosView", panels[2].transform, "settingsView", settings, "creditsView", credits);
@@ -102,13 +102,13 @@ namespace Host
             Image shade = Kit.Image("Background", modal.transform);
             Transform w = Kit.UI("Window", modal.transform).transform;
             GameObject header = Kit.UI("Header", w), vertical = Kit.UI("Vertical", w), horizontal = Kit.UI("Horizontal", w);
-            B.W(modal, "_modalWindow", w, "_background", shade, "_headerArea", header, "_headerText", Kit.Text("Title", header.transform), "_verticalLayoutArea", vertical,
+            B.Wire(modal, "_modalWindow", w, "_background", shade, "_headerArea", header, "_headerText", Kit.Text("Title", header.transform), "_verticalLayoutArea", vertical,
                 "_verticalImage", Kit.Image("Image", Kit.UI("Image box", vertical.transform).transform), "_verticalText", Kit.Text("Text", vertical.transform),
                 "_horizontalLayoutArea", horizontal, "_horizontalImage", Kit.Image("Image", horizontal.transform), "_horizontalText", Kit.Text("Text", horizontal.transform));
             foreach (string f in new[] { "_confirm", "_decline", "_alternate" })
             {
                 Button b = B.Btn(w, char.ToUpper(f[1]) + f.Substring(2));
-                B.W(modal, f + "Button", b, f + "Text", b.GetComponentInChildren<TextMeshProUGUI>());
+                B.Wire(modal, f + "Button", b, f + "Text", b.GetComponentInChildren<TextMeshProUGUI>());
             }
 
             ModalAlertPanel alert = Kit.Add<ModalAlertPanel>(Kit.UI("Alert", c));
@@ -119,14 +119,14 @@ namespace Host
             aw.anchorMin = aw.anchorMax = new Vector2(0.5f, 1);
             aw.pivot = new Vector2(0.5f, 0);
             Image head = Kit.Image("Header", aw), content = Kit.Image("Content", aw);
-            B.W(alert, "_modalWindow", aw, "_greenTextBackground", Color.green, "_redTextBackground", Color.red, "_headerArea", head, "_titleText", Kit.Text("Title", head.transform),
+            B.Wire(alert, "_modalWindow", aw, "_greenTextBackground", Color.green, "_redTextBackground", Color.red, "_headerArea", head, "_titleText", Kit.Text("Title", head.transform),
                 "_contentArea", content, "_description", Kit.Text("Text", content.transform));
 
             FadeCanvas fade = Kit.Add<FadeCanvas>(Kit.Canvas("Fade").gameObject);
             Image screen = Kit.Image("Screen", fade.transform);
             screen.color = Color.black;
             fade.fadeMusicIn = fade.fadeMusicOut = true;
-            B.W(fade, "screen", screen, "loadingText", B.Loc(Kit.Text("Loading", fade.transform), "loading"));
+            B.Wire(fade, "screen", screen, "loadingText", B.Loc(Kit.Text("Loading", fade.transform), "loading"));
         }
 
         // One list view: New game, Load game and Scenarios share the layout; each subclass adapts it in SetupUIComponents.
@@ -144,7 +144,7 @@ namespace Host
                 Kit.Image("Ball", ball.transform);
                 Kit.Set(p, "loadingBall", Kit.Add<LoadingBall>(ball));
             }
-            B.W(p, "mapRowPrefab", rowPrefab, "headerText", B.Loc(Kit.Text("Header", v), "menu_ng_list_h").GetComponent<TextLocalizer>(), "searchField", Input(v, "Search", "menu_search"),
+            B.Wire(p, "mapRowPrefab", rowPrefab, "headerText", B.Loc(Kit.Text("Header", v), "menu_ng_list_h").GetComponent<TextLocalizer>(), "searchField", Input(v, "Search", "menu_search"),
                 "toggleGroup", Kit.Add<ToggleGroup>(list.gameObject), "listRect", list.GetComponent<RectTransform>(), "listContent", list.content, "showcase", Showcase(v),
                 "infoBubble", B.Tip(B.Btn(v, "Info bubble")));
             B.Fill(p, v, "createNewMapButton:menu_create_new_map;workshopNotification=Workshop notice");
@@ -157,7 +157,7 @@ namespace Host
             DataShowcase d = Kit.Add<DataShowcase>(Kit.UI("Showcase", parent));
             Transform page = B.Fill(d, d.transform, "showcasePage=Page"), ws = B.Fill(d, d.transform, "workshopShowcasePage=Workshop showcase");
             Transform pub = B.Fill(d, d.transform, "workshopPublishPage=Workshop publish"), head = B.Fill(d, pub, "workshopSettingsHeaderRect=Settings header");
-            B.W(d, "showcaseName", Kit.Text("Name", page), "showcaseInfo", Kit.Text("Details", page), "workshopShowcaseName", Kit.Text("Name", ws), "workshopShowcaseInfo", Kit.Text("Details", ws),
+            B.Wire(d, "showcaseName", Kit.Text("Name", page), "showcaseInfo", Kit.Text("Details", page), "workshopShowcaseName", Kit.Text("Name", ws), "workshopShowcaseInfo", Kit.Text("Details", ws),
                 "workshopSettingsHeaderText", B.Loc(Kit.Text("Text", head), "menu_ws_new_item").GetComponent<TextLocalizer>(), "itemTitleInput", Input(pub, "Title", "menu_ws_title"),
                 "itemDescriptionInput", Input(pub, "Description", "menu_ws_description"));
             // The title names the published file, so path characters are kept out, as in the name prompts.

@@ -1,5 +1,5 @@
-// Scene 1 (the game) built in code as the Unity scene holds it, plus B: the table-driven helpers both game
-// scenes use. Objects are named as a player reads them (English label of their localization key).
+// Scene 1 (the game) built in code as the Unity scene holds it, plus B: the table-driven helpers the scene
+// builders use. Objects are named as a player reads them (English label of their localization key).
 using System;
 using System.Collections.Generic;
 using TMPro;
@@ -17,11 +17,11 @@ namespace Host
         {
             Transform ui = B.Common();
 
-            B.W(Kit.Add<Map>(B.Map), "defaultTexture", Resources.Load<Texture2D>("Maps/twin_continents"), "mapBorber", B.Border, "water", B.Sprite("Map water"));
+            B.Wire(Kit.Add<Map>(B.Map), "defaultTexture", Resources.Load<Texture2D>("Maps/twin_continents"), "mapBorber", B.Border, "water", B.Sprite("Map water"));
             GameObject nation = Kit.Prefab("Nation");
             Kit.Add<NationLogic>(nation);
             Transform cities = Kit.Canvas("Cities").transform;
-            B.W(Kit.Add<Events>(Kit.Obj("Events")), "nationPrefab", nation, "cityPrefab", City(), "cityCanvas", cities);
+            B.Wire(Kit.Add<Events>(Kit.Obj("Events")), "nationPrefab", nation, "cityPrefab", City(), "cityCanvas", cities);
             Kit.Set(Kit.Add<AreaPainter>(Kit.Obj("Area painter")), "brush", B.Brush.transform);
             GameObject sounds = Kit.Obj("Game sounds");
             Kit.Add<AudioSource>(sounds);
@@ -72,7 +72,7 @@ namespace Host
             Kit.Add<AudioSource>(sword);
             Kit.Add<SwordAnimation>(sword);
             GameObject coin = Kit.Prefab("Coin");
-            B.W(Kit.Add<MapCoin>(coin), "particles", Kit.Add<ParticleSystem>(coin), "coinSprite", B.Sprite("Coin sprite", coin.transform));
+            B.Wire(Kit.Add<MapCoin>(coin), "particles", Kit.Add<ParticleSystem>(coin), "coinSprite", B.Sprite("Coin sprite", coin.transform));
             GameObject text = B.Prefab("Text popup");
             Kit.Add<Image>(text);
             Kit.Add<ContentSizeFitter>(text);
@@ -82,9 +82,9 @@ namespace Host
             Kit.Add<Button>(link);
             Kit.Text("Text", link.transform);
             TextPopup tp = Kit.Add<TextPopup>(text);
-            B.W(tp, "textPopupText", word, "textPopupLink", link);
+            B.Wire(tp, "textPopupText", word, "textPopupLink", link);
             UnityEventTools.AddPersistentListener(Kit.Add<Button>(text).onClick, tp.ClickPopup);
-            B.W(pc, "popupWarPrefab", sword, "popupPeacePrefab", Pop("Peace"), "popupDeathPrefab", Pop("Death"), "popupRevoltPrefab", Pop("Revolt"),
+            B.Wire(pc, "popupWarPrefab", sword, "popupPeacePrefab", Pop("Peace"), "popupDeathPrefab", Pop("Death"), "popupRevoltPrefab", Pop("Revolt"),
                 "popupAllyPrefab", Pop("Ally"), "coinPrefab", coin, "textPopupPrefab", text, "textPopupContainer", Kit.UI("Event popups", ui).transform,
                 "fire", Pop("Fire", 2, true), "smoke", Pop("Smoke", 2, true));
         }
@@ -139,7 +139,7 @@ namespace Host
             Kit.Get<Slider>(nv, "integrationSlider").minValue = Kit.Get<Slider>(nv, "seizeSlider").minValue = 0;
             Kit.Get<Slider>(nv, "seizeSlider").maxValue = 100;
             B.Fill(nv, B.Fill(nv, p, "goldEditView=Gold editor-"), "goldInput=Gold input;goldEditAccept=Accept gold");
-            B.W(nv, "yearsTooltip", B.Tip(Kit.Get<TextMeshProUGUI>(nv, "years")), "allianceTooltip", B.Tip(Kit.Get<TextMeshProUGUI>(nv, "alliance")),
+            B.Wire(nv, "yearsTooltip", B.Tip(Kit.Get<TextMeshProUGUI>(nv, "years")), "allianceTooltip", B.Tip(Kit.Get<TextMeshProUGUI>(nv, "alliance")),
                 "origin", B.Link("Origin", p), "killer", B.Link("Killer", p), "puppetMaster", B.Link("Liege", B.Fill(nv, p, "puppetView=Puppet of-")),
                 "crownList", new Sprite[3]);
             Transform d = Kit.UI("Diplomacy", p).transform;
@@ -251,7 +251,7 @@ namespace Host
         }
     }
 
-    // Scene-building helpers shared by the game and map editor scenes.
+    // Scene-building helpers shared by the scene builders.
     static class B
     {
         public static GameObject Map, Border, Brush, Tooltip;
@@ -303,13 +303,13 @@ namespace Host
             for (int i = 0; i < 3; i++)
             {
                 Button b = Btn(w, names[i]);
-                W(mi, f[i] + "Button", b, f[i] + "Text", b.transform.GetChild(0).GetComponent<TextMeshProUGUI>());
+                Wire(mi, f[i] + "Button", b, f[i] + "Text", b.transform.GetChild(0).GetComponent<TextMeshProUGUI>());
             }
             return ui;
         }
 
         // Sets fields of c: name, value, name, value...
-        public static void W(object c, params object[] kv)
+        public static void Wire(object c, params object[] kv)
         {
             for (int i = 0; i < kv.Length; i += 2)
                 Kit.Set(c, (string)kv[i], kv[i + 1]);
@@ -431,7 +431,7 @@ namespace Host
         public static TooltipTrigger Tip(Component c)
         {
             TooltipTrigger t = Kit.Add<TooltipTrigger>(c.gameObject);
-            W(t, "tooltip", Tooltip, "headerText", Tooltip.transform.GetChild(0).GetComponent<TextMeshProUGUI>(),
+            Wire(t, "tooltip", Tooltip, "headerText", Tooltip.transform.GetChild(0).GetComponent<TextMeshProUGUI>(),
                 "contentText", Tooltip.transform.GetChild(1).GetComponent<TextMeshProUGUI>());
             return t;
         }
@@ -449,7 +449,7 @@ namespace Host
             }
             NationLink l = Kit.Add<NationLink>(b.gameObject);
             l.showCrown = l.showSkull = l.changeColor = l.blackIfDestroyed = true;
-            W(l, "icon", Kit.Image("Icon", b.transform), "background", b.GetComponent<Image>(), "text", b.transform.GetChild(0).GetComponent<TextMeshProUGUI>(), "button", b);
+            Wire(l, "icon", Kit.Image("Icon", b.transform), "background", b.GetComponent<Image>(), "text", b.transform.GetChild(0).GetComponent<TextMeshProUGUI>(), "button", b);
             return l;
         }
 

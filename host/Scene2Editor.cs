@@ -10,7 +10,7 @@ namespace Host
         {
             B.Common();
             TerrainEditor te = Kit.Add<TerrainEditor>(Kit.Obj("Terrain editor"));
-            B.W(te, "map", B.Map, "mapBorber", B.Border);
+            B.Wire(te, "map", B.Map, "mapBorber", B.Border);
             te.brush = B.Brush.transform;
 
             Canvas setup = Kit.Canvas("Setup canvas");
@@ -23,7 +23,7 @@ namespace Host
             }
             ImageScalerEditor preview = Kit.Add<ImageScalerEditor>(Kit.UI("Preview", ms.transform));
             B.Fill(preview, B.Fill(preview, preview.transform, "maskTransform=Mask"), "mapImage=Map image");
-            B.W(preview, "mapTransform", Kit.Get<Image>(preview, "mapImage").rectTransform, "mapTextureLongSide", 600);
+            B.Wire(preview, "mapTransform", Kit.Get<Image>(preview, "mapImage").rectTransform, "mapTextureLongSide", 600);
             Kit.Set(ms, "previewImage", preview);
 
             Canvas editor = Kit.Canvas("Editor canvas");
@@ -36,7 +36,7 @@ namespace Host
             B.Fill(te, Kit.UI("Move camera row", tools).transform, "moveCameraTgl=Move camera");
             MapEditorHandler mh = Kit.Add<MapEditorHandler>(Kit.UI("Map editor", editor.transform));
             B.Fill(mh, mh.transform, "requirementCheckmark=Requirement;requirementText=Requirement text;landCountText=Land count;saveBtn:editor_save;quitBtn:quit");
-            B.W(mh, "setupCanvas", setup, "editorCanvas", editor);
+            B.Wire(mh, "setupCanvas", setup, "editorCanvas", editor);
             // Wired in the scene: the setup screen's way back to the menu.
             B.Btn(ms.transform, "Back", "back").onClick.AddListener(() => MapEditorHandler.Instance.Quit());
         }
