@@ -8,7 +8,7 @@ public class EditorTests
 {
     static readonly string[] NewMap = { "wait 2", "click NewGameTab", "wait 1", "click Create new map", "wait 2" };
 
-    // Job 3: Create new map opens the size setup; Edit opens a custom map as it is on disk.
+    // Create new map opens the size setup; Edit opens a custom map as it is on disk.
     [Fact]
     public void CreateNewMapAndEditOpenTheEditor()
     {
@@ -24,7 +24,7 @@ public class EditorTests
         Assert.DoesNotContain("Start [button]", edit);
     }
 
-    // Job 20: size, brush strokes, bucket and undo, land count, name prompt, save, overwrite, quit, then play the map.
+    // Size, brush strokes, bucket and undo, land count, name prompt, save, overwrite, quit, then play the map.
     [Fact]
     public void NewMapIsPaintedSavedEditedAndPlayed()
     {

@@ -5,7 +5,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 23: the ScenarioGenerator tool turns a terrain and a nations image into a custom scenario.</summary>
+/// <summary>The ScenarioGenerator tool turns a terrain and a nations image into a custom scenario.</summary>
 public class GeneratorTests
 {
     static readonly Color Blue = new Color(0, 0, 1);

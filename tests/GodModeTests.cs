@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// God mode, statistics, bottom bar and camera (jobs 15, 16, 17, 19) on the premade map, with
+/// God mode, statistics, bottom bar and camera on the premade map, with
 /// nations spawned at known tiles in the scenario editor.
 /// </summary>
 public class GodModeTests
@@ -150,7 +150,7 @@ public class GodModeTests
         Assert.Equal(new[] { Constants.DESERT_COLOR, Constants.HILL_COLOR, Constants.MOUNTAIN_COLOR }, new[] { 46, 47, 48 }.Select(y => shot.GetPixel(110, y)));
     }
 
-    // Job 15's Classic revolt shape: the revolt takes the diamond around its city up to the nearest other city of the nation it leaves.
+    // The Classic revolt shape: the revolt takes the diamond around its city up to the nearest other city of the nation it leaves.
     [Fact]
     public void ClassicRevoltTakesTheDiamondUpToTheNearestOtherCity()
     {

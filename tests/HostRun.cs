@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class HostRun
 {
-    public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-job-" + Path.GetRandomFileName());
+    public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-run-" + Path.GetRandomFileName());
 
     public string File(string relative) => Path.Combine(DataPath, relative);
 

@@ -12,7 +12,7 @@ public class MenuTests
 
     static void Png(HostRun run, string name, int w, int h) => run.CustomMap(name, w, h, (x, y) => x < w / 2);
 
-    // Job 1: each tab opens its panel, a language re-localizes the labels, Quit asks and yes ends the program.
+    // Each tab opens its panel, a language re-localizes the labels, Quit asks and yes ends the program.
     [Fact]
     public void TabsOpenTheirPanelsLanguageRelocalizesAndQuitAsks()
     {
@@ -31,7 +31,7 @@ public class MenuTests
         Assert.Contains("Title \"Spiel beenden\"", s[6]);
     }
 
-    // Job 2: premade and custom maps listed (a too small one left out), search selects the first match, size in the info pane, Play opens it.
+    // Premade and custom maps listed (a too small one left out), search selects the first match, size in the info pane, Play opens it.
     [Fact]
     public void NewGameListsCustomMapsSearchesAndPlaysTheSelectedOne()
     {
@@ -51,7 +51,7 @@ public class MenuTests
         Assert.Contains("Randomize world", s[4]);
     }
 
-    // Job 3: Delete asks; no keeps the map, yes removes the file and its row.
+    // Delete asks; no keeps the map, yes removes the file and its row.
     [Fact]
     public void DeletingACustomMapAsksThenRemovesFileAndRow()
     {
@@ -67,7 +67,7 @@ public class MenuTests
         Assert.True(File.Exists(run.File("Custom Maps/Beta Land.png")));
     }
 
-    // Job 4: saves made in a game are listed newest first (a broken one left out), shown, played paused, deleted; then the New game tab opens.
+    // Saves made in a game are listed newest first (a broken one left out), shown, played paused, deleted; then the New game tab opens.
     [Fact]
     public void LoadGameListsShowsPlaysAndDeletesSaves()
     {
@@ -96,7 +96,7 @@ public class MenuTests
         Assert.Contains("LoadGameTab [ ] \"Load game\" (disabled)", d[1]);
     }
 
-    // Job 5: scenarios made in the editor are listed with the premade ones; Delete, Create new, Play and Edit.
+    // Scenarios made in the editor are listed with the premade ones; Delete, Create new, Play and Edit.
     [Fact]
     public void ScenariosAreListedPlayedEditedAndDeleted()
     {
@@ -121,7 +121,7 @@ public class MenuTests
         Assert.Contains("Save scenario [button]", edit);
     }
 
-    // Job 6: every setting changed is kept after a restart, and the kept volumes and rich presence are in force from the start.
+    // Every setting changed is kept after a restart, and the kept volumes and rich presence are in force from the start.
     [Fact]
     public void SettingsAreKeptAcrossARestart()
     {
@@ -135,7 +135,7 @@ public class MenuTests
         Assert.DoesNotContain("At the Main Menu", s);
     }
 
-    // Job 7: the info bubble copies the data folder path and shows it in its tooltip.
+    // The info bubble copies the data folder path and shows it in its tooltip.
     [Fact]
     public void InfoBubbleCopiesAndShowsTheDataFolder()
     {

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 12-14: the nation panel, the nation actions and the city popup, on a scenario made in the editor.</summary>
+/// <summary>The nation panel, the nation actions and the city popup, on a scenario made in the editor.</summary>
 public class NationTests
 {
     // Twin Continents with nations A (capital 15,40), B (17,40), C (19,40) in a row, each bordering the next, and D (75,40);
@@ -25,7 +25,7 @@ public class NationTests
     static string Name(string n) => $"Nation name [button] \"{n}\"";
 
     [Fact]
-    public void Job12_ClickingANationShowsItsPanelAndLinksSelectAndFocusOthers()
+    public void ClickingANationShowsItsPanelAndLinksSelectAndFocusOthers()
     {
         // D takes B as puppet; B attacks A; B's enemy row leads to A, B's liege link to D; water clears the selection.
         var (s, n, _) = Play(new HostRun(), "map 17 41", "screen", "click Actions", "map 75 41", "click Take as puppet", "map 17 41", "map 17 41",
@@ -48,7 +48,7 @@ public class NationTests
     }
 
     [Fact]
-    public void Job13_WarPeaceAnnexAllyDonatePuppetActOnTheClickedNation()
+    public void WarPeaceAnnexAllyDonatePuppetActOnTheClickedNation()
     {
         // A is renamed first: a generated name could repeat B's or C's.
         const string a = "West Aland";
@@ -79,7 +79,7 @@ public class NationTests
     }
 
     [Fact]
-    public void Job13_RenameRecolourRevoltKillAiGoldLuckAndRevoltChance()
+    public void RenameRecolourRevoltKillAiGoldLuckAndRevoltChance()
     {
         DateTime start = DateTime.UtcNow;
         // C is clicked while B is renamed, and D while A waits for the kill's confirm.
@@ -109,7 +109,7 @@ public class NationTests
     }
 
     [Fact]
-    public void Job14_CityPopupRenamesMakesCoreRevoltsMovesTheCapitalAndDeletes()
+    public void CityPopupRenamesMakesCoreRevoltsMovesTheCapitalAndDeletes()
     {
         var (s, n, all) = Play(new HostRun(), "map 15 41", "click Nation name", "wait 1", "map 14 40 city", "click Give name", "type Input", "click Submit",
             "wait 1", "screen", "click Give name", "type Input Port Royal", "click Submit", "wait 1", "click Make core", "screen",

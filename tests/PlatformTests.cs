@@ -19,7 +19,7 @@ public class PlatformTests
 
     static string Item(HostRun run, int id) => File.ReadAllText(run.File($"SteamStandIn/items/{id}/item.json"));
 
-    // Job 21: rules accepted once, short title refused, path characters kept out of it, a map and a scenario published as new items, one updated;
+    // Rules accepted once, short title refused, path characters kept out of it, a map and a scenario published as new items, one updated;
     // subscribed items listed as workshop content and played.
     [Fact]
     public void WorkshopPublishesUpdatesAndListsSubscribedItems()
@@ -62,7 +62,7 @@ public class PlatformTests
         Assert.Contains("[Steam] stat sce_workshop_plays=1", subscribed);
     }
 
-    // Job 22: presence and Discord activity for menu, map painting, scenario editing and the simulated year; play counts
+    // Presence and Discord activity for menu, map painting, scenario editing and the simulated year; play counts
     // by mode and source; with Rich Presence off (kept across a restart) both are cleared but plays still count.
     [Fact]
     public void RichPresenceAndPlayCountsFollowThePlayer()

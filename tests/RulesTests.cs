@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game's own rules that every job rests on: saves read back, the grid's edges, terrain colours.
+/// The game's own rules the other tests rest on: saves read back, the grid's edges, terrain colours.
 /// </summary>
 public class RulesTests
 {
