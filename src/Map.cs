@@ -369,7 +369,7 @@ public class Map : MySingleton<Map>, IDataPersistence
     public void UpdateNationTilesOnMap(Nation n)
     {
         // Queues every tile of the nation; duplicates in the queue are only recoloured twice.
-        tilesToUpdate = tilesToUpdate.Concat(n.tiles).ToList<LandTile>();
+        tilesToUpdate = tilesToUpdate.Concat(n.tiles).ToList();
     }
 
     public void LateUpdateMap()
