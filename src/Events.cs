@@ -707,19 +707,19 @@ public class Events : MySingleton<Events>, IDataPersistence
     {
         if (city == null) return;
         // Take territory close to city
-        List<LandTile> transferedTiles = new();
+        List<LandTile> transferredTiles = new();
         // Loops over a copy because SeizeTile may change puppet.tiles.
         foreach (var tile in new List<LandTile>(puppet.tiles))
         {
             if (tile.isOwnable && IsNearRevoltCity(tile, puppet, city, true))
             {
                 tile.SeizeTile(master);
-                transferedTiles.Add(tile);
+                transferredTiles.Add(tile);
             }
         }
         // Revolt safety is updated only after all tiles have moved, so every tile sees the final
         // borders.
-        foreach (var tile in transferedTiles)
+        foreach (var tile in transferredTiles)
             tile.UpdateRevoltSafety();
         PopupCommands.Instance.SeizeTerritoryText(master, puppet, city);
     }

@@ -15,10 +15,10 @@ public class SteamStatsManager : MySingletonPersistent<SteamStatsManager>
     {
         if (SteamManager.Initialized)
         {
-            userStatsRequestCallback = Callback<UserStatsReceived_t>.Create(OnUserStatsRecieved);
+            userStatsRequestCallback = Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
             userStatsStoredCallback = Callback<UserStatsStored_t>.Create(OnUserStatsStored);
             steamStatsUpdate += IncrementMapStats;
-            // Stats must be received before GetStat and SetStat. OnUserStatsRecieved sets
+            // Stats must be received before GetStat and SetStat. OnUserStatsReceived sets
             // statsReceived when they arrive.
             SteamUserStats.RequestCurrentStats();
         }
@@ -121,7 +121,7 @@ public class SteamStatsManager : MySingletonPersistent<SteamStatsManager>
         }
     }
 
-    private void OnUserStatsRecieved(UserStatsReceived_t pCallback)
+    private void OnUserStatsReceived(UserStatsReceived_t pCallback)
     {
         if (pCallback.m_eResult == EResult.k_EResultOK)
         {
